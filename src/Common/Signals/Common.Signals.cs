@@ -1,0 +1,29 @@
+using Zenject;
+using Common.Content;
+
+namespace Common.Signals
+{
+    /// <summary>
+    /// The payload is the id of the adventure job that started; the nested Trigger is the side
+    /// allowed to fire it.
+    /// </summary>
+    public class AdventureJobStartedSignal : Signal<uint>
+    {
+        public new class Trigger : Signal<uint>.TriggerBase { }
+    }
+
+    public class AdventureJobCompletedSignal : Signal<uint>
+    {
+        public new class Trigger : Signal<uint>.TriggerBase { }
+    }
+
+    public class TrophyCompleteSignal : Signal<Trophy>
+    {
+        public new class Trigger : Signal<Trophy>.TriggerBase { }
+    }
+
+    public class AchievementCompleteSignal : Signal<Achievement>
+    {
+        public new class Trigger : Signal<Achievement>.TriggerBase { }
+    }
+}

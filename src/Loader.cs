@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Component with no members; it acts only as a marker.
+/// </summary>
+public class Loader : MonoBehaviour
+{
+}
