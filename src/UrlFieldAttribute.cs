@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Marks a string field that holds a URL.
+/// </summary>
+public class UrlFieldAttribute : PropertyAttribute
+{
+}

@@ -1,0 +1,101 @@
+// Stand-in for UnityEngine.Application: paths, identity and platform calls of a desktop player.
+using System;
+
+namespace UnityEngine
+{
+    public enum RuntimePlatform
+    {
+        OSXEditor = 0,
+        OSXPlayer = 1,
+        WindowsPlayer = 2,
+        WindowsEditor = 7,
+        IPhonePlayer = 8,
+        Android = 11,
+        LinuxPlayer = 13,
+        LinuxEditor = 16
+    }
+
+    public enum ThreadPriority
+    {
+        Low = 0,
+        BelowNormal = 1,
+        Normal = 2,
+        High = 4
+    }
+
+    public static class Application
+    {
+        public static string persistentDataPath
+        {
+            get { return EngineHost.PersistentDataPath; }
+        }
+
+        public static string dataPath
+        {
+            get { return AppContext.BaseDirectory; }
+        }
+
+        public static string temporaryCachePath
+        {
+            get { return System.IO.Path.GetTempPath(); }
+        }
+
+        public static bool isEditor
+        {
+            get { return false; }
+        }
+
+        public static bool isPlaying
+        {
+            get { return true; }
+        }
+
+        public static bool isMobilePlatform
+        {
+            get { return false; }
+        }
+
+        public static RuntimePlatform platform
+        {
+            get { return RuntimePlatform.LinuxPlayer; }
+        }
+
+        public static string version { get; set; } = "1.0";
+
+        public static string productName { get; set; } = "Game";
+
+        public static string identifier { get; set; } = "com.game";
+
+        public static string systemLanguage
+        {
+            get { return System.Globalization.CultureInfo.CurrentCulture.EnglishName; }
+        }
+
+        public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.BelowNormal;
+
+        public static int targetFrameRate { get; set; } = -1;
+
+        public static bool runInBackground { get; set; }
+
+        /// <summary>True once Quit has been called; the host ends its frame loop.</summary>
+        public static bool QuitRequested { get; internal set; }
+
+        public static event Action quitting;
+
+        public static void Quit()
+        {
+            QuitRequested = true;
+            EngineHost.Broadcast("OnApplicationQuit");
+            if (quitting != null)
+            {
+                quitting();
+            }
+        }
+
+        /// <summary>The URL is only logged: this machine has no browser to hand it to.</summary>
+        public static void OpenURL(string url)
+        {
+            Debug.Log("OpenURL: " + url);
+        }
+    }
+}

@@ -1,0 +1,30 @@
+// Stand-in for UnityEngine.AsyncOperation: a yieldable operation the engine completes on a later frame.
+using System;
+
+namespace UnityEngine
+{
+    public class AsyncOperation : YieldInstruction
+    {
+        public bool isDone { get; private set; }
+
+        public float progress
+        {
+            get { return isDone ? 1f : 0f; }
+        }
+
+        public bool allowSceneActivation { get; set; } = true;
+
+        public int priority { get; set; }
+
+        public event Action<AsyncOperation> completed;
+
+        internal void Complete()
+        {
+            isDone = true;
+            if (completed != null)
+            {
+                completed(this);
+            }
+        }
+    }
+}

@@ -1,0 +1,109 @@
+// Stand-in for UnityEngine.Events: UnityAction and UnityEvent with listeners added in code (persistent listeners are not kept).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+
+    public abstract class UnityEventBase
+    {
+        public void RemoveAllListeners()
+        {
+            Clear();
+        }
+
+        protected abstract void Clear();
+    }
+
+    [Serializable]
+    public class UnityEvent : UnityEventBase
+    {
+        private readonly List<UnityAction> _listeners = new List<UnityAction>();
+
+        public void AddListener(UnityAction call)
+        {
+            _listeners.Add(call);
+        }
+
+        public void RemoveListener(UnityAction call)
+        {
+            _listeners.Remove(call);
+        }
+
+        public void Invoke()
+        {
+            foreach (UnityAction listener in _listeners.ToArray())
+            {
+                listener();
+            }
+        }
+
+        protected override void Clear()
+        {
+            _listeners.Clear();
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        private readonly List<UnityAction<T0>> _listeners = new List<UnityAction<T0>>();
+
+        public void AddListener(UnityAction<T0> call)
+        {
+            _listeners.Add(call);
+        }
+
+        public void RemoveListener(UnityAction<T0> call)
+        {
+            _listeners.Remove(call);
+        }
+
+        public void Invoke(T0 arg0)
+        {
+            foreach (UnityAction<T0> listener in _listeners.ToArray())
+            {
+                listener(arg0);
+            }
+        }
+
+        protected override void Clear()
+        {
+            _listeners.Clear();
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0, T1> : UnityEventBase
+    {
+        private readonly List<UnityAction<T0, T1>> _listeners = new List<UnityAction<T0, T1>>();
+
+        public void AddListener(UnityAction<T0, T1> call)
+        {
+            _listeners.Add(call);
+        }
+
+        public void RemoveListener(UnityAction<T0, T1> call)
+        {
+            _listeners.Remove(call);
+        }
+
+        public void Invoke(T0 arg0, T1 arg1)
+        {
+            foreach (UnityAction<T0, T1> listener in _listeners.ToArray())
+            {
+                listener(arg0, arg1);
+            }
+        }
+
+        protected override void Clear()
+        {
+            _listeners.Clear();
+        }
+    }
+}

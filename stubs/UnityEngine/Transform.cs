@@ -1,0 +1,253 @@
+// Stand-in for UnityEngine.Transform and RectTransform: hierarchy and the positions the game sets and reads (no rotation math).
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Transform : Component, IEnumerable
+    {
+        internal readonly List<Transform> Children = new List<Transform>();
+        private Transform _parent;
+
+        public Vector3 localPosition { get; set; }
+
+        public Vector3 localScale { get; set; } = Vector3.one;
+
+        public Quaternion localRotation { get; set; } = Quaternion.identity;
+
+        public Vector3 localEulerAngles
+        {
+            get { return localRotation.eulerAngles; }
+            set { localRotation = Quaternion.Euler(value); }
+        }
+
+        public Quaternion rotation
+        {
+            get { return localRotation; }
+            set { localRotation = value; }
+        }
+
+        public Vector3 eulerAngles
+        {
+            get { return localEulerAngles; }
+            set { localEulerAngles = value; }
+        }
+
+        public Vector3 position
+        {
+            get { return _parent == null ? localPosition : _parent.position + localPosition; }
+            set { localPosition = _parent == null ? value : value - _parent.position; }
+        }
+
+        public Vector3 lossyScale
+        {
+            get { return localScale; }
+        }
+
+        public Transform parent
+        {
+            get { return _parent; }
+            set { SetParent(value); }
+        }
+
+        public Transform root
+        {
+            get { return _parent == null ? this : _parent.root; }
+        }
+
+        public int childCount
+        {
+            get { return Children.Count; }
+        }
+
+        public Vector3 forward
+        {
+            get { return new Vector3(0, 0, 1); }
+        }
+
+        public Vector3 up
+        {
+            get { return new Vector3(0, 1, 0); }
+        }
+
+        public Vector3 right
+        {
+            get { return new Vector3(1, 0, 0); }
+        }
+
+        public void SetParent(Transform newParent)
+        {
+            SetParent(newParent, true);
+        }
+
+        public void SetParent(Transform newParent, bool worldPositionStays)
+        {
+            Vector3 world = position;
+            bool wasActive = gameObject.activeInHierarchy;
+            if (_parent != null)
+            {
+                _parent.Children.Remove(this);
+            }
+            _parent = newParent;
+            if (newParent != null)
+            {
+                newParent.Children.Add(this);
+                gameObject.MoveToScene(newParent.gameObject._scene);
+            }
+            if (worldPositionStays)
+            {
+                position = world;
+            }
+            if (newParent != null && newParent.gameObject._registered && !gameObject._registered)
+            {
+                gameObject.Register();
+            }
+            else if (gameObject._registered && wasActive != gameObject.activeInHierarchy)
+            {
+                EngineHost.ActivationChanged(gameObject, gameObject.activeInHierarchy);
+            }
+        }
+
+        public Transform GetChild(int index)
+        {
+            return Children[index];
+        }
+
+        public Transform Find(string name)
+        {
+            foreach (Transform child in Children)
+            {
+                if (child.name == name || child.gameObject.name == name)
+                {
+                    return child;
+                }
+            }
+            return null;
+        }
+
+        public Transform FindChild(string name)
+        {
+            return Find(name);
+        }
+
+        public void SetAsLastSibling()
+        {
+            if (_parent != null)
+            {
+                _parent.Children.Remove(this);
+                _parent.Children.Add(this);
+            }
+        }
+
+        public void SetAsFirstSibling()
+        {
+            if (_parent != null)
+            {
+                _parent.Children.Remove(this);
+                _parent.Children.Insert(0, this);
+            }
+        }
+
+        public int GetSiblingIndex()
+        {
+            return _parent == null ? 0 : _parent.Children.IndexOf(this);
+        }
+
+        public void SetSiblingIndex(int index)
+        {
+            if (_parent != null)
+            {
+                _parent.Children.Remove(this);
+                _parent.Children.Insert(Mathf.Clamp(index, 0, _parent.Children.Count), this);
+            }
+        }
+
+        public bool IsChildOf(Transform other)
+        {
+            for (Transform t = this; t != null; t = t._parent)
+            {
+                if (t == other)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        public void Translate(Vector3 translation)
+        {
+            position += translation;
+        }
+
+        public void LookAt(Vector3 worldPosition)
+        {
+        }
+
+        public void Rotate(Vector3 eulers)
+        {
+            localEulerAngles += eulers;
+        }
+
+        public IEnumerator GetEnumerator()
+        {
+            return new List<Transform>(Children).GetEnumerator();
+        }
+
+        internal virtual void CopyFrom(Transform other)
+        {
+            name = other.name;
+            _parent = other._parent;
+            if (_parent != null)
+            {
+                _parent.Children[_parent.Children.IndexOf(other)] = this;
+            }
+            Children.AddRange(other.Children);
+            foreach (Transform child in Children)
+            {
+                child._parent = this;
+            }
+            localPosition = other.localPosition;
+            localScale = other.localScale;
+            localRotation = other.localRotation;
+        }
+    }
+
+    public sealed class RectTransform : Transform
+    {
+        public Vector2 anchoredPosition { get; set; }
+
+        public Vector2 sizeDelta { get; set; }
+
+        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
+
+        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
+
+        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
+
+        public Vector2 offsetMin { get; set; }
+
+        public Vector2 offsetMax { get; set; }
+
+        public Vector3 anchoredPosition3D
+        {
+            get { return anchoredPosition; }
+            set { anchoredPosition = value; }
+        }
+
+        public Rect rect
+        {
+            get { return new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y); }
+        }
+
+        public void SetSizeWithCurrentAnchors(Axis axis, float size)
+        {
+            sizeDelta = axis == Axis.Horizontal ? new Vector2(size, sizeDelta.y) : new Vector2(sizeDelta.x, size);
+        }
+
+        public enum Axis
+        {
+            Horizontal,
+            Vertical
+        }
+    }
+}

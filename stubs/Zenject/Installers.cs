@@ -1,0 +1,52 @@
+// Stand-in for Zenject's installers (4.x): IInstaller, Installer and ScriptableObjectInstaller, with the container injected.
+using UnityEngine;
+
+namespace Zenject
+{
+    public interface IInstaller
+    {
+        bool IsEnabled { get; }
+
+        void InstallBindings();
+    }
+
+    public abstract class InstallerBase : IInstaller
+    {
+        [Inject]
+        private DiContainer _container;
+
+        protected DiContainer Container
+        {
+            get { return _container; }
+        }
+
+        public virtual bool IsEnabled
+        {
+            get { return true; }
+        }
+
+        public abstract void InstallBindings();
+    }
+
+    public abstract class Installer : InstallerBase
+    {
+    }
+
+    public abstract class ScriptableObjectInstaller : ScriptableObject, IInstaller
+    {
+        [Inject]
+        private DiContainer _container;
+
+        protected DiContainer Container
+        {
+            get { return _container; }
+        }
+
+        public virtual bool IsEnabled
+        {
+            get { return true; }
+        }
+
+        public abstract void InstallBindings();
+    }
+}
