@@ -46,6 +46,9 @@ namespace UnityEngine
             Application.QuitRequested = false;
             SceneManager.Reset();
             PlayerPrefs.Reload();
+            Resources.Reset();
+            Input.Reset();
+            EventSystems.EventSystem.Reset();
         }
 
         public static void Frame()

@@ -270,11 +270,11 @@ namespace UnityEngine
             {
                 EngineHost.ActivationChanged(this, false);
             }
+            _destroyed = true;
             foreach (Component c in ComponentList.ToList())
             {
                 c.DestroyNow();
             }
-            _destroyed = true;
             if (_transform.parent != null)
             {
                 _transform.parent.Children.Remove(_transform);

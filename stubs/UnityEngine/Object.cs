@@ -267,32 +267,49 @@ namespace UnityEngine
             ((Object)target).name = ((Object)source).name;
         }
 
+        /// <summary>A reference into the copied tree points at its copy; collections are copied and UnityEvents start empty, as Unity's serialized copy does.</summary>
         private static object Remap(object value, Dictionary<Object, Object> map)
         {
-            if (map == null || value == null)
+            if (value == null)
             {
-                return value;
+                return null;
             }
             if (value is Object o)
             {
-                return map.TryGetValue(o, out Object mapped) ? mapped : value;
+                return map != null && map.TryGetValue(o, out Object mapped) ? mapped : value;
             }
-            if (value is Array array && typeof(Object).IsAssignableFrom(array.GetType().GetElementType()))
+            if (value is Events.UnityEventBase)
+            {
+                return Activator.CreateInstance(value.GetType(), true);
+            }
+            if (value is Array array)
             {
                 Array copy = (Array)array.Clone();
-                for (int i = 0; i < copy.Length; i++)
+                if (copy.Rank == 1)
                 {
-                    copy.SetValue(Remap(copy.GetValue(i), map), i);
+                    for (int i = 0; i < copy.Length; i++)
+                    {
+                        copy.SetValue(Remap(copy.GetValue(i), map), i);
+                    }
                 }
                 return copy;
             }
             Type type = value.GetType();
-            if (value is IList list && type.IsGenericType && typeof(Object).IsAssignableFrom(type.GetGenericArguments()[0]))
+            if (value is IList list && type.IsGenericType && type.GetConstructor(Type.EmptyTypes) != null)
             {
                 IList copy = (IList)Activator.CreateInstance(type);
                 foreach (object item in list)
                 {
                     copy.Add(Remap(item, map));
+                }
+                return copy;
+            }
+            if (value is IDictionary dictionary && type.IsGenericType && type.GetConstructor(Type.EmptyTypes) != null)
+            {
+                IDictionary copy = (IDictionary)Activator.CreateInstance(type);
+                foreach (DictionaryEntry entry in dictionary)
+                {
+                    copy[entry.Key] = Remap(entry.Value, map);
                 }
                 return copy;
             }

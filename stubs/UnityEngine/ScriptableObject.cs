@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.ScriptableObject: a data asset; OnEnable is sent when it is made.
+// Stand-in for UnityEngine.ScriptableObject: a data asset; Awake and OnEnable are sent when it is made (after its fields, for a loaded one).
 using System;
 
 namespace UnityEngine
@@ -12,8 +12,18 @@ namespace UnityEngine
 
         public static ScriptableObject CreateInstance(Type type)
         {
+            return CreateInstance(type, null);
+        }
+
+        /// <summary>Makes the asset, lets setFields fill its serialized fields, then sends Awake and OnEnable (as a loaded asset gets them).</summary>
+        internal static ScriptableObject CreateInstance(Type type, Action<ScriptableObject> setFields)
+        {
             ScriptableObject asset = (ScriptableObject)Activator.CreateInstance(type, true);
             asset.name = type.Name;
+            if (setFields != null)
+            {
+                setFields(asset);
+            }
             EngineHost.Send(asset, "Awake");
             EngineHost.Send(asset, "OnEnable");
             return asset;

@@ -18,14 +18,19 @@ namespace Zenject
 
         public DiContainer Container { get; } = new DiContainer();
 
-        /// <summary>Installs in order, then makes the NonLazy objects and collects what the kernel runs.</summary>
+        /// <summary>
+        /// Installs its own MonoInstallers, then the given ones, in order; injects the objects under the context,
+        /// makes the NonLazy objects and collects what the kernel runs.
+        /// </summary>
         public void Install(IEnumerable<IInstaller> installers)
         {
+            DontDestroyOnLoad(gameObject);
             Container.Bind<ProjectContext>().FromInstance(this);
-            foreach (IInstaller installer in installers)
+            foreach (IInstaller installer in GetComponentsInChildren<MonoInstaller>(true).Concat(installers))
             {
                 Container.Install(installer);
             }
+            Container.InjectGameObject(gameObject);
             Container.ResolveDependencyRoots();
             _lateTickables = Container.ResolveAll<ILateTickable>();
             _disposables = Container.ResolveAll<IDisposable>();

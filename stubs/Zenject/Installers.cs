@@ -1,4 +1,4 @@
-// Stand-in for Zenject's installers (4.x): IInstaller, Installer and ScriptableObjectInstaller, with the container injected.
+// Stand-in for Zenject's installers (4.x): IInstaller, Installer, MonoInstaller and ScriptableObjectInstaller, with the container injected.
 using UnityEngine;
 
 namespace Zenject
@@ -45,6 +45,24 @@ namespace Zenject
         public virtual bool IsEnabled
         {
             get { return true; }
+        }
+
+        public abstract void InstallBindings();
+    }
+
+    public abstract class MonoInstaller : MonoBehaviour, IInstaller
+    {
+        [Inject]
+        private DiContainer _container;
+
+        protected DiContainer Container
+        {
+            get { return _container; }
+        }
+
+        public virtual bool IsEnabled
+        {
+            get { return enabled; }
         }
 
         public abstract void InstallBindings();

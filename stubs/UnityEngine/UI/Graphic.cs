@@ -5,6 +5,10 @@ namespace UnityEngine.EventSystems
 {
     public abstract class UIBehaviour : MonoBehaviour
     {
+        public virtual bool IsActive()
+        {
+            return isActiveAndEnabled;
+        }
     }
 }
 

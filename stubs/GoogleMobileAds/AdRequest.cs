@@ -1,0 +1,18 @@
+// Stand-in for Google Mobile Ads' AdRequest (GoogleMobileAds.Api): an ad request, made with its Builder.
+namespace GoogleMobileAds.Api
+{
+    public class AdRequest
+    {
+        private AdRequest()
+        {
+        }
+
+        public class Builder
+        {
+            public AdRequest Build()
+            {
+                return new AdRequest();
+            }
+        }
+    }
+}
