@@ -7,6 +7,12 @@ namespace AssetBundles
 {
     public static class AssetBundleManager
     {
+        /// <summary>Starts the manager; there is no bundle to download here, so the operation is done at once.</summary>
+        public static AssetBundleLoadAssetOperation Initialize()
+        {
+            return new AssetBundleLoadAssetOperation(string.Empty, string.Empty);
+        }
+
         /// <summary>Starts loading an asset of a bundle; the operation is done at once (yield it or start it as a coroutine).</summary>
         public static AssetBundleLoadAssetOperation LoadAssetAsync(string assetBundleName, string assetName, Type type)
         {
