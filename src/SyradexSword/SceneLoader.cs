@@ -163,6 +163,7 @@ namespace SyradexSword
             System.GC.Collect();
             _loadSceneEnumerator = null;
             _onLevelLoaded.Invoke(sceneName);
+            _appDidStartTrigger.Fire();
         }
 
         /// <summary>

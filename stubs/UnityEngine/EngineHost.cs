@@ -35,9 +35,16 @@ namespace UnityEngine
             set { _persistentDataPath = value; }
         }
 
-        /// <summary>Forgets every object, scene and handler, and restarts the clock (for tests).</summary>
+        /// <summary>Destroys every object, as quitting does, then forgets every scene and handler and restarts the clock (for tests).</summary>
         public static void Reset()
         {
+            foreach (GameObject go in _objects.ToArray())
+            {
+                if (go.transform.parent == null)
+                {
+                    go.DestroyNow();
+                }
+            }
             _objects.Clear();
             _destroyQueue.Clear();
             Scenes.Clear();

@@ -161,11 +161,12 @@ namespace UnityEngine
             if (typeof(ScriptableObject).IsAssignableFrom(type))
             {
                 string file = Path.Combine(Folder, path + ".json");
-                if (type.IsAbstract || !File.Exists(file))
+                if (!File.Exists(file))
                 {
                     return null;
                 }
-                return LoadScriptableObject(file, type, name, key);
+                type = ScriptType(file) ?? type;
+                return type.IsAbstract ? null : LoadScriptableObject(file, type, name, key);
             }
             if (type.IsAssignableFrom(typeof(TextAsset)))
             {
@@ -203,6 +204,14 @@ namespace UnityEngine
                 return new AudioMixerGroup { name = name, audioMixer = Load<AudioMixer>(folder) };
             }
             return null;
+        }
+
+        /// <summary>The class an asset names in its "m_Script" field, as a Unity asset names its script; null when it names none.</summary>
+        private static Type ScriptType(string file)
+        {
+            string script = (string)Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(file))["m_Script"];
+            return script == null ? null : AppDomain.CurrentDomain.GetAssemblies()
+                .Select(assembly => assembly.GetType(script)).FirstOrDefault(found => found != null);
         }
 
         /// <summary>Fields first (from the JSON), then Awake and OnEnable; a JSON error is logged and gives null.</summary>
