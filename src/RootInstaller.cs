@@ -1,5 +1,6 @@
 using CalvaVan.Utils;
 using Common;
+using Common.Download;
 using Common.Json;
 using Common.Signals;
 using Common.User;
@@ -25,5 +26,6 @@ public class RootInstaller : MonoInstaller
         Container.Bind<IJsonDeserializer>().To<FullSerializerJsonSerializer>().AsSingle();
         Container.BindAllAsSingle<LocalProfileManager>();
         Container.Bind<SaveData>().AsSingle().NonLazy();
+        Container.Bind<IFileDownloader>().To<WWWAdapter>().AsSingle();
     }
 }

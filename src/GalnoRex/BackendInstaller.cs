@@ -35,9 +35,8 @@ namespace GalnoRex
 
         public override void InstallBindings()
         {
-            // Both interfaces bind to FullSerializerWrapper. Each AsSingle binding gets its own
-            // single instance, so request bodies and response bodies can be handled by separate
-            // wrapper objects.
+            // Both interfaces bind to FullSerializerWrapper. AsSingle of one concrete type makes
+            // one instance, so the same wrapper handles request and response bodies.
             Container.Bind<ISerializer>().To<FullSerializerWrapper>().AsSingle();
             Container.Bind<IDeserializer>().To<FullSerializerWrapper>().AsSingle();
 
@@ -110,9 +109,9 @@ namespace GalnoRex
         {
             Container.BindAllAsSingle<ContentManager>();
             Container.Bind<ContentLookup>().AsSingle();
-            // CountryCodeDetectOverride is bound twice. Each AsSingle binding makes its own
-            // instance, so injecting the concrete type and injecting ICountryDetector do not give
-            // the same object.
+            // CountryCodeDetectOverride is bound twice. AsSingle of one concrete type makes one
+            // instance, so injecting the concrete type and injecting ICountryDetector give the
+            // same object.
             Container.Bind<CountryCodeDetectOverride>().AsSingle();
             Container.Bind<ICountryDetector>().To<CountryCodeDetectOverride>().AsSingle();
         }

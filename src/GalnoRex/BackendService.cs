@@ -457,9 +457,8 @@ namespace GalnoRex
 
         public IPromise<EventsResponseVO> BuyContentItem(uint contentItemId)
         {
-            // The command string is "job-stop", not a buy command, and the request carries only
-            // contentItemId.
-            var request = BuildCommandRequest("job-stop")
+            // The request carries only contentItemId.
+            var request = BuildCommandRequest("buy-content-item")
                 .AddParameter("contentItemId", contentItemId);
             return ExecuteEventRequest(request).WithName("BuyContentItem");
         }

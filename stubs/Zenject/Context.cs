@@ -1,4 +1,4 @@
-// Stand-in for Zenject's project context and kernel: installs installers into one container, ticks ILateTickable, disposes IDisposable.
+// Stand-in for Zenject's project and scene contexts and kernel: installs installers into one container, injects scene objects, ticks ILateTickable, disposes IDisposable.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,6 +18,8 @@ namespace Zenject
 
         public DiContainer Container { get; } = new DiContainer();
 
+        public static ProjectContext Instance { get; private set; }
+
         /// <summary>
         /// Installs its own MonoInstallers, then the given ones, in order; injects the objects under the context,
         /// makes the NonLazy objects and collects what the kernel runs.
@@ -25,6 +27,7 @@ namespace Zenject
         public void Install(IEnumerable<IInstaller> installers)
         {
             DontDestroyOnLoad(gameObject);
+            Instance = this;
             Container.Bind<ProjectContext>().FromInstance(this);
             foreach (IInstaller installer in GetComponentsInChildren<MonoInstaller>(true).Concat(installers))
             {
@@ -46,9 +49,28 @@ namespace Zenject
 
         private void OnDestroy()
         {
+            if (Instance == this)
+            {
+                Instance = null;
+            }
             foreach (IDisposable disposable in _disposables.AsEnumerable().Reverse())
             {
                 disposable.Dispose();
+            }
+        }
+    }
+
+    /// <summary>
+    /// A scene's context: put first on a scene's root object, its Awake injects every object of the scene from the
+    /// project context's container before their own Awake runs.
+    /// </summary>
+    public class SceneContext : MonoBehaviour
+    {
+        private void Awake()
+        {
+            foreach (GameObject root in gameObject.scene.GetRootGameObjects())
+            {
+                ProjectContext.Instance.Container.InjectGameObject(root);
             }
         }
     }
