@@ -233,8 +233,8 @@ public class Localizer
 
         var stringsFromTags = CreateDictonaryFromText(tagsText);
 
-        // Only keys present in the current language file are kept; keys only in the fallback are
-        // absent.
+        // Keys only in the fallback keep the fallback text.
+        Strings = fallbackStrings;
         foreach (var keyValuePair in stringsFromTags)
         {
             var localizedValue = stringsFromTags[keyValuePair.Key];

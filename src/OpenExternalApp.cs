@@ -59,14 +59,12 @@ public class OpenExternalApp : MonoBehaviour
             failed = true;
         }
 
-        if (failed)
+        if (failed || launchIntent == null)
         {
             Application.OpenURL("market://details?id=" + _androidUrl);
         }
         else
         {
-            // A null launch intent reaches startActivity when the call returns null instead of
-            // throwing.
             activity.Call("startActivity", launchIntent);
         }
 

@@ -67,7 +67,7 @@ public class SoundManager : MonoBehaviour {
 		CrossFadeMusic(audioName, 1f, true);
 	}
 
-	public static void CrossFadeMusic(AudioClip audioClip, float duration, bool keepPlaying) {
+	public static void CrossFadeMusic(AudioClip audioClip, float duration, bool keepPlaying = false) {
 		if (audioClip == null) {
 			Debug.LogWarning("CrossFadeMusic():: audioClip is null");
 			return;
@@ -191,7 +191,7 @@ public class SoundManager : MonoBehaviour {
 	}
 
 	public void PlaySfxInternal(string audioName, float volumeScale = 1f) {
-		PlaySfxInternal(GetClip(audioName, _soundSettings.SfxClips), volumeScale);
+		PlaySfx(GetClip(audioName, _soundSettings.SfxClips), volumeScale);
 	}
 
 	public void PlayVoiceInternal(AudioClip clip) {

@@ -8,7 +8,8 @@ namespace GoogleMobileAds.Api
     /// The rewarded video ad. Every LoadAd is recorded and fails with "No fill", so IsLoaded stays false and Show does
     /// nothing. A test may make an ad ready with SimulateLoaded and arm a reward with SimulateReward; Show on a ready
     /// ad then raises OnAdOpening and OnAdStarted, OnAdRewarded only if a reward was armed, and OnAdClosed, and the ad
-    /// is used up. Events are raised on the caller's thread, during the call.
+    /// is used up. A test may also make a load fail with SimulateFailedToLoad. Events are raised on the caller's thread,
+    /// during the call.
     /// </summary>
     public class RewardBasedVideoAd
     {
@@ -100,6 +101,15 @@ namespace GoogleMobileAds.Api
         public void SimulateReward(string type, double amount)
         {
             _armedReward = new Reward { Type = type, Amount = amount };
+        }
+
+        /// <summary>Test only: the ad being loaded fails with the SDK's error text (OnAdFailedToLoad).</summary>
+        public void SimulateFailedToLoad(string message)
+        {
+            if (OnAdFailedToLoad != null)
+            {
+                OnAdFailedToLoad(this, new AdFailedToLoadEventArgs { Message = message });
+            }
         }
 
         /// <summary>Test only: a fresh Instance, with no handlers, requests or ready ad.</summary>

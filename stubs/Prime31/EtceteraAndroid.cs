@@ -32,6 +32,14 @@ namespace Prime31
             Notifications.Clear();
         }
 
+        /// <summary>Test only: a fresh device, with no notifications or shares, whose ids start again at 1.</summary>
+        public static void ResetForTests()
+        {
+            _lastId = 0;
+            Notifications.Clear();
+            Shares.Clear();
+        }
+
         /// <summary>Records the share (a device would open its share sheet).</summary>
         public static void shareWithNativeShareIntent(string text, string subject, string chooserTitle, string pathToImage = null)
         {

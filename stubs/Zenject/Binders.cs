@@ -11,6 +11,9 @@ namespace Zenject
         public object Instance;
         public bool HasInstance;
         public UnityEngine.Object Prefab;
+        public string PrefabResource;
+        /// <summary>For a factory: how it makes each value.</summary>
+        public BindInfo FactoryProduct;
         public string GameObjectName;
         public bool Single;
         public bool NonLazy;

@@ -20,6 +20,7 @@ namespace Zenject
         private readonly Dictionary<Type, List<BindInfo>> _bindings = new Dictionary<Type, List<BindInfo>>();
         private readonly Dictionary<object, object> _singletons = new Dictionary<object, object>();
         private readonly List<BindInfo> _all = new List<BindInfo>();
+        private object[] _extraArgs = new object[0];
 
         public DiContainer()
         {
@@ -58,6 +59,15 @@ namespace Zenject
             info.Instance = instance;
             info.HasInstance = true;
             return new IdScopeBinder(info);
+        }
+
+        /// <summary>Binds a factory, one for all, that makes a new TContract on each Create.</summary>
+        public FactoryFromBinder<TContract> BindFactory<TParam1, TContract, TFactory>() where TFactory : Factory<TParam1, TContract>
+        {
+            BindInfo info = AddBinding(typeof(TFactory));
+            info.Single = true;
+            info.FactoryProduct = new BindInfo(typeof(TContract));
+            return new FactoryFromBinder<TContract>(info, info.FactoryProduct);
         }
 
         public bool HasBinding<TContract>()
@@ -212,6 +222,11 @@ namespace Zenject
 
         private object Resolve(Type contractType, Type injectedInto, bool optional)
         {
+            object extra = _extraArgs.FirstOrDefault(contractType.IsInstanceOfType);
+            if (extra != null)
+            {
+                return extra;
+            }
             List<BindInfo> matches = Matching(contractType, injectedInto).ToList();
             if (matches.Count == 0 && contractType.IsGenericType && contractType.GetGenericTypeDefinition() == typeof(List<>))
             {
@@ -250,7 +265,11 @@ namespace Zenject
             {
                 return existing;
             }
-            object made = info.Prefab != null ? FromPrefab(info) : Create(info.ConcreteType);
+            object made = info.Prefab != null || info.PrefabResource != null ? FromPrefab(info) : Create(info.ConcreteType);
+            if (info.FactoryProduct != null)
+            {
+                ((IProvidedFactory)made).Provider = args => MakeWithArgs(info.FactoryProduct, args);
+            }
             if (info.Single)
             {
                 _singletons[key] = made;
@@ -278,10 +297,30 @@ namespace Zenject
             return Instantiate(type);
         }
 
+        /// <summary>Makes a factory's value; the arguments are injected before any binding.</summary>
+        private object MakeWithArgs(BindInfo product, object[] args)
+        {
+            object[] outer = _extraArgs;
+            _extraArgs = args;
+            try
+            {
+                return Get(product);
+            }
+            finally
+            {
+                _extraArgs = outer;
+            }
+        }
+
         /// <summary>Instantiates the prefab inactive, injects it, then activates it, so Awake sees the injected fields.</summary>
         private object FromPrefab(BindInfo info)
         {
-            GameObject prefab = info.Prefab as GameObject ?? ((Component)info.Prefab).gameObject;
+            UnityEngine.Object source = info.Prefab ?? Resources.Load<GameObject>(info.PrefabResource);
+            if (source == null)
+            {
+                throw new ZenjectException("No prefab at Resources path '" + info.PrefabResource + "' for type '" + info.ConcreteType + "'");
+            }
+            GameObject prefab = source as GameObject ?? ((Component)source).gameObject;
             bool wasActive = prefab.activeSelf;
             prefab.SetActive(false);
             GameObject clone = UnityEngine.Object.Instantiate(prefab);

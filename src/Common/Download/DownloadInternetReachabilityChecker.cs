@@ -34,11 +34,11 @@ namespace Common.Download
         #region Constructors
 
         [Inject]
-        public DownloadInternetReachabilityChecker(ICoroutineProvider coroutineProvider, BackendSettings settings)
+        public DownloadInternetReachabilityChecker(ICoroutineProvider coroutineProvider, BackendSettings settings, ReachabilitySettings reachabilitySettings)
         {
             _coroutineProvider = coroutineProvider;
-            // The BackendSettings parameter is not read; every check downloads this fixed URL.
-            _url = "http://cdn.example/AssetBundles/iOS/misc.en-us.manifest";
+            // The BackendSettings parameter is not read; every check downloads the settings' URL.
+            _url = reachabilitySettings.DownloadUrl;
         }
 
         #endregion

@@ -23,6 +23,7 @@ namespace Common.Download
         private const int _maxRetries = 5;
 
         private readonly ICoroutineProvider _coroutineProvider;
+        private readonly ReachabilitySettings _settings;
         private readonly WaitForSeconds _retryInterval = new WaitForSeconds(1.5f);
 
         #endregion
@@ -30,9 +31,10 @@ namespace Common.Download
         #region Constructors
 
         [Inject]
-        public PingInternetReachabilityChecker(ICoroutineProvider coroutineProvider)
+        public PingInternetReachabilityChecker(ICoroutineProvider coroutineProvider, ReachabilitySettings settings)
         {
             _coroutineProvider = coroutineProvider;
+            _settings = settings;
         }
 
         #endregion
@@ -40,15 +42,15 @@ namespace Common.Download
         #region IInternetReachabilityChecker
 
         /// <summary>
-        /// Checks whether the Internet is reachable by pinging the IPv4 address 8.8.8.8 and
-        /// the IPv6 address 2001:4860:4860:0:0:0:0:8888 at the same time; the first result wins.
+        /// Checks whether the Internet is reachable by pinging the settings' IPv4 and IPv6
+        /// addresses at the same time; the first result wins.
         /// </summary>
         /// <returns>The status as a promise.</returns>
         public IPromise<bool> CheckReachability()
         {
             // Race settles on whichever address finishes first, even if that result is false. An
             // IPv4-only network can therefore report false when the IPv6 ping ends first.
-            return Promise<bool>.Race(CheckReachabilityPing("8.8.8.8"), CheckReachabilityPing("2001:4860:4860:0:0:0:0:8888"));
+            return Promise<bool>.Race(CheckReachabilityPing(_settings.PingAddressIpv4), CheckReachabilityPing(_settings.PingAddressIpv6));
         }
         #endregion
 

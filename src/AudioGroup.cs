@@ -1,0 +1,9 @@
+/// <summary>
+/// The channel a sound plays on: music, effects or voice.
+/// </summary>
+public enum AudioGroup
+{
+    Music,
+    Sfx,
+    Voice
+}

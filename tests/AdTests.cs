@@ -1,0 +1,100 @@
+using System.Linq;
+using Common.Download;
+using GoogleMobileAds.Api;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Zenject;
+
+public class AdTests
+{
+    private static RewardBasedVideoAd Ads
+    {
+        get { return RewardBasedVideoAd.Instance; }
+    }
+
+    private static AdController Controller
+    {
+        get { return Object.FindObjectOfType<ProjectContext>().Container.Resolve<AdController>(); }
+    }
+
+    private static ModalWindow Modal
+    {
+        get { return Object.FindObjectOfType<ModalWindow>(); }
+    }
+
+    private static AudioSource Source(string mixerGroup)
+    {
+        return Object.FindObjectOfType<SoundManager>().GetComponentsInChildren<AudioSource>()
+            .First(source => source.outputAudioMixerGroup.name == mixerGroup);
+    }
+
+    /// <summary>A fresh ad service, then the game started on it.</summary>
+    private static void Start()
+    {
+        RewardBasedVideoAd.ResetForTests();
+        Debug.Lines.Clear();
+        World.Start();
+    }
+
+    [Fact]
+    public void AWatchedVideoPaysItsRewardWithTheGameMutedMeanwhileThenTheNextOneLoads()
+    {
+        Start();
+        Assert.Single(Ads.Requests);
+        Assert.Contains("Error: Video Failed to load: No fill", Debug.Lines);
+        PlayerPrefs.SetInt("MutedSfx", 0);
+        bool mutedDuringVideo = false;
+        Ads.OnAdStarted += (sender, e) => mutedDuringVideo = Source("Music").mute && Source("Voice").mute;
+        Ads.SimulateLoaded();
+        Ads.SimulateReward("revive", 1);
+
+        bool? rewarded = null;
+        Controller.ShowVideoAd().Done(result => rewarded = result);
+        EngineHost.RunUntil(() => rewarded != null, 5f);
+
+        Assert.True(rewarded);
+        Assert.True(mutedDuringVideo);
+        Assert.False(Source("Music").mute);
+        Assert.True(Source("Sfx").mute);
+        Assert.Equal(2, Ads.Requests.Count);
+    }
+
+    [Fact]
+    public void OfflineTheGameSaysSoAndNoVideoIsShown()
+    {
+        Start();
+        ReachabilitySettings settings = Object.FindObjectOfType<ProjectContext>().Container.Resolve<ReachabilitySettings>();
+        Program.Set(settings, ("_pingAddressIpv4", ""), ("_pingAddressIpv6", ""));
+        Ads.SimulateLoaded();
+        bool? rewarded = null;
+
+        Controller.ShowVideoAd().Done(result => rewarded = result);
+        Assert.Equal("No internet connection. Please try again later.", Modal.GetComponentInChildren<TMP_Text>().text);
+        Program.Press(Modal.GetComponentsInChildren<Button>()[0]);
+        EngineHost.Frame();
+
+        Assert.False(rewarded);
+        Assert.Equal(0, Ads.ShownCount);
+    }
+
+    [Fact]
+    public void ALoadThatFailsOnTheNetworkEndsThePendingVideoAndANewLoadFollows()
+    {
+        Start();
+        bool? rewarded = null;
+        Controller.ShowVideoAd().Done(result => rewarded = result);
+        Assert.True(EngineHost.RunUntil(() => Ads.ShowCalls == 1, 5f));
+
+        Ads.SimulateFailedToLoad("Invalid request");
+        Assert.Contains("Warning: ad Unit: YOUR_AD_UNIT_ID does not seem a valid unit", Debug.Lines);
+        Ads.SimulateFailedToLoad("Network Error");
+        Program.Press(Modal.GetComponentsInChildren<Button>()[0]);
+        EngineHost.Frame();
+
+        Assert.False(rewarded);
+        Assert.Contains("Error: Video Failed to load: Network Error", Debug.Lines);
+        Assert.Equal(2, Ads.Requests.Count);
+    }
+}
