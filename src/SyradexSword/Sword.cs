@@ -174,8 +174,17 @@ namespace SyradexSword
             Level = level;
         }
 
+        /// <summary>
+        /// An upgrade is bought with the splints it costs; without enough, nothing changes.
+        /// </summary>
         public void LevelUp()
         {
+            if (Player.Instance.Splints < LevelSplints)
+            {
+                return;
+            }
+
+            Player.Instance.Splints -= LevelSplints;
             ApplyLevel(Level + 1);
         }
 

@@ -35,7 +35,7 @@ namespace UnityEngine
             set { _persistentDataPath = value; }
         }
 
-        /// <summary>Destroys every object, as quitting does, then forgets every scene and handler and restarts the clock (for tests).</summary>
+        /// <summary>Destroys every object, as quitting does, then forgets every scene, handler and logged line and restarts the clock (for tests).</summary>
         public static void Reset()
         {
             foreach (GameObject go in _objects.ToArray())
@@ -47,6 +47,10 @@ namespace UnityEngine
             }
             _objects.Clear();
             _destroyQueue.Clear();
+            lock (Debug.Lines)
+            {
+                Debug.Lines.Clear();
+            }
             Scenes.Clear();
             BeforeFrame = null;
             Time.Reset();

@@ -1,0 +1,286 @@
+using System.Linq;
+using SyradexSword;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+using Xunit;
+using static SceneParts;
+
+public class PlayerMenuTests
+{
+    private class Menu
+    {
+        public PlayerMenuController Controller;
+        public Animator[] Characters;
+        public CarouselSword[] Slots;
+        public Button[] Upgrades;
+        public EquipSwordCarousel Carousel;
+        public CanvasGroup Transition;
+        public MenuBar Bar;
+    }
+
+    /// <summary>
+    /// Swords 0 to 2 as the heroes start with them, the first hero's two and the second hero's one, and the
+    /// accordion that no hero carries yet.
+    /// </summary>
+    private static void CollectSwords()
+    {
+        foreach (string tag in new[] { "broadsword", "spear", "wand", "accordion" })
+        {
+            SwordCollection.Instance.AddSwordToInventory(tag);
+        }
+    }
+
+    /// <summary>A sword item that a drag can carry.</summary>
+    private static CarouselSword SwordItem(GameObject go)
+    {
+        Set(go.AddComponent<CarouselItemDrag>(), ("_graphic", EngineHost.Prefab("Graphic")));
+        return go.AddComponent<CarouselSword>();
+    }
+
+    private static EquipSwordCarousel Carousel(GameObject root, Transform dragCanvas)
+    {
+        return Add<EquipSwordCarousel>(root, ("_content", Add<RectTransform>(root)), ("_dragCanvas", dragCanvas),
+            ("_itemPrefab", SwordItem(EngineHost.Prefab("Sword"))));
+    }
+
+    /// <summary>
+    /// The player menu: the two heroes, a sword panel for each (two slots, their upgrade buttons), the carousel of
+    /// spare swords and the bar that closes the menu.
+    /// </summary>
+    private static Menu FillMenu()
+    {
+        Menu menu = new Menu();
+        EngineHost.Scenes["PlayerMenu"] = () =>
+        {
+            GameObject root = new GameObject("PlayerMenu");
+            root.SetActive(false);
+            menu.Controller = root.AddComponent<PlayerMenuController>();
+            Camera camera = Add<Camera>(root);
+            camera.gameObject.AddComponent<Screenshake>();
+            menu.Transition = Add<CanvasGroup>(root);
+            Transform dragCanvas = Add<RectTransform>(root);
+            menu.Characters = new[] { Add<Animator>(root), Add<Animator>(root) };
+            PlayerCharacter[] characters = Enumerable.Range(0, 2).Select(i => Add<PlayerCharacter>(root, ("_characterIndex", i),
+                ("_animator", menu.Characters[i]), ("_activeBool", "Active"), ("_swordModeBool", "SwordMode"))).ToArray();
+            menu.Carousel = Carousel(root, dragCanvas);
+            menu.Slots = new CarouselSword[4];
+            menu.Upgrades = new Button[4];
+            PlayerInventory[] inventories = new PlayerInventory[2];
+            for (int i = 0; i < 4; i++)
+            {
+                menu.Slots[i] = SwordItem(Add<RectTransform>(root).gameObject);
+                Set(menu.Slots[i].gameObject.AddComponent<CarouselSwordItemDrop>(), ("_onDrop", new UnityEvent()));
+                menu.Upgrades[i] = Add<Button>(root);
+                Add<TextMeshProUGUI>(menu.Upgrades[i].gameObject);
+            }
+            for (int i = 0; i < 2; i++)
+            {
+                PanelUpgradeContainer[] containers = Enumerable.Range(0, 2).Select(order => Add<PanelUpgradeContainer>(root, ("_sword", order),
+                    ("_nextAttackValue", Add<TextMeshProUGUI>(root)), ("_upgradeButton", menu.Upgrades[2 * i + order]))).ToArray();
+                inventories[i] = Add<PlayerInventory>(root, ("_primarySword", menu.Slots[2 * i]), ("_secondarySword", menu.Slots[2 * i + 1]),
+                    ("_swordCarousel", menu.Carousel), ("_dragCanvas", dragCanvas), ("_upgradeContainers", containers),
+                    ("_particleSwordUpgrade", EngineHost.Prefab("Particles")));
+                menu.Slots[2 * i].GetComponent<CarouselSwordItemDrop>().OnSwordDrop.AddListener(inventories[i].UpdateDrop);
+                menu.Slots[2 * i + 1].GetComponent<CarouselSwordItemDrop>().OnSwordDrop.AddListener(inventories[i].UpdateDrop);
+            }
+            Set(menu.Controller, ("_positionCurve", new AnimationCurve()), ("_scaleCurve", new AnimationCurve()), ("_camera", camera),
+                ("_transitionCanvas", menu.Transition), ("_characters", characters), ("_inventories", inventories));
+            menu.Bar = Add<MenuBar>(root, ("_transitionCanvas", menu.Transition));
+            Open(root);
+        };
+        return menu;
+    }
+
+    private static Menu OpenMenu()
+    {
+        Menu menu = FillMenu();
+        SceneLoader.Instance.LoadScene("PlayerMenu", Color.black);
+        World.WaitForScene("PlayerMenu");
+        EngineHost.Frame();
+        EngineHost.Frame();
+        return menu;
+    }
+
+    [Fact]
+    public void TheMenuButtonOpensTheMenuAHeroSwapIsLockedBrieflyAndClosingGoesBackToTheLastKingdom()
+    {
+        World.Start();
+        CollectSwords();
+        Player.Instance.TutorialIndex = (int)TutorialProgression.Fight2Done;
+        Menu menu = FillMenu();
+        GameObject hq = new GameObject("HQ");
+        hq.SetActive(false);
+        GameObject badge = Add<Image>(hq).gameObject;
+        ToPlayerMenuButton button = Add<ToPlayerMenuButton>(hq, ("_camera", Add<Camera>(hq)), ("_TransitionCanvas", Add<CanvasGroup>(hq)),
+            ("_scene", "PlayerMenu"), ("_newNotification", badge));
+        hq.SetActive(true);
+        EngineHost.Frame();
+        Assert.True(badge.activeSelf);
+
+        button.Click();
+        button.Click();
+        World.WaitForScene("PlayerMenu");
+        EngineHost.Frame();
+        menu.Controller.OnPlayerSwap();
+        menu.Controller.OnPlayerSwap();
+        Assert.True(menu.Characters[1].GetBool("Active"));
+        Assert.True(EngineHost.RunUntil(() => menu.Slots[0].GetSword().Tag == "wand", 2f));
+        // Past the lock, which ends with the panels' refill.
+        EngineHost.RunUntil(() => false, 0.05f);
+        menu.Controller.OnPlayerSwap();
+        Assert.False(menu.Characters[1].GetBool("Active"));
+        Assert.True(EngineHost.RunUntil(() => Mathf.Approximately(menu.Transition.alpha, 0f), 2f));
+        menu.Bar.CloseCharacterMenu();
+
+        World.WaitForScene(MapDataController.Instance.LastVisitedKingdom.ToString());
+        NoExceptions();
+    }
+
+    [Fact]
+    public void ClosingTheMenuDuringTheTutorialGoesToTheTutorialKingdomAtStepTwo()
+    {
+        World.Start();
+        Player.Instance.TutorialIndex = 1;
+        GameObject root = new GameObject("Bar");
+        CanvasGroup transition = Add<CanvasGroup>(root);
+        transition.alpha = 0f;
+        MenuBar bar = Add<MenuBar>(root, ("_transitionCanvas", transition));
+
+        bar.CloseCharacterMenu();
+
+        World.WaitForScene(WorldLoader.TutorialKingdomScene);
+        Assert.Equal(2, Player.Instance.TutorialIndex);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void DroppingASwordOnASlotEquipsItAndAnUpgradeSpendsItsSplints()
+    {
+        World.Start();
+        CollectSwords();
+        Player.Instance.TutorialIndex = 3;
+        Player.Instance.Splints = 50f;
+        Menu menu = OpenMenu();
+        CarouselSword spare = menu.Carousel.Container.GetComponentInChildren<CarouselSword>();
+        Sword accordion = spare.GetSword();
+
+        DragOnto(spare.gameObject, menu.Slots[0].gameObject);
+        Hero hero = Player.Instance.Party.Heroes[0];
+        Assert.Equal(accordion, hero.GetSword(hero.PrimarySword));
+        Assert.Equal("broadsword", menu.Carousel.GetSelectedSword().Tag);
+        Program.Press(menu.Upgrades[0]);
+
+        Assert.Equal(1, accordion.Level);
+        Assert.Equal(30f, Player.Instance.Splints);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void AnUpgradeNeedsEnoughSplintsAndADropOnTheSlotBeingDraggedChangesNothing()
+    {
+        World.Start();
+        CollectSwords();
+        Player.Instance.TutorialIndex = 3;
+        Player.Instance.Splints = 25f;
+        Menu menu = OpenMenu();
+        Sword broadsword = menu.Slots[0].GetSword();
+        int drops = 0;
+        menu.Slots[0].GetComponent<CarouselSwordItemDrop>().OnSwordDrop.AddListener(() => drops++);
+
+        Program.Press(menu.Upgrades[0]);
+        broadsword.LevelUp();
+        DragOnto(menu.Slots[0].gameObject, menu.Slots[0].gameObject);
+
+        Assert.Equal(0, broadsword.Level);
+        Assert.Equal(25f, Player.Instance.Splints);
+        Assert.Equal(0, drops);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void BeforeTheMenuTutorialOnlyTheAccordionIsOffered()
+    {
+        World.Start();
+        CollectSwords();
+        // The first hero carries the broadsword twice, which leaves the spear spare beside the accordion.
+        Player.Instance.Party.Heroes[0].SetSword(1, SwordCollection.Instance.GetSword(0));
+        GameObject root = new GameObject("Menu");
+        root.SetActive(false);
+        EquipSwordCarousel tutorial = Carousel(root, null);
+        root.SetActive(true);
+        Player.Instance.TutorialIndex = 1;
+        EngineHost.Frame();
+        Player.Instance.TutorialIndex = 2;
+        EquipSwordCarousel later = Carousel(root, null);
+        EngineHost.Frame();
+
+        Assert.Equal(new[] { "accordion" }, tutorial.Container.GetComponentsInChildren<CarouselSword>().Select(item => item.GetSword().Tag));
+        Assert.Equal(new[] { "spear", "accordion" }, later.Container.GetComponentsInChildren<CarouselSword>().Select(item => item.GetSword().Tag));
+        NoExceptions();
+    }
+
+    /// <summary>The health panel of the first hero, with its bar, and a carried item to drop on the hero.</summary>
+    private static HealthItemDrop HealthPanel(out Image bar)
+    {
+        GameObject root = new GameObject("Health");
+        root.SetActive(false);
+        bar = Add<Image>(root);
+        PlayerMenuHealthBar[] bars = new[] { bar, Add<Image>(root) }.Select(image => Add<PlayerMenuHealthBar>(root, ("_fill", true),
+            ("_bar", (RectTransform)image.transform))).ToArray();
+        HealthController controller = Add<HealthController>(root, ("_prohyasBar", bars[0]), ("_vambreBar", bars[1]), ("_level", Add<Text>(root)));
+        PlayerCharacter character = Add<PlayerCharacter>(root, ("_animator", Add<Animator>(root)), ("_eatTrigger", "Eat"),
+            ("_healParticles", EngineHost.Prefab("Particles")), ("_healParticlesPosition", root.transform));
+        HealthItemDrop drop = Add<HealthItemDrop>(root, ("_heroIndex", 0), ("_controller", controller), ("_character", character));
+        root.SetActive(true);
+        return drop;
+    }
+
+    private static CarouselHealthItem Carried(string tag, int amount)
+    {
+        HealthItem healthItem = HealthCollection.Instance.GetAllItems().Single(item => item.name == tag);
+        healthItem.CarryAmount = amount;
+        CarouselHealthItem carouselItem = Add<CarouselHealthItem>(new GameObject("Carousel"));
+        carouselItem.LinkCarousel(healthItem, null);
+        return carouselItem;
+    }
+
+    [Fact]
+    public void DroppingAPotionOnAnInjuredHeroHealsItAndUsesItUp()
+    {
+        World.Start();
+        Hero hero = Player.Instance.Party.Heroes[0];
+        hero.HitPoints.Current = hero.HitPoints.Maximum / 4f;
+        HealthItemDrop drop = HealthPanel(out Image bar);
+        CarouselHealthItem potion = Carried("potion", 1);
+
+        DragOnto(potion.gameObject, drop.gameObject);
+
+        Assert.Equal(hero.HitPoints.Maximum * 0.75f, hero.HitPoints.Current, 3);
+        Assert.Equal(0, potion.GetHealthItem().CarryAmount);
+        Assert.Equal(0.75f, bar.fillAmount, 3);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void AHeroAtFullHealthUsesNothingAndOnlyARevivalWorksOnAFallenHero()
+    {
+        World.Start();
+        Hero hero = Player.Instance.Party.Heroes[0];
+        HealthItemDrop drop = HealthPanel(out Image bar);
+        CarouselHealthItem potion = Carried("potion", 1);
+        CarouselHealthItem feather = Carried("phoenix_feather", 1);
+
+        DragOnto(potion.gameObject, drop.gameObject);
+        Assert.Equal(1, potion.GetHealthItem().CarryAmount);
+        hero.HitPoints.Current = 0f;
+        DragOnto(potion.gameObject, drop.gameObject);
+        DragOnto(feather.gameObject, drop.gameObject);
+
+        Assert.Equal(1, potion.GetHealthItem().CarryAmount);
+        Assert.Equal(0, feather.GetHealthItem().CarryAmount);
+        Assert.Equal(hero.HitPoints.Maximum / 2f, hero.HitPoints.Current, 3);
+        NoExceptions();
+    }
+}

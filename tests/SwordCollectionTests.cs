@@ -1,0 +1,113 @@
+using System.Collections.Generic;
+using System.Linq;
+using Miteza.Analytics;
+using SVGImporter;
+using SyradexSword;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+using Xunit;
+using static SceneParts;
+
+public class SwordCollectionTests
+{
+    private static List<string> ListenForDetails()
+    {
+        List<string> details = new List<string>();
+        Container.Resolve<SwordDetailSignal>().Event += (sword, page) => details.Add(sword.Tag + " " + page);
+        return details;
+    }
+
+    /// <summary>A swipe over the carousel, to the left for the next sword.</summary>
+    private static void Swipe(Carousel carousel, float distance)
+    {
+        PointerEventData data = new PointerEventData(EventSystem.current) { position = new Vector2(distance, 0f) };
+        ExecuteEvents.Execute(carousel.gameObject, data, ExecuteEvents.endDragHandler);
+        EngineHost.Frame();
+    }
+
+    [Fact]
+    public void TheCollectionShowsOwnedSwordsAndLockedOnesAsSilhouettesAndFiresTheDetailSignalAfterTheFirstView()
+    {
+        World.Start();
+        English();
+        SwordCollection.Instance.AddSwordToInventory("broadsword");
+        List<string> details = ListenForDetails();
+        GameObject root = new GameObject("SwordPage");
+        root.SetActive(false);
+        SwordCarousel carousel = Add<SwordCarousel>(root, ("_content", Add<RectTransform>(root)), ("_unequippedOnly", false),
+            ("_itemPrefab", EngineHost.Prefab("Sword").AddComponent<CarouselSword>()));
+        SVGImage holder = Add<SVGImage>(root);
+        SVGImage silhouette = Add<SVGImage>(root);
+        TextLocalizer description = Add<TextLocalizer>(root);
+        CollectionPanel panel = Add<CollectionPanel>(root, ("_swordCarousel", carousel), ("_swordHolder", holder), ("_swordHolder2", silhouette),
+            ("_elementType", Add<SVGImage>(root)), ("_header", Add<TextLocalizer>(root)), ("_description", description));
+        UnityEvent selectionChanged = new UnityEvent();
+        selectionChanged.AddListener(panel.UpdatePanel);
+        Set(carousel, ("_onSelectionChanged", selectionChanged));
+        Open(root);
+        EngineHost.Frame();
+
+        Assert.Equal("accordion", carousel.GetSelectedSword().Tag);
+        Assert.Equal(Color.black, holder.color);
+        Assert.True(silhouette.gameObject.activeSelf);
+        Swipe(carousel, -400f);
+        Sword broadsword = carousel.GetSelectedSword();
+        Assert.Equal("broadsword", broadsword.Tag);
+        Assert.Equal(Color.white, holder.color);
+        Assert.False(silhouette.gameObject.activeSelf);
+        Assert.Equal(broadsword.Description, description.DynamicText);
+        Swipe(carousel, 400f);
+        Swipe(carousel, -400f);
+
+        Assert.Equal(new[] { "broadsword ctn:surely_you_quest:sword detail" }, details);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void TheDetailPanelShowsOneSwordUntilClosedAndFiresTheDetailSignal()
+    {
+        World.Start();
+        English();
+        List<string> details = ListenForDetails();
+        GameObject root = new GameObject("Info");
+        root.SetActive(false);
+        GameObject panel = Add<MenuPanel>(root).gameObject;
+        TMPro.TextMeshProUGUI attack = Add<TMPro.TextMeshProUGUI>(root);
+        InfoPanel info = Add<InfoPanel>(root, ("_panel", panel), ("_item", Add<SVGImage>(root)), ("_background", Add<SVGImage>(root)),
+            ("_ability", Add<SVGImage>(root)), ("_typeIcon", Add<SVGImage>(root)), ("_header", Add<TMPro.TextMeshProUGUI>(root)),
+            ("_abilityDescription", Add<TMPro.TextMeshProUGUI>(root)), ("_attack", attack));
+        Open(root);
+        Sword spear = SwordCollection.Instance.GetSwordByTag("spear");
+        spear.ApplyLevel(2);
+
+        InfoPanel.ShowPanel(spear);
+        InfoPanel.ShowPanel(SwordCollection.Instance.GetSwordByTag("wand"));
+        Assert.True(panel.activeSelf);
+        Assert.Equal("17", attack.text);
+        info.ClosePanel();
+        Assert.True(EngineHost.RunUntil(() => !panel.activeSelf, 2f));
+
+        Assert.Equal(new[] { "spear ctn:surely_you_quest:sword detail" }, details);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void ANewSwordCountsTowardTheTrophyAndIsMarkedNewAndOneAlreadyOwnedLevelsUp()
+    {
+        World.Start();
+        SwordCollection swords = SwordCollection.Instance;
+
+        swords.AddSwordToInventory("spear");
+        swords.AddSwordToInventory("wand");
+        swords.AddSwordToInventory("spear");
+
+        Sword spear = swords.GetSwordByTag("spear");
+        Assert.Equal(new[] { "spear", "wand" }, swords.GetAllSwords().Select(sword => sword.Tag));
+        Assert.Equal(1, spear.Level);
+        Assert.True(spear.IsNewSword);
+        Trophy collector = TrophyController.Instance.Trophies.Single(trophy => trophy.Title == "[trophy_collector]");
+        Assert.Equal("2/4", TrophyController.Instance.GetProgress(collector));
+        NoExceptions();
+    }
+}
