@@ -122,14 +122,13 @@ public class HqTests
         Player.Instance.TutorialIndex = (int)TutorialProgression.Fight2Done;
         // Forty hours away make the sword bonus certain: 0.01 + 40 × 0.03 is over 1.
         Player.Instance.LastTime = DateTime.UtcNow.AddHours(-40).ToBinary().ToString();
-        SwordCollection.Instance.AddSwordToInventory("spear");
 
         Load("HQ");
         Assert.True(hq.Dialogue.gameObject.activeSelf);
         Assert.False(hq.DoorOpen.activeSelf);
         hq.Dialogue.Continue();
         World.WaitForScene("LootScreen");
-        Assert.Equal("spear", SwordLootScreen.NewSword.Tag);
+        Assert.Contains(SwordLootScreen.NewSword, SwordCollection.Instance.GetAllSwords());
         Assert.True(SwordLootScreen.IsFromHQ);
 
         Load("HQ");

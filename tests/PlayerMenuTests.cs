@@ -21,15 +21,12 @@ public class PlayerMenuTests
     }
 
     /// <summary>
-    /// Swords 0 to 2 as the heroes start with them, the first hero's two and the second hero's one, and the
+    /// Beside swords 0 to 2 that the heroes start with (the first hero's two and the second hero's one), the
     /// accordion that no hero carries yet.
     /// </summary>
     private static void CollectSwords()
     {
-        foreach (string tag in new[] { "broadsword", "spear", "wand", "accordion" })
-        {
-            SwordCollection.Instance.AddSwordToInventory(tag);
-        }
+        SwordCollection.Instance.AddSwordToInventory("accordion");
     }
 
     /// <summary>A sword item that a drag can carry.</summary>

@@ -49,7 +49,7 @@ public class StartTests
         player.TutorialIndex = 2;
         player.Splints = 75f;
         player.Difficulty.WaveBudget = 14;
-        SwordCollection.Instance.AddSwordToInventory("spear");
+        SwordCollection.Instance.AddSwordToInventory("accordion");
         SwordCollection.Instance.GetSword(0).ApplyLevel(3);
         HealthCollection.Instance.GetAllItems()[1].CarryAmount = 2;
         MapDataController.Instance.SetEncounterResult(EncounterResult.Succes);
@@ -65,7 +65,7 @@ public class StartTests
         Assert.Equal(2, Player.Instance.TutorialIndex);
         Assert.Equal(75f, Player.Instance.Splints);
         Assert.Equal(14, Player.Instance.Difficulty.WaveBudget);
-        Assert.Equal(new[] { "spear" }, SwordCollection.Instance.GetAllSwords().Select(sword => sword.Tag));
+        Assert.Equal(new[] { "broadsword", "spear", "wand", "accordion" }, SwordCollection.Instance.GetAllSwords().Select(sword => sword.Tag));
         Assert.Equal(3, SwordCollection.Instance.GetSword(0).Level);
         Assert.Equal(2, HealthCollection.Instance.GetAllItems()[1].CarryAmount);
     }

@@ -98,16 +98,15 @@ public class SwordCollectionTests
         World.Start();
         SwordCollection swords = SwordCollection.Instance;
 
-        swords.AddSwordToInventory("spear");
-        swords.AddSwordToInventory("wand");
-        swords.AddSwordToInventory("spear");
+        swords.AddSwordToInventory("accordion");
+        swords.AddSwordToInventory("accordion");
 
-        Sword spear = swords.GetSwordByTag("spear");
-        Assert.Equal(new[] { "spear", "wand" }, swords.GetAllSwords().Select(sword => sword.Tag));
-        Assert.Equal(1, spear.Level);
-        Assert.True(spear.IsNewSword);
+        Sword accordion = swords.GetSwordByTag("accordion");
+        Assert.Equal(new[] { "broadsword", "spear", "wand", "accordion" }, swords.GetAllSwords().Select(sword => sword.Tag));
+        Assert.Equal(1, accordion.Level);
+        Assert.True(accordion.IsNewSword);
         Trophy collector = TrophyController.Instance.Trophies.Single(trophy => trophy.Title == "[trophy_collector]");
-        Assert.Equal("2/4", TrophyController.Instance.GetProgress(collector));
+        Assert.True(collector.IsCompleted);
         NoExceptions();
     }
 }
