@@ -30,6 +30,7 @@ public class RootInstaller : MonoInstaller
         Container.BindAllAsSingle<LocalProfileManager>();
         Container.Bind<SaveData>().AsSingle().NonLazy();
         Container.Bind<IFileDownloader>().To<WWWAdapter>().AsSingle();
+        Container.Bind<SceneLoader>().AsSingle();
         Container.Bind<ICurrentLanguage>().To<SyradexLocalizer>().AsSingle();
         Container.BindInstance(Resources.Load<ReachabilitySettings>("Settings/ReachabilitySettings"));
         Container.Bind<IInternetReachabilityChecker>().To<PingInternetReachabilityChecker>().AsSingle();

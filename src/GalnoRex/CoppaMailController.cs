@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Melvevia;
+using Melvevia.Response;
 using Zenject;
 
 namespace GalnoRex

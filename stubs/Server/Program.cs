@@ -21,6 +21,7 @@ namespace Server
         public static Listener Start(int port)
         {
             GameServer game = new GameServer();
+            AccountService accounts = new AccountService();
             Route[] routes =
             {
                 // The game server (GameServer.cs) and the backend config on its CDN.
@@ -31,6 +32,38 @@ namespace Server
                 new Route("POST", "/api/v1/auth/verify", game.Verify),
                 new Route("GET", "/api/v1/players/me", game.Me),
                 new Route("POST", "/api/v1/players/me", game.Command),
+                // The account service (AccountService.cs), its legal pages and its outbox.
+                new Route("POST", "/core/api/1/identity", accounts.Register),
+                new Route("POST", "/core/api/1/identity/password", accounts.SetPassword),
+                new Route("GET", "/core/api/1/identity/password_reset_token", accounts.RedeemResetToken),
+                new Route("POST", "/core/api/1/cn/identity/password_reset_token", accounts.SendResetToken),
+                new Route("POST", "/core/api/1/cn/identity/request_username", accounts.SendUserNames),
+                new Route("POST", "/core/api/1/cn/user/check_email", accounts.CheckEmail),
+                new Route("POST", "/core/api/1/user", accounts.AddProfile),
+                new Route("GET", "/core/api/1/user", accounts.User),
+                new Route("POST", "/core/api/1/user/login", accounts.Login),
+                new Route("POST", "/core/api/1/user/attributes", accounts.SetAttributes),
+                new Route("GET", "/core/api/1/user/unaccepted_legaldocs", accounts.UnacceptedLegalDocs),
+                new Route("POST", "/core/api/1/user/email/regenerate_confirmation_code", accounts.RegenerateConfirmationCode),
+                new Route("POST", "/core/api/1/magiswords/emailconf/confirm", accounts.ConfirmEmail),
+                new Route("POST", "/core/api/1/magiswords/emailconf/resend", accounts.ResendConfirmationCode),
+                new Route("GET", "/core/api/1/legaldocs/required", accounts.RequiredLegalDocs),
+                new Route("GET", "/legal/{doc}", accounts.LegalPage),
+                new Route("GET", "/outbox", accounts.Outbox),
+                new Route("GET", "/namegen/api/1/displayname", accounts.DisplayName),
+                new Route("PUT", "/namegen/api/1/displayname", accounts.SetDisplayName),
+                new Route("GET", "/namegen/api/1/displayname/all/{language}", accounts.AllNames),
+                new Route("GET", "/namegen/api/1/displayname/unique/{language}", accounts.UniqueName),
+                new Route("GET", "/namegen/api/1/displayname/namelocales", accounts.NameLocales),
+                new Route("GET", "/preferences/api/1/preferences", accounts.AllPreferences),
+                new Route("PUT", "/preferences/api/1/preferences", accounts.PutAllPreferences),
+                new Route("GET", "/preferences/api/1/preferences/{collection}", accounts.Preferences),
+                new Route("PUT", "/preferences/api/1/preferences/{collection}", accounts.PutPreferences),
+                new Route("PUT", "/preferences/api/1/preferences/{collection}/{item}", accounts.PutPreferenceItem),
+                new Route("DELETE", "/preferences/api/1/preferences/{collection}/{item}", accounts.DeletePreferenceItem),
+                new Route("GET", "/statestorage/api/1/state", accounts.State),
+                new Route("PUT", "/statestorage/api/1/state", accounts.PutState),
+                new Route("DELETE", "/statestorage/api/1/state", accounts.DeleteState),
             };
             return new Listener(port, routes);
         }

@@ -34,11 +34,11 @@ namespace Temple.Mobile
         }
 
         /// <summary>
-        /// The locale in the device's own form, e.g. "pt_BR".
+        /// The locale of the device's region settings, e.g. "en-AU".
         /// </summary>
         public static string GetLocaleIdentifier()
         {
-            return Culture.Name.Replace('-', '_');
+            return Culture.Name;
         }
 
         /// <summary>
