@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using SyradexSword;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,5 @@
 using System.Linq;
+using SyradexSword;
 using UnityEngine;
 using Xunit;
 

@@ -94,6 +94,14 @@ namespace GalnoRex
         }
 
         /// <summary>
+        /// The country sent as X-Country-Code.
+        /// </summary>
+        public string CountryCode
+        {
+            get { return _countryCode; }
+        }
+
+        /// <summary>
         /// Must finish before server calls that depend on the configured base URL. If the config
         /// fails, the chain does not resolve.
         /// </summary>

@@ -22,6 +22,7 @@ namespace Server
         {
             GameServer game = new GameServer();
             AccountService accounts = new AccountService();
+            ContentHost content = new ContentHost();
             Route[] routes =
             {
                 // The game server (GameServer.cs) and the backend config on its CDN.
@@ -64,6 +65,9 @@ namespace Server
                 new Route("GET", "/statestorage/api/1/state", accounts.State),
                 new Route("PUT", "/statestorage/api/1/state", accounts.PutState),
                 new Route("DELETE", "/statestorage/api/1/state", accounts.DeleteState),
+                // The content host (ContentHost.cs): the content files with their sync stamps, and the uploads.
+                new Route("GET", "/cdn/content-api/*", content.Content),
+                new Route("GET", "/cdn/*", content.Upload),
             };
             return new Listener(port, routes);
         }

@@ -151,13 +151,14 @@ namespace Common.Download
         }
 
         /// <summary>
-        /// Removes the whole directory. The next GetCacheDirectory call recreates it.
+        /// Removes the whole directory and makes it anew, empty, for the items added after.
         /// </summary>
         public void ClearDiskCache()
         {
             try
             {
                 Directory.Delete(GetCacheDirectory(), true);
+                GetCacheDirectory();
             }
             catch (IOException ex)
             {

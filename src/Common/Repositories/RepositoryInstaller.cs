@@ -13,8 +13,8 @@ namespace Common.Repositories
     {
         public override void InstallBindings()
         {
-            // BasicFilter is bound both concretely and through IContentItemFilter; each AsSingle
-            // binding is its own singleton unless the container merges them.
+            // BasicFilter is bound both concretely and through IContentItemFilter; AsSingle of one
+            // concrete type makes one instance for both.
             Container.Bind<BasicFilter>().AsSingle();
             Container.Bind<IContentItemFilter>().To<BasicFilter>().AsSingle();
 
@@ -46,6 +46,8 @@ namespace Common.Repositories
             Container.Bind<TutorialVideoRepository>().AsSingle();
             Container.Bind<GamesRepository>().AsSingle().NonLazy();
             Container.BindAllAsSingle<MapLocationItemRepository>().NonLazy();
+            Container.Bind<TrophyRepository>().AsSingle().NonLazy();
+            Container.Bind<AchievementRepository>().AsSingle().NonLazy();
         }
     }
 }

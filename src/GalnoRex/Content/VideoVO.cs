@@ -8,6 +8,7 @@ namespace GalnoRex.Content {
 	/// </summary>
 	public class VideoVO : IContentItemVO {
 		public enum VideoType {
+			none,
 			video,
 			choice
 		}

@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+using GalnoRex.Content;
+
+namespace Common.Content
+{
+    /// <summary>
+    /// Holds downloaded content items and hands them all out.
+    /// </summary>
+    public interface IContentContainer
+    {
+        IEnumerable<IContentItemVO> GetAllContent();
+    }
+}

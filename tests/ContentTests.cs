@@ -1,0 +1,256 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using CalvaVan.Utils;
+using Common;
+using Common.Content;
+using Common.Download;
+using Common.Json;
+using Common.Repositories;
+using Common.Signals;
+using GalnoRex;
+using GalnoRex.Content;
+using GalnoRex.Signals;
+using RestSharp;
+using RSG;
+using Temple;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Zenject;
+
+public class ContentTests
+{
+    /// <summary>The port the settings in src/Resources name for the server stand-in.</summary>
+    private const int Port = 5080;
+
+    private static readonly Texture2D Fallback = new Texture2D(8, 8);
+
+    /// <summary>
+    /// On a fresh engine over the data folder: the root installer's and BackendInstaller's bindings for the game
+    /// server and the content manager, what RepositoryInstaller binds for the repositories (it joins with the sword
+    /// repository), and the texture download that nothing in the game binds yet.
+    /// </summary>
+    private static DiContainer Install(string dataFolder = null)
+    {
+        EngineHost.Reset();
+        Debug.Print = false;
+        Debug.Lines.Clear();
+        EngineHost.PersistentDataPath = dataFolder ?? World.NewDataFolder();
+        Localizer.SetLanguage("en-US", false);
+        DiContainer container = new DiContainer();
+        container.Bind<ICoroutineProvider>().FromInstance(new GameObject("UnityBridge").AddComponent<UnityBridge>());
+        container.Bind<IFileDownloader>().To<WWWAdapter>().AsSingle();
+        container.Bind<IJsonDeserializer>().To<FullSerializerJsonSerializer>().AsSingle();
+        container.Bind<ICurrentLanguage>().To<SyradexLocalizer>().AsSingle();
+        container.Install(ScriptableObject.CreateInstance<EventResponseSignalsInstaller>());
+
+        container.BindInstance(Resources.Load<BackendSettings>("BackendSettings"));
+        container.Bind<BackendService>().AsSingle();
+        container.Bind<BackendErrorHandler>().AsSingle();
+        container.Bind<BackendEventResponseHandler>().AsSingle();
+        container.Bind<IRestClient>().FromInstance(new RestClient()).WhenInjectedInto<BackendService>();
+        container.BindSignal<BackendErrorSignal>();
+        container.BindTrigger<BackendErrorSignal.Trigger>();
+        container.BindSignal<AuthorizationErrorSignal>();
+        container.BindTrigger<AuthorizationErrorSignal.Trigger>();
+        container.BindSignal<CooldownErrorSignal>();
+        container.BindTrigger<CooldownErrorSignal.Trigger>();
+        container.BindSignal<NetworkErrorSignal>();
+        container.BindTrigger<NetworkErrorSignal.Trigger>();
+        container.BindAllAsSingle<ContentManager>();
+
+        container.Bind<BasicFilter>().AsSingle();
+        container.Bind<IContentItemFilter>().To<BasicFilter>().AsSingle();
+        container.Bind<ContentUsageTracker>().AsSingle();
+        container.Bind<IContentAvailability>().To<ContentUsageTracker>().AsSingle();
+        foreach (Type repository in Repositories)
+        {
+            container.Bind(repository).AsSingle();
+        }
+
+        container.Bind<DiskCache>().AsSingle();
+        container.Bind<UriAssetCache<Promise<Texture2D>>>().AsSingle();
+        container.BindInstance(new TextureDownloader.Settings { FallbackTexture = Fallback });
+        container.Bind<IAssetDownloader<Texture2D>>().To<TextureDownloader>().AsSingle();
+        Spinner spinnerPrefab = EngineHost.Prefab("Spinner").AddComponent<Spinner>();
+        container.BindInstance(new ImageDownloadSpinner.Settings { SpinnerPrefab = spinnerPrefab });
+        container.Bind<ImageDownloadSpinner>().AsSingle();
+        return container;
+    }
+
+    /// <summary>The repositories of every content type but swords (the sword repository joins with PlayerController).</summary>
+    private static readonly Type[] Repositories =
+    {
+        typeof(AchievementRepository), typeof(AcrEpisodeRepository), typeof(AdventureJobRepository), typeof(CharacterRepository),
+        typeof(CommunityGameRepository), typeof(DailyRewardRepository), typeof(GamesRepository), typeof(MapLocationItemRepository),
+        typeof(MapLocationRepository), typeof(PlayerJobRepository), typeof(RewardCollectionRepository),
+        typeof(RewardCollectionSkinRepository), typeof(RewardCollectionUpgradeRepository), typeof(TrophyRepository),
+        typeof(TutorialDialogueRepository), typeof(TutorialVideoRepository), typeof(VideoRepository), typeof(VlogRepository),
+    };
+
+    private static T Settle<T>(IPromise<T> promise)
+    {
+        T result = default(T);
+        bool settled = false;
+        promise.Done(value => { result = value; settled = true; }, e => settled = true);
+        Assert.True(EngineHost.RunUntil(() => settled, 10f));
+        return result;
+    }
+
+    private static void Settle(IPromise promise)
+    {
+        bool settled = false;
+        promise.Done(() => settled = true, e => settled = true);
+        Assert.True(EngineHost.RunUntil(() => settled, 10f));
+    }
+
+    private static uint[] Ids(CharacterRepository characters)
+    {
+        return characters.GetAllCharacters().Select(c => c.Id).OrderBy(id => id).ToArray();
+    }
+
+    private static string LocalFile(string name)
+    {
+        return Path.Combine(Application.persistentDataPath, "content", name);
+    }
+
+    [Fact]
+    public void EachRepositorySyncsItsTypeKeepingWhatIsPublishedForThePlayersCountry()
+    {
+        DiContainer container = Install();
+        List<IContentContainer> repositories = Repositories.Select(type => (IContentContainer)container.Resolve(type)).ToList();
+        using (Server.Program.Start(Port))
+        {
+            Settle(container.Resolve<ContentManager>().SyncAllContent());
+        }
+
+        Assert.All(repositories, repository => Assert.NotEmpty(repository.GetAllContent()));
+        CharacterRepository characters = container.Resolve<CharacterRepository>();
+        Assert.Equal(new uint[] { 201, 202, 206, 207 }, Ids(characters));
+        Assert.Equal(new uint[] { 201, 206, 207 }, characters.GetAllValidCharacters().Select(c => c.Id).OrderBy(id => id));
+        Assert.True(container.Resolve<IContentAvailability>().IsAvailable(1701));
+        Assert.False(container.Resolve<IContentAvailability>().IsAvailable(205));
+        Assert.Equal(new uint[] { 101, 102 }, container.Resolve<VideoRepository>().GetEpisodeById(1501).RelatedSwords);
+        Assert.Equal(601u, container.Resolve<AcrEpisodeRepository>().GetEpisodeFromAcrCode("EP1-HD").Id);
+        Assert.Equal(901u, container.Resolve<PlayerJobRepository>().TutorialJob.Id);
+        Assert.Equal(401u, container.Resolve<CommunityGameRepository>().GetCurrentGameId());
+    }
+
+    [Fact]
+    public void AnEqualStampReadsTheLocalCopyWhileANewerOneOrAnEmptyFileDownloadsAgain()
+    {
+        DiContainer container = Install();
+        CharacterRepository characters = container.Resolve<CharacterRepository>();
+        ContentManager manager = container.Resolve<ContentManager>();
+        const string local = "[{\"id\": 299, \"name\": \"Only here\"}]";
+        using (Server.Program.Start(Port))
+        {
+            Settle(manager.SyncAllContent());
+            File.WriteAllText(LocalFile("character"), local);
+            Settle(manager.SyncAllContent());
+            Assert.Equal(new uint[] { 299 }, Ids(characters));
+
+            File.WriteAllText(LocalFile("character"), string.Empty);
+            Settle(manager.SyncAllContent());
+            Assert.Equal(new uint[] { 201, 202, 206, 207 }, Ids(characters));
+
+            File.WriteAllText(LocalFile("character"), local);
+            File.WriteAllText(LocalFile("character_sync"), "{\"last_updated\": 1}");
+            Settle(manager.SyncAllContent());
+            Assert.Equal(new uint[] { 201, 202, 206, 207 }, Ids(characters));
+        }
+    }
+
+    [Fact]
+    public void OfflineTheLocalCopiesAreReadAndAMissingOneIsLoggedWithoutStoppingTheRest()
+    {
+        string dataFolder = World.NewDataFolder();
+        DiContainer online = Install(dataFolder);
+        online.Resolve<CharacterRepository>();
+        using (Server.Program.Start(Port))
+        {
+            Settle(online.Resolve<ContentManager>().SyncAllContent());
+        }
+        File.Delete(LocalFile("trophy"));
+
+        DiContainer offline = Install(dataFolder);
+        TrophyRepository trophies = offline.Resolve<TrophyRepository>();
+        CharacterRepository characters = offline.Resolve<CharacterRepository>();
+        Settle(offline.Resolve<ContentManager>().SyncAllContent());
+
+        Assert.Empty(trophies.GetAllTrophies());
+        Assert.Contains(Debug.Lines, line => line.StartsWith("Error: Error while downloading content trophy"));
+        Assert.Equal(new uint[] { 201, 202, 206, 207 }, Ids(characters));
+    }
+
+    [Fact]
+    public void AnImageAskedForTwiceAtOnceDownloadsOnceAndIsReadFromTheDiskCacheNextTime()
+    {
+        DiContainer container = Install();
+        IAssetDownloader<Texture2D> downloader = container.Resolve<IAssetDownloader<Texture2D>>();
+        RawImage image = new GameObject("Image").AddComponent<RawImage>();
+        Texture2D downloaded;
+        using (Server.Program.Start(Port))
+        {
+            container.Resolve<ImageDownloadSpinner>().DownloadTo("swords/dawnblade.png", image);
+            Assert.False(image.enabled);
+            Assert.NotNull(image.GetComponentInChildren<Spinner>());
+            downloaded = Settle(downloader.Download("swords/dawnblade.png"));
+            EngineHost.Frame();
+        }
+
+        Assert.Same(downloaded, image.texture);
+        Assert.True(image.enabled);
+        Assert.Null(image.GetComponentInChildren<Spinner>());
+        Assert.Equal(64, downloaded.width);
+        Uri uri = new Uri("http://127.0.0.1:5080/cdn/swords/dawnblade.png");
+        Assert.True(EngineHost.RunUntil(() => container.Resolve<DiskCache>().HasItem(uri), 10f));
+        Texture2D fromDisk = Settle(downloader.Download("swords/dawnblade.png"));
+        Assert.NotSame(downloaded, fromDisk);
+        Assert.Equal(64, fromDisk.width);
+    }
+
+    [Fact]
+    public void AnEmptyPathOrAFailedDownloadGivesTheFallbackAndCachesNothing()
+    {
+        DiContainer container = Install();
+        IAssetDownloader<Texture2D> downloader = container.Resolve<IAssetDownloader<Texture2D>>();
+        Assert.Same(Fallback, Settle(downloader.Download(string.Empty)));
+        using (Server.Program.Start(Port))
+        {
+            Assert.Same(Fallback, Settle(downloader.Download("swords/missing.txt")));
+            EngineHost.Frame();
+        }
+
+        Assert.Empty(Directory.GetFiles(Path.Combine(Application.persistentDataPath, "cache")));
+    }
+
+    [Fact]
+    public void TheCachePurgesTheLeastRecentlyReadPastItsLimitAndCachesAgainOnceCleared()
+    {
+        DiskCache cache = Install().Resolve<DiskCache>();
+        string folder = Path.Combine(Application.persistentDataPath, "cache");
+        string old = Path.Combine(folder, "_old.png");
+        string recent = Path.Combine(folder, "_recent.png");
+        foreach ((string file, int megabytes) in new[] { (old, 60), (recent, 50) })
+        {
+            using (FileStream stream = File.Create(file))
+            {
+                stream.SetLength(megabytes * 1024L * 1024L);
+            }
+        }
+        File.SetLastAccessTimeUtc(old, DateTime.UtcNow.AddDays(-2));
+
+        cache.PurgeCache();
+        Assert.False(File.Exists(old));
+        Assert.True(File.Exists(recent));
+
+        cache.ClearDiskCache();
+        Assert.False(File.Exists(recent));
+        Uri uri = new Uri("http://127.0.0.1:5080/cdn/swords/frostfang.png");
+        cache.AddItem(uri, new byte[] { 1, 2, 3 });
+        Assert.True(EngineHost.RunUntil(() => cache.HasItem(uri), 10f));
+    }
+}
