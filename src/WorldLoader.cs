@@ -25,6 +25,14 @@ public class WorldLoader : MonoBehaviour
 
     public static WorldLoader Instance { get; private set; }
 
+    /// <summary>
+    /// The town the next kingdom scene centres on, with the player in it; -1 for none.
+    /// </summary>
+    public int FocusId
+    {
+        get { return _focusId; }
+    }
+
     #endregion
 
     #region MonoBehaviour
@@ -69,6 +77,15 @@ public class WorldLoader : MonoBehaviour
     public void LoadLastKingdom(Color transitionColor)
     {
         SceneLoader.Instance.LoadScene(GetLastKingdomScene(false), transitionColor);
+    }
+
+    /// <summary>
+    /// Loads the kingdom with the player arriving at its town of that id.
+    /// </summary>
+    public void LoadKingdom(Kingdom kingdom, int townId)
+    {
+        _focusId = townId;
+        SceneLoader.Instance.LoadScene(kingdom.ToString());
     }
 
     public void ResetFocusId()

@@ -1,0 +1,8 @@
+/// <summary>
+/// What a hit did to its target beyond the damage.
+/// </summary>
+public enum Result
+{
+    None,
+    TargetDied
+}
