@@ -27,8 +27,6 @@ public static class EncounterStage
         EngineHost.Scenes["Encounter"] = Fill;
         // The active hero carries over between battles; each test's battle starts without one.
         CombatManager.ActiveHeroIndex = -1;
-        Stage.EnsureSoundManager();
-        EnsureAds();
     }
 
     /// <summary>Loads the Encounter scene and runs frames until the first wave is engaged.</summary>
@@ -191,34 +189,4 @@ public static class EncounterStage
             ("_counter", Stage.Child<TextMeshProUGUI>(root)));
     }
 
-    /// <summary>
-    /// The ad controller and reachability check the game-over screen is injected with; while the ads issue
-    /// has not bound them, they are bound here as its installer will: the game's AdController, and a
-    /// connection that is there.
-    /// </summary>
-    private static void EnsureAds()
-    {
-        DiContainer container = Object.FindObjectOfType<ProjectContext>().Container;
-        if (!container.HasBinding<IInternetReachabilityChecker>())
-        {
-            container.Bind<IInternetReachabilityChecker>().FromInstance(new Connected());
-        }
-        if (!container.HasBinding<AdController>())
-        {
-            GoogleMobileAds.Api.RewardBasedVideoAd.ResetForTests();
-            AdController ads = new GameObject("AdController").AddComponent<AdController>();
-            Object.DontDestroyOnLoad(ads.gameObject);
-            container.Inject(ads);
-            container.Bind<AdController>().FromInstance(ads);
-            container.Resolve<AppDidInitializeSignal.Trigger>().Fire();
-        }
-    }
-
-    private sealed class Connected : IInternetReachabilityChecker
-    {
-        public IPromise<bool> CheckReachability()
-        {
-            return Promise<bool>.Resolved(true);
-        }
-    }
 }

@@ -97,7 +97,6 @@ public class HqTests
     public void TheDoorLeadsToTheTutorialKingdomBeforeTheSecondFightElseToTheLastKingdom()
     {
         World.Start();
-        Sound();
         Hq hq = FillHq();
         Player.Instance.TutorialIndex = (int)TutorialProgression.Fight2Done - 1;
         Load("HQ");

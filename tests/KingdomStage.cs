@@ -21,7 +21,6 @@ public static class KingdomStage
     /// <summary>Registers the scene of each kingdom.</summary>
     public static void Prepare()
     {
-        Stage.EnsureSoundManager();
         foreach (Kingdom kingdom in System.Enum.GetValues(typeof(Kingdom)))
         {
             EngineHost.Scenes[kingdom.ToString()] = () => Fill(kingdom);

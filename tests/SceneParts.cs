@@ -55,25 +55,6 @@ public static class SceneParts
         root.SetActive(true);
     }
 
-    /// <summary>
-    /// The sound manager a scene load with sound plays through, when the project context holds none: it lives across
-    /// scenes, with blank mixer groups.
-    /// </summary>
-    public static void Sound()
-    {
-        if (UnityEngine.Object.FindObjectOfType<SoundManager>() != null)
-        {
-            return;
-        }
-        GameObject go = new GameObject("SoundManager");
-        go.SetActive(false);
-        UnityEngine.Object.DontDestroyOnLoad(go);
-        SoundSettings settings = Set(ScriptableObject.CreateInstance<SoundSettings>(), ("_musicMixer", new AudioMixerGroup()),
-            ("_voiceMixer", new AudioMixerGroup()), ("_sfxMixer", new AudioMixerGroup()), ("_sfxClips", new AudioClip[0]));
-        Set(go.AddComponent<SoundManager>(), ("_soundSettings", settings));
-        go.SetActive(true);
-    }
-
     /// <summary>A drag from one object let go over another: begin, drop on the target, end.</summary>
     public static void DragOnto(GameObject dragged, GameObject target)
     {

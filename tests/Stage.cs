@@ -70,21 +70,4 @@ public static class Stage
         throw new MissingFieldException(target.GetType().Name, name);
     }
 
-    /// <summary>The project context's sound manager, as the start will make it; made here while none is there.</summary>
-    public static void EnsureSoundManager()
-    {
-        if (UnityEngine.Object.FindObjectOfType<SoundManager>() != null)
-        {
-            return;
-        }
-        typeof(SoundManager).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-        SoundSettings settings = Stage.Asset<SoundSettings>(("_musicMixer", Resources.Load<AudioMixerGroup>("AudioMixer/Music")),
-            ("_sfxMixer", Resources.Load<AudioMixerGroup>("AudioMixer/Sfx")), ("_voiceMixer", Resources.Load<AudioMixerGroup>("AudioMixer/Voice")),
-            ("_sfxClips", new AudioClip[0]));
-        GameObject go = new GameObject("SoundManager");
-        go.SetActive(false);
-        Stage.Add<SoundManager>(go, ("_soundSettings", settings));
-        UnityEngine.Object.DontDestroyOnLoad(go);
-        go.SetActive(true);
-    }
 }

@@ -1,6 +1,9 @@
 using System.Linq;
+using SVGImporter;
 using SyradexSword;
+using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 public class TrophyTests
@@ -38,5 +41,42 @@ public class TrophyTests
         TrophyController.Instance.SetValue("NoSuchStatistic", 3);
 
         Assert.Contains("Error: Statistic tag [NoSuchStatistic] does not exist", Debug.Lines);
+    }
+
+    private static TrophyBoardItem ItemPrefab(string name)
+    {
+        GameObject prefab = EngineHost.Prefab(name);
+        GameObject graphic = EngineHost.Prefab("Graphic");
+        graphic.AddComponent<RectTransform>();
+        graphic.transform.SetParent(prefab.transform);
+        GameObject progress = EngineHost.Prefab("Progress");
+        progress.transform.SetParent(prefab.transform);
+        TrophyBoardItem item = prefab.AddComponent<TrophyBoardItem>();
+        Program.Set(item, ("_graphic", graphic.AddComponent<SVGImage>()), ("_progress", progress.AddComponent<TextMeshProUGUI>()));
+        return item;
+    }
+
+    [Fact]
+    public void TheBoardPinsEachTrophyCompletedOrEmptyAndATapShowsItsInfo()
+    {
+        World.Start();
+        TrophyController.Instance.SetValue("PerfectBattle", 1);
+        TrophyController.Instance.SetValue("SwordCount", 3);
+        GameObject board = new GameObject("Board");
+        board.SetActive(false);
+        TextMeshProUGUI progress = new GameObject("Progress").AddComponent<TextMeshProUGUI>();
+        TrophyInfo info = Program.Child<TrophyInfo>(board, ("_title", new GameObject("Title").AddComponent<TextMeshProUGUI>()),
+            ("_progress", progress), ("_graphic", new GameObject("Graphic").AddComponent<SVGImage>()));
+        info.gameObject.SetActive(false);
+        Program.Set(board.AddComponent<TrophyBoard>(), ("_itemPrefab", ItemPrefab("Full")), ("_emptyItemPrefab", ItemPrefab("Empty")), ("_info", info));
+        board.SetActive(true);
+        EngineHost.Frame();
+
+        TrophyBoardItem[] items = board.GetComponentsInChildren<TrophyBoardItem>();
+        Assert.Equal(TrophyController.Instance.Trophies.Select(trophy => trophy.IsCompleted ? "Full(Clone)" : "Empty(Clone)"), items.Select(item => item.name));
+        TrophyBoardItem collector = items[System.Array.FindIndex(TrophyController.Instance.Trophies, trophy => trophy.Title == "[trophy_collector]")];
+        ExecuteEvents.Execute(collector.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+        Assert.True(info.gameObject.activeSelf);
+        Assert.Equal("3/4", progress.text);
     }
 }

@@ -19,6 +19,20 @@ namespace UnityEngine
             get { return _gameObject.transform; }
         }
 
+        /// <summary>The name of the object the component is on, as in Unity.</summary>
+        public override string name
+        {
+            get { return _gameObject != null ? _gameObject.name : base.name; }
+            set
+            {
+                if (_gameObject != null)
+                {
+                    _gameObject.name = value;
+                }
+                base.name = value;
+            }
+        }
+
         public string tag
         {
             get { return _gameObject.tag; }

@@ -14,7 +14,13 @@ namespace UnityEngine
         internal bool _destroyed;
         internal bool _destroyQueued;
 
-        public string name { get; set; }
+        private string _name;
+
+        public virtual string name
+        {
+            get { return _name; }
+            set { _name = value; }
+        }
 
         public int GetInstanceID()
         {
@@ -249,7 +255,7 @@ namespace UnityEngine
             return clone;
         }
 
-        private static readonly HashSet<string> HiddenFields = new HashSet<string> { "_gameObject", "_id", "_destroyed", "_destroyQueued", "_awoken", "_started", "_enabled", "_coroutines" };
+        private static readonly HashSet<string> HiddenFields = new HashSet<string> { "_gameObject", "_name", "_id", "_destroyed", "_destroyQueued", "_awoken", "_started", "_enabled", "_coroutines" };
 
         internal static void CopyFields(object source, object target, Dictionary<Object, Object> map)
         {
