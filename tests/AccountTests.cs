@@ -3,24 +3,16 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Net.Http;
+using System.Reflection;
 using System.Text.Json;
-using CalvaVan.Utils;
 using Common;
-using Common.Browser;
-using Common.Download;
-using Common.Json;
-using Common.Signals;
 using GalnoRex;
 using GalnoRex.Content;
-using GalnoRex.Signals;
 using Melvevia;
 using Melvevia.Response;
 using Melvevia.Signals;
 using RestSharp;
-using RestSharp.Deserializers;
-using RestSharp.Serializers;
 using RSG;
-using Temple.Mobile;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -32,58 +24,11 @@ public class AccountTests
     /// <summary>The port the settings in src/Resources name for the server stand-in.</summary>
     private const int Port = 5080;
 
-    /// <summary>
-    /// What BackendInstaller binds for the account service, the game server and the country detection (the installer
-    /// itself joins with the login and content classes), with the root installer's bindings they need.
-    /// </summary>
-    internal static DiContainer Install(RestClient backendClient = null)
+    /// <summary>The game's container, as the start installs it: the root installer, then the installers in Resources.</summary>
+    internal static DiContainer Install()
     {
-        EngineHost.Reset();
-        Debug.Print = false;
-        PlayerPrefs.DeleteAll();
-        DiContainer container = new DiContainer();
-        container.Bind<ICoroutineProvider>().FromInstance(new GameObject("UnityBridge").AddComponent<UnityBridge>());
-        container.Bind<IFileDownloader>().To<WWWAdapter>().AsSingle();
-        container.Bind<IJsonDeserializer>().To<FullSerializerJsonSerializer>().AsSingle();
-        container.Install(ScriptableObject.CreateInstance<EventResponseSignalsInstaller>());
-
-        container.Bind<ISerializer>().To<FullSerializerWrapper>().AsSingle();
-        container.Bind<IDeserializer>().To<FullSerializerWrapper>().AsSingle();
-        container.BindAllAsSingle<MelveviaService>();
-        container.BindAllAsSingle<CoppaMailController>();
-        container.Bind<MelveviaErrorHandler>().AsSingle();
-        container.BindInstance(Resources.Load<MelveviaSettings>("Melvevia/MelveviaSettings"));
-        container.Bind<IRestClient>().FromInstance(new RestClient()).WhenInjectedInto<MelveviaService>();
-        container.BindSignal<NotAuthorizedSignal>();
-        container.BindTrigger<NotAuthorizedSignal.Trigger>();
-        container.BindSignal<IdentityAlreadyInUseSignal>();
-        container.BindTrigger<IdentityAlreadyInUseSignal.Trigger>();
-        container.BindSignal<InvalidCredentialsSignal>();
-        container.BindTrigger<InvalidCredentialsSignal.Trigger>();
-        container.BindSignal<IdentityValidationFailedSignal>();
-        container.BindTrigger<IdentityValidationFailedSignal.Trigger>();
-        container.BindSignal<GenericErrorSignal>();
-        container.BindTrigger<GenericErrorSignal.Trigger>();
-        container.BindSignal<IdentityNotFoundSignal>();
-        container.BindTrigger<IdentityNotFoundSignal.Trigger>();
-
-        container.BindInstance(Resources.Load<BackendSettings>("BackendSettings"));
-        container.Bind<BackendService>().AsSingle();
-        container.Bind<BackendErrorHandler>().AsSingle();
-        container.Bind<BackendEventResponseHandler>().AsSingle();
-        container.Bind<IRestClient>().FromInstance(backendClient ?? new RestClient()).WhenInjectedInto<BackendService>();
-        container.BindSignal<BackendErrorSignal>();
-        container.BindTrigger<BackendErrorSignal.Trigger>();
-        container.BindSignal<AuthorizationErrorSignal>();
-        container.BindTrigger<AuthorizationErrorSignal.Trigger>();
-        container.BindSignal<CooldownErrorSignal>();
-        container.BindTrigger<CooldownErrorSignal.Trigger>();
-        container.BindSignal<NetworkErrorSignal>();
-        container.BindTrigger<NetworkErrorSignal.Trigger>();
-
-        container.Bind<CountryCodeDetectOverride>().AsSingle();
-        container.Bind<ICountryDetector>().To<CountryCodeDetectOverride>().AsSingle();
-        return container;
+        World.Start();
+        return SceneParts.Container;
     }
 
     /// <summary>Runs frames until the promise settles; gives its value, or the default when it was rejected.</summary>
@@ -347,8 +292,10 @@ public class AccountTests
     [Fact]
     public void TheTesterOverrideOpensOnAThreeFingerHoldAndTakesOnlyTwoLetterCodes()
     {
-        RecordingClient client = new RecordingClient();
-        DiContainer container = Install(client);
+        DiContainer container = Install();
+        FieldInfo clientField = typeof(BackendService).GetField("_client", BindingFlags.Instance | BindingFlags.NonPublic);
+        RecordingClient client = new RecordingClient { BaseUrl = ((IRestClient)clientField.GetValue(container.Resolve<BackendService>())).BaseUrl };
+        clientField.SetValue(container.Resolve<BackendService>(), client);
         GameObject holder = new GameObject("Cheats");
         holder.SetActive(false);
         GameObject panel = new GameObject("Panel");
@@ -378,24 +325,7 @@ public class AccountTests
     [Fact]
     public void TermsOpenInTheDeviceLanguageAndAcceptingStoresTheChoiceOnce()
     {
-        EngineHost.Reset();
-        Debug.Print = false;
-        PlayerPrefs.DeleteAll();
-        GameObject root = new GameObject("ProjectContext");
-        ProjectContext context = root.AddComponent<ProjectContext>();
-        context.Install(new IInstaller[0]);
-        DiContainer container = context.Container;
-        container.Bind<ICoroutineProvider>().FromInstance(root.AddComponent<UnityBridge>());
-        container.Bind<IFileDownloader>().To<WWWAdapter>().AsSingle();
-        container.BindSignal<NetworkErrorSignal>();
-        container.BindTrigger<NetworkErrorSignal.Trigger>();
-        container.Bind<DiskCache>().AsSingle();
-        container.Bind<BrowserController>().AsSingle();
-        container.Bind<CountryHelper>().AsSingle();
-        container.BindInstance(Resources.Load<MelveviaSettings>("Melvevia/MelveviaSettings"));
-        container.Bind<SceneLoader>().AsSingle();
-        container.BindInstance(new TermsAndPrivacyController.Settings { Scene = "Terms", SceneLoadMode = LoadSceneMode.Additive });
-        container.Bind<TermsAndPrivacyController>().AsSingle();
+        DiContainer container = Install();
         Button[] buttons = null;
         EngineHost.Scenes["Terms"] = () =>
         {

@@ -1,15 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using Common;
-using Common.Download;
-using Common.Json;
-using Common.Signals;
 using GalnoRex;
 using GalnoRex.Signals;
 using RestSharp;
 using RSG;
+using SyradexApps.ErrorApp;
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 using Zenject;
 
@@ -18,34 +17,11 @@ public class BackendTests
     /// <summary>The port the settings in src/Resources name for the server stand-in.</summary>
     private const int Port = 5080;
 
-    /// <summary>
-    /// What the root installer binds, then what BackendInstaller binds for the game server (the installer itself
-    /// joins with the login, account and content classes), with its settings from Resources.
-    /// </summary>
-    private static DiContainer Install(RestClient client)
+    /// <summary>The game's container, as the start installs it: the root installer, then the installers in Resources.</summary>
+    private static DiContainer Install()
     {
-        EngineHost.Reset();
-        PlayerPrefs.DeleteAll();
-        DiContainer container = new DiContainer();
-        container.Bind<ICoroutineProvider>().FromInstance(new GameObject("UnityBridge").AddComponent<UnityBridge>());
-        container.Bind<IFileDownloader>().To<WWWAdapter>().AsSingle();
-        container.Bind<IJsonDeserializer>().To<FullSerializerJsonSerializer>().AsSingle();
-        container.Install(ScriptableObject.CreateInstance<EventResponseSignalsInstaller>());
-
-        container.BindInstance(Resources.Load<BackendSettings>("BackendSettings"));
-        container.Bind<BackendService>().AsSingle();
-        container.Bind<BackendErrorHandler>().AsSingle();
-        container.Bind<BackendEventResponseHandler>().AsSingle();
-        container.Bind<IRestClient>().FromInstance(client).WhenInjectedInto<BackendService>();
-        container.BindSignal<BackendErrorSignal>();
-        container.BindTrigger<BackendErrorSignal.Trigger>();
-        container.BindSignal<AuthorizationErrorSignal>();
-        container.BindTrigger<AuthorizationErrorSignal.Trigger>();
-        container.BindSignal<CooldownErrorSignal>();
-        container.BindTrigger<CooldownErrorSignal.Trigger>();
-        container.BindSignal<NetworkErrorSignal>();
-        container.BindTrigger<NetworkErrorSignal.Trigger>();
-        return container;
+        World.Start();
+        return SceneParts.Container;
     }
 
     /// <summary>Runs frames until the promise settles; gives its value, or null when it was rejected.</summary>
@@ -71,8 +47,8 @@ public class BackendTests
     [Fact]
     public void TheConfigIsDownloadedOnceAndGivesTheApiUrlAndVersion()
     {
-        RestClient client = new RestClient();
-        BackendService backend = Install(client).Resolve<BackendService>();
+        BackendService backend = Install().Resolve<BackendService>();
+        IRestClient client = (IRestClient)typeof(BackendService).GetField("_client", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(backend);
         BackendConfig config;
         using (Server.Program.Start(Port))
         {
@@ -88,7 +64,7 @@ public class BackendTests
     [Fact]
     public void ACommandPostsToThePlayerAndItsEventsRaiseTheirSignals()
     {
-        DiContainer container = Install(new RestClient());
+        DiContainer container = Install();
         BackendService backend = container.Resolve<BackendService>();
         List<string> heard = new List<string>();
         container.Resolve<JobStartedEventSignal>().Event += data => heard.Add("job " + data.jobId);
@@ -107,7 +83,7 @@ public class BackendTests
     [Fact]
     public void ErrorAnswersGoToTheirSignalsAndNoAnswerIsANetworkError()
     {
-        DiContainer container = Install(new RestClient());
+        DiContainer container = Install();
         BackendService backend = container.Resolve<BackendService>();
         List<string> heard = HearErrors(container);
         using (Server.Program.Start(Port))
@@ -123,10 +99,44 @@ public class BackendTests
         Assert.Equal(new[] { "authorization error.auth_token_not_found", "cooldown 1 True", "backend error.job_not_active", "network" }, heard);
     }
 
+    /// <summary>The text the error screen shows, once its view has started; null while there is none.</summary>
+    private static string ErrorText()
+    {
+        ErrorMainView view = UnityEngine.Object.FindObjectOfType<ErrorMainView>();
+        string text = view ? view.GetComponentInChildren<TMPro.TextMeshProUGUI>().text : null;
+        return string.IsNullOrEmpty(text) ? null : text;
+    }
+
+    [Fact]
+    public void TheErrorScreenOpensOnceShowsEachQueuedErrorByItsCodeInTurnAndIsDismissed()
+    {
+        BackendService backend = Install().Resolve<BackendService>();
+        SceneParts.English();
+        using (Server.Program.Start(Port))
+        {
+            Settle(backend.AuthenticateFromMelvevia("account"));
+            Settle(backend.TimeGameComplete(5));
+            Assert.True(EngineHost.RunUntil(() => ErrorText() != null, 5f));
+            Assert.Equal("(Something went wrong.)", ErrorText());
+            Settle(backend.JobComplete(9));
+        }
+
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<ErrorMainView>());
+        Button dismiss = UnityEngine.Object.FindObjectOfType<ErrorMainView>().GetComponentInChildren<Button>();
+        Program.Press(dismiss);
+        Assert.False(dismiss.interactable);
+        Assert.False(SceneManager.GetSceneByName(Program.ErrorScene).isLoaded);
+        Assert.True(EngineHost.RunUntil(() => ErrorText() == null, 5f));
+
+        Settle(backend.JobStart(1));
+        Assert.True(EngineHost.RunUntil(() => ErrorText() != null, 5f));
+        Assert.Equal("(This job is not running.)", ErrorText());
+    }
+
     [Fact]
     public void ACooldownOfAGameTakesItsIdFromTheRequest()
     {
-        DiContainer container = Install(new RestClient());
+        DiContainer container = Install();
         BackendService backend = container.Resolve<BackendService>();
         List<string> heard = HearErrors(container);
         using (Server.Program.Start(Port))
@@ -142,7 +152,7 @@ public class BackendTests
     [Fact]
     public void AnUnlockThatIsAlreadyDoneIsRefusedWithoutTheErrorScreen()
     {
-        DiContainer container = Install(new RestClient());
+        DiContainer container = Install();
         BackendService backend = container.Resolve<BackendService>();
         List<string> heard = HearErrors(container);
         using (Server.Program.Start(Port))

@@ -2,17 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using CalvaVan.Utils;
-using Common;
 using Common.Content;
 using Common.Download;
-using Common.Json;
 using Common.Repositories;
-using Common.Signals;
-using GalnoRex;
 using GalnoRex.Content;
-using GalnoRex.Signals;
-using RestSharp;
 using RSG;
 using Temple;
 using UnityEngine;
@@ -28,65 +21,26 @@ public class ContentTests
     private static readonly Texture2D Fallback = new Texture2D(8, 8);
 
     /// <summary>
-    /// On a fresh engine over the data folder: the root installer's and BackendInstaller's bindings for the game
-    /// server and the content manager, what RepositoryInstaller binds for the repositories (it joins with the sword
-    /// repository), and the texture download that nothing in the game binds yet.
+    /// The game's container on a fresh start over the data folder (the root installer, then the installers in
+    /// Resources), with the test's own fallback texture for the texture downloader.
     /// </summary>
     private static DiContainer Install(string dataFolder = null)
     {
-        EngineHost.Reset();
-        Debug.Print = false;
+        World.Start(dataFolder ?? World.NewDataFolder());
         Debug.Lines.Clear();
-        EngineHost.PersistentDataPath = dataFolder ?? World.NewDataFolder();
         Localizer.SetLanguage("en-US", false);
-        DiContainer container = new DiContainer();
-        container.Bind<ICoroutineProvider>().FromInstance(new GameObject("UnityBridge").AddComponent<UnityBridge>());
-        container.Bind<IFileDownloader>().To<WWWAdapter>().AsSingle();
-        container.Bind<IJsonDeserializer>().To<FullSerializerJsonSerializer>().AsSingle();
-        container.Bind<ICurrentLanguage>().To<SyradexLocalizer>().AsSingle();
-        container.Install(ScriptableObject.CreateInstance<EventResponseSignalsInstaller>());
-
-        container.BindInstance(Resources.Load<BackendSettings>("BackendSettings"));
-        container.Bind<BackendService>().AsSingle();
-        container.Bind<BackendErrorHandler>().AsSingle();
-        container.Bind<BackendEventResponseHandler>().AsSingle();
-        container.Bind<IRestClient>().FromInstance(new RestClient()).WhenInjectedInto<BackendService>();
-        container.BindSignal<BackendErrorSignal>();
-        container.BindTrigger<BackendErrorSignal.Trigger>();
-        container.BindSignal<AuthorizationErrorSignal>();
-        container.BindTrigger<AuthorizationErrorSignal.Trigger>();
-        container.BindSignal<CooldownErrorSignal>();
-        container.BindTrigger<CooldownErrorSignal.Trigger>();
-        container.BindSignal<NetworkErrorSignal>();
-        container.BindTrigger<NetworkErrorSignal.Trigger>();
-        container.BindAllAsSingle<ContentManager>();
-
-        container.Bind<BasicFilter>().AsSingle();
-        container.Bind<IContentItemFilter>().To<BasicFilter>().AsSingle();
-        container.Bind<ContentUsageTracker>().AsSingle();
-        container.Bind<IContentAvailability>().To<ContentUsageTracker>().AsSingle();
-        foreach (Type repository in Repositories)
-        {
-            container.Bind(repository).AsSingle();
-        }
-
-        container.Bind<DiskCache>().AsSingle();
-        container.Bind<UriAssetCache<Promise<Texture2D>>>().AsSingle();
-        container.BindInstance(new TextureDownloader.Settings { FallbackTexture = Fallback });
-        container.Bind<IAssetDownloader<Texture2D>>().To<TextureDownloader>().AsSingle();
-        Spinner spinnerPrefab = EngineHost.Prefab("Spinner").AddComponent<Spinner>();
-        container.BindInstance(new ImageDownloadSpinner.Settings { SpinnerPrefab = spinnerPrefab });
-        container.Bind<ImageDownloadSpinner>().AsSingle();
+        DiContainer container = SceneParts.Container;
+        container.Resolve<TextureDownloader.Settings>().FallbackTexture = Fallback;
         return container;
     }
 
-    /// <summary>The repositories of every content type but swords (the sword repository joins with PlayerController).</summary>
+    /// <summary>The repositories of every content type.</summary>
     private static readonly Type[] Repositories =
     {
         typeof(AchievementRepository), typeof(AcrEpisodeRepository), typeof(AdventureJobRepository), typeof(CharacterRepository),
         typeof(CommunityGameRepository), typeof(DailyRewardRepository), typeof(GamesRepository), typeof(MapLocationItemRepository),
         typeof(MapLocationRepository), typeof(PlayerJobRepository), typeof(RewardCollectionRepository),
-        typeof(RewardCollectionSkinRepository), typeof(RewardCollectionUpgradeRepository), typeof(TrophyRepository),
+        typeof(RewardCollectionSkinRepository), typeof(RewardCollectionUpgradeRepository), typeof(SwordRepository), typeof(TrophyRepository),
         typeof(TutorialDialogueRepository), typeof(TutorialVideoRepository), typeof(VideoRepository), typeof(VlogRepository),
     };
 
@@ -136,6 +90,43 @@ public class ContentTests
         Assert.Equal(601u, container.Resolve<AcrEpisodeRepository>().GetEpisodeFromAcrCode("EP1-HD").Id);
         Assert.Equal(901u, container.Resolve<PlayerJobRepository>().TutorialJob.Id);
         Assert.Equal(401u, container.Resolve<CommunityGameRepository>().GetCurrentGameId());
+    }
+
+    [Fact]
+    public void TheShopOffersFiveOpenSwordsAndTheAdsFourForTheDayAndSwordsWithoutAnImageAreDropped()
+    {
+        DiContainer container = Install();
+        SwordRepository swords = container.Resolve<SwordRepository>();
+        using (Server.Program.Start(Port))
+        {
+            Settle(container.Resolve<ContentManager>().SyncAllContent());
+        }
+
+        List<Common.Content.Sword> shop = swords.GetShoppableSwords().ToList();
+        Assert.Equal(5, shop.Select(sword => sword.Id).Distinct().Count());
+        Assert.All(shop, sword => Assert.True(sword.Shop && sword.Common));
+        Assert.Equal(shop, swords.GetShoppableSwords());
+        Assert.Equal(4, swords.GetAdSwords().Where(sword => sword.IsAd).Select(sword => sword.Id).Distinct().Count());
+        Assert.Null(swords.GetSwordBySlug("nameless"));
+        Assert.Equal("Stormcaller", swords.GetFilteredSwords("STORM").Single().Name);
+    }
+
+    [Fact]
+    public void TheLookupNamesSwordsCharactersAndStoriesAndFallsBackToTheTypeName()
+    {
+        DiContainer container = Install();
+        ContentLookup lookup = container.Resolve<ContentLookup>();
+        using (Server.Program.Start(Port))
+        {
+            Settle(container.Resolve<ContentManager>().SyncAllContent());
+        }
+
+        Assert.Equal("Dawnblade", lookup.GetNameForContent(101, ContentType.sword));
+        Assert.Equal("swords/dawnblade.png", lookup.GetImageUrlForContent(101, ContentType.sword));
+        Assert.Equal("Galno", lookup.GetNameForContent(201, ContentType.character));
+        Assert.Equal("The first duel", lookup.GetNameForContent(1501, ContentType.story));
+        Assert.Equal("job", lookup.GetNameForContent(901, ContentType.job));
+        Assert.Null(lookup.GetImageUrlForContent(901, ContentType.job));
     }
 
     [Fact]

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Reflection;
+using Common;
+using Common.RewardOverlay;
 using Common.Signals;
 using GalnoRex;
 using GalnoRex.Signals;
@@ -65,5 +67,19 @@ public class InstallerTests
         container.Resolve<AppErrorSignal.Trigger>().Fire("broken");
 
         Assert.Equal(new[] { "start", "broken" }, heard);
+    }
+
+    [Fact]
+    public void AnOverrideTurnedOnInTheLastInstallerReplacesOnlyItsDefaultSettings()
+    {
+        EngineHost.Reset();
+        Debug.Print = false;
+        EngineHost.PersistentDataPath = World.NewDataFolder();
+        ScriptableObjectInstaller overrides = Resources.Load<ScriptableObjectInstaller>("Installers/SettingsOverrideInstaller");
+        JsonUtility.FromJsonOverwrite("{\"_rewardSettings\": {\"Override\": true, \"Settings\": {\"_rewardOverlayScene\": \"Chests\"}}}", overrides);
+        Program.Boot();
+
+        Assert.Equal("Chests", SceneParts.Container.Resolve<RewardController.Settings>().RewardOverlayScene);
+        Assert.Equal("Terms", SceneParts.Container.Resolve<TermsAndPrivacyController.Settings>().Scene);
     }
 }

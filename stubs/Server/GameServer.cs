@@ -15,7 +15,8 @@ namespace Server
     /// to players/me with "command" and its parameters and answers {"events": [{"name", "data"}]}, each event's data a
     /// JSON string. Calls for a player need the X-Auth-Token from a sign-in and the X-Client-Application and
     /// X-Country-Code headers. Game rules are kept plain: every purchase costs Price credits, ad rewards and community
-    /// games have cooldowns, time and community games run GameSeconds.
+    /// games have cooldowns, time and community games run GameSeconds, a daily reward can be claimed once a DaySeconds
+    /// and an opened chest gives ChestCredits for each of its levels.
     /// </summary>
     public sealed class GameServer
     {
@@ -23,6 +24,8 @@ namespace Server
         private const int Price = 100;
         private const int AdCooldownSeconds = 600;
         private const int GameSeconds = 3600;
+        private const int DaySeconds = 86400;
+        private const int ChestCredits = 25;
 
         private static readonly JsonSerializerOptions Wire = new JsonSerializerOptions { PropertyNamingPolicy = JsonNamingPolicy.CamelCase, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
@@ -63,6 +66,8 @@ namespace Server
                 { "buy-sword", (p, r) => Pay(p).Concat(GiveSword(p, r, Id(r, "swordId"), Number(r, "level"), false)).ToList() },
                 { "buy-reward-collection", BuyRewardCollection },
                 { "buy-reward-collection-upgrade", (p, r) => Pay(p).Concat(Events(Event("rewardCollectionUpgrade", new { level = 1, amount = 1 }))).ToList() },
+                { "reward-collection-open", RewardCollectionOpen },
+                { "daily-reward-get", DailyRewardGet },
             };
         }
 
@@ -396,6 +401,74 @@ namespace Server
             return events;
         }
 
+        /// <summary>
+        /// Opens one of the player's chests of the id and level: the chest goes (a rewardCollection event of amount -1)
+        /// and ChestCredits for each level come, of the upgraded level when an upgrade is given. Refused with
+        /// error.reward_collection_not_owned when the player holds no such chest.
+        /// </summary>
+        private static List<object> RewardCollectionOpen(Player player, Request request)
+        {
+            uint rewardCollectionId = Id(request, "rewardCollectionId");
+            int level = Number(request, "level");
+            RewardCollection collection = player.RewardCollections.FirstOrDefault(c => c.Id == rewardCollectionId && c.Level == level && c.Amount > 0);
+            if (collection == null)
+            {
+                throw new GameError(HttpStatusCode.BadRequest, "error.reward_collection_not_owned", "No chest " + rewardCollectionId + " of level " + level);
+            }
+            int opened = string.IsNullOrEmpty(request.Parameters["upgrade"]) ? level : Number(request, "upgrade");
+            collection.Amount -= 1;
+            player.Credits += ChestCredits * opened;
+            return Events(Event("rewardCollection", new { rewardCollectionId, level, amount = -1 }),
+                Event("credits", new { amount = ChestCredits * opened }));
+        }
+
+        /// <summary>
+        /// The reward in the slot of the daily reward (its content file), then the next step; refused with
+        /// error.daily_reward_cool_down (the seconds left) until DaySeconds have passed since the last claim, and with
+        /// error.http.bad_request for a slot the daily reward does not have.
+        /// </summary>
+        private static List<object> DailyRewardGet(Player player, Request request)
+        {
+            uint dailyRewardId = Id(request, "dailyRewardId");
+            int slot = Number(request, "slot");
+            DailyReward daily = player.DailyReward;
+            if (daily.Duration > 0)
+            {
+                throw new GameError(HttpStatusCode.BadRequest, "error.daily_reward_cool_down", daily.Duration.ToString());
+            }
+            JsonElement reward = SlotReward(dailyRewardId, slot);
+            uint id = reward.GetProperty("id").GetUInt32();
+            string type = reward.GetProperty("type").GetString();
+            List<object> events = type == "sword" ? GiveSword(player, request, id, 0, false) : Unlock(player, id, type);
+            int step = daily.Step;
+            daily.Id = dailyRewardId;
+            daily.Step = step + 1;
+            daily.Count += 1;
+            daily.End = DateTime.UtcNow.AddSeconds(DaySeconds);
+            events.Add(Event("dailyReward", new { dailyRewardId, step, nextStep = daily.Step, duration = DaySeconds }));
+            return events;
+        }
+
+        private static JsonElement SlotReward(uint dailyRewardId, int slot)
+        {
+            string file = Path.Combine(AppContext.BaseDirectory, "ServerFiles", "content", "daily_reward.json");
+            foreach (JsonElement daily in JsonDocument.Parse(File.ReadAllText(file)).RootElement.EnumerateArray())
+            {
+                if (daily.GetProperty("id").GetUInt32() != dailyRewardId)
+                {
+                    continue;
+                }
+                foreach (JsonElement entry in daily.GetProperty("slots").EnumerateArray())
+                {
+                    if (entry.GetProperty("slotNumber").GetInt32() == slot)
+                    {
+                        return entry.GetProperty("reward").Clone();
+                    }
+                }
+            }
+            throw new GameError(HttpStatusCode.BadRequest, "error.http.bad_request", "No slot " + slot + " in daily reward " + dailyRewardId);
+        }
+
         /// <summary>Takes Price credits, or refuses with error.not_enough_credits.</summary>
         private static List<object> Pay(Player player)
         {
@@ -484,6 +557,7 @@ namespace Server
             public List<uint> Trophies { get; } = new List<uint>();
             public List<uint> Achievements { get; } = new List<uint>();
             public List<uint> Unlocks { get; } = new List<uint>();
+            public DailyReward DailyReward { get; } = new DailyReward();
             [JsonIgnore] public Dictionary<string, DateTime> AdCooldowns { get; } = new Dictionary<string, DateTime>();
         }
 
@@ -535,6 +609,16 @@ namespace Server
             public List<uint> SwordIds { get; set; }
             public int Duration => SecondsLeft(End);
             public int TimesShortened { get; set; }
+            [JsonIgnore] public DateTime End { get; set; }
+        }
+
+        /// <summary>Id: the reward last claimed (0 before the first); Duration: the seconds left until the next claim.</summary>
+        private sealed class DailyReward
+        {
+            public uint Id { get; set; }
+            public int Step { get; set; }
+            public int Duration => SecondsLeft(End);
+            public int Count { get; set; }
             [JsonIgnore] public DateTime End { get; set; }
         }
 

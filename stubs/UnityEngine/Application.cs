@@ -25,6 +25,20 @@ namespace UnityEngine
 
     public static class Application
     {
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+        /// <summary>Raised with each line logged through Debug (no stack traces are kept).</summary>
+        public static event LogCallback logMessageReceived;
+
+        internal static void RaiseLogMessage(string condition, LogType type)
+        {
+            LogCallback handler = logMessageReceived;
+            if (handler != null)
+            {
+                handler(condition, string.Empty, type);
+            }
+        }
+
         public static string persistentDataPath
         {
             get { return EngineHost.PersistentDataPath; }

@@ -32,6 +32,7 @@ namespace UnityEngine
             {
                 Console.WriteLine(line);
             }
+            Application.RaiseLogMessage(message == null ? "Null" : message.ToString(), type);
         }
 
         public static void Log(object message)

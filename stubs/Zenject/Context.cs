@@ -29,6 +29,7 @@ namespace Zenject
             DontDestroyOnLoad(gameObject);
             Instance = this;
             Container.Bind<ProjectContext>().FromInstance(this);
+            Container.DefaultParent = transform;
             foreach (IInstaller installer in GetComponentsInChildren<MonoInstaller>(true).Concat(installers))
             {
                 Container.Install(installer);

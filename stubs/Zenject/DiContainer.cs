@@ -27,6 +27,9 @@ namespace Zenject
             Bind<DiContainer>().FromInstance(this);
         }
 
+        /// <summary>Where objects made from prefabs go: the project context puts them under itself, so they live across scenes.</summary>
+        public Transform DefaultParent { get; set; }
+
         public ConcreteIdBinderGeneric<TContract> Bind<TContract>()
         {
             return new ConcreteIdBinderGeneric<TContract>(AddBinding(typeof(TContract)));
@@ -323,7 +326,7 @@ namespace Zenject
             GameObject prefab = source as GameObject ?? ((Component)source).gameObject;
             bool wasActive = prefab.activeSelf;
             prefab.SetActive(false);
-            GameObject clone = UnityEngine.Object.Instantiate(prefab);
+            GameObject clone = DefaultParent != null ? UnityEngine.Object.Instantiate(prefab, DefaultParent) : UnityEngine.Object.Instantiate(prefab);
             prefab.SetActive(wasActive);
             if (info.GameObjectName != null)
             {

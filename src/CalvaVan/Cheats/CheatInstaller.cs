@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using GalnoRex;
-using GalnoRex.EventsResponseVO;
+using static GalnoRex.EventsResponseVO;
 using RSG;
 using UnityEngine;
 using Zenject;

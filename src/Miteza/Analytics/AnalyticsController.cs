@@ -71,6 +71,14 @@ namespace Miteza.Analytics
 			_swordCollectSignal = swordCollectSignal;
 			_swordRepository = swordRepository;
 			_dialogueSignal = dialogueSignal;
+
+			_interactionSignal.Event += HandleInteractionSignal;
+			_appPageSignal.Event += HandleAppPageSignal;
+			_appDictSignal.Event += HandleDictionaryPageSignal;
+			_swordDetailSignal.Event += HandleSwordDetailSignal;
+			_swordUpgradeSignal.Event += HandleSwordUpgradedSignal;
+			_swordCollectSignal.Event += HandleSwordCollectSignal;
+			_dialogueSignal.Event += HandleDialogueSignal;
 		}
 
 		#endregion
