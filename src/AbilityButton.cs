@@ -1,5 +1,6 @@
 using SyradexSword;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 /// <summary>
@@ -16,6 +17,16 @@ public class AbilityButton : MonoBehaviour
     [SerializeField]
     private Button _button;
 
+    private UnityEvent _onAbilityReady = new UnityEvent();
+
+    /// <summary>
+    /// The hit that fills the charge.
+    /// </summary>
+    public UnityEvent OnAbilityReady
+    {
+        get { return _onAbilityReady; }
+    }
+
     private void Start()
     {
         UpdateCharge();
@@ -24,12 +35,17 @@ public class AbilityButton : MonoBehaviour
     public void IncreaseAbilityCharge(float increase, bool hasStrongerElement)
     {
         Player player = Player.Instance;
+        bool wasReady = player.AbilityCharge >= player.AbilityChargeThreshold;
         if (hasStrongerElement)
         {
             increase *= StrongerElementFactor;
         }
         player.AbilityCharge = Mathf.Min(player.AbilityCharge + increase, player.AbilityChargeThreshold);
         UpdateCharge();
+        if (!wasReady && player.AbilityCharge >= player.AbilityChargeThreshold)
+        {
+            _onAbilityReady.Invoke();
+        }
     }
 
     /// <summary>

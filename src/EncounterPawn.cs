@@ -25,6 +25,8 @@ public abstract class EncounterPawn : MonoBehaviour
 
     private DuffIndicator _duffIndicator;
 
+    private UnityEventExt.PawnEvent _onGetHit = new UnityEventExt.PawnEvent();
+
     private float _duffTimer;
 
     #endregion
@@ -49,6 +51,14 @@ public abstract class EncounterPawn : MonoBehaviour
     /// The status effect on the pawn; null when there is none.
     /// </summary>
     public Duff Duff { get; private set; }
+
+    /// <summary>
+    /// Every hit the pawn takes, the fatal one too.
+    /// </summary>
+    public UnityEventExt.PawnEvent OnGetHit
+    {
+        get { return _onGetHit; }
+    }
 
     public Transform CenterPoint
     {
@@ -138,6 +148,8 @@ public abstract class EncounterPawn : MonoBehaviour
         {
             TakeDamage(damage);
         }
+
+        _onGetHit.Invoke(this);
     }
 
     /// <summary>

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -45,6 +46,12 @@ public class Enemy : EncounterPawn, IPointerDownHandler
     [SerializeField]
     private Animator _animator;
 
+    /// <summary>
+    /// Where a taunt balloon points to.
+    /// </summary>
+    [SerializeField]
+    private Transform _tauntBalloonPoint;
+
     private CombatManager _combatManager;
 
     private HealthBar _healthBar;
@@ -58,6 +65,8 @@ public class Enemy : EncounterPawn, IPointerDownHandler
     private float _currentHealth;
 
     private float _attackValue;
+
+    private UnityEventExt.PawnEvent _onDie = new UnityEventExt.PawnEvent();
 
     #endregion
 
@@ -79,6 +88,19 @@ public class Enemy : EncounterPawn, IPointerDownHandler
     }
 
     public int Slot { get; set; }
+
+    /// <summary>
+    /// The enemy has died and, its death animation over, leaves the field.
+    /// </summary>
+    public UnityEventExt.PawnEvent OnDie
+    {
+        get { return _onDie; }
+    }
+
+    public Transform TauntBalloonPoint
+    {
+        get { return _tauntBalloonPoint; }
+    }
 
     public override bool IsAlive
     {
@@ -155,6 +177,14 @@ public class Enemy : EncounterPawn, IPointerDownHandler
         }
     }
 
+    /// <summary>
+    /// Seconds until the next strike, in place of what is left of the interval.
+    /// </summary>
+    public void SetCooldown(float cooldown)
+    {
+        Cooldown = cooldown;
+    }
+
     public override bool IsFatalHit(float damage)
     {
         if (_currentHealth - damage <= 0f)
@@ -206,7 +236,14 @@ public class Enemy : EncounterPawn, IPointerDownHandler
         {
             _animator.SetTrigger("Die");
         }
-        Destroy(gameObject, RemoveDelay);
+        StartCoroutine(Leave());
+    }
+
+    private IEnumerator Leave()
+    {
+        yield return Yielders.Wait(RemoveDelay);
+        _onDie.Invoke(this);
+        Destroy(gameObject);
     }
 
     #endregion

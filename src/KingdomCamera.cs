@@ -16,6 +16,11 @@ public class KingdomCamera : MonoBehaviour
 
     private Coroutine _move;
 
+    public void SetMoveSpeed(float speed)
+    {
+        _moveSpeed = speed;
+    }
+
     public void MoveCameraTo(Vector3 position, bool instant)
     {
         MoveCameraTo(position, instant, null);

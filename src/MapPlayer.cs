@@ -18,6 +18,12 @@ public class MapPlayer : MonoBehaviour
     private GameObject _graphic;
 
     /// <summary>
+    /// The figure's animators, which walk while it moves.
+    /// </summary>
+    [SerializeField]
+    private Animator[] _moveAnimators = new Animator[0];
+
+    /// <summary>
     /// The kingdom's place on the world map, which the world-map position is measured from.
     /// </summary>
     [SerializeField]
@@ -42,6 +48,17 @@ public class MapPlayer : MonoBehaviour
     public void Show(bool value)
     {
         _graphic.SetActive(value);
+    }
+
+    /// <summary>
+    /// Sets the figure walking, or standing still.
+    /// </summary>
+    public void MoveAnimators(bool value)
+    {
+        for (int i = 0; i < _moveAnimators.Length; i++)
+        {
+            _moveAnimators[i].SetBool("Move", value);
+        }
     }
 
     /// <summary>

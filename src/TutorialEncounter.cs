@@ -427,7 +427,7 @@ public class TutorialEncounter : MonoBehaviour
                 // moves on by itself after 2 seconds.
                 _combatManager.ActiveHero.SetCurrentHealTime(1.0f);
                 _combatManager.PassiveHero.SetCurrentHealTime(1.0f);
-                _combatManager.AllEnemies[0].SetCooldown(5f);
+                _combatManager.AliveEnemies[0].SetCooldown(5f);
 
                 InvokeAfter (NextSequence, 2f);
                 break;

@@ -15,4 +15,9 @@ public static class UnityEventExt
     public class StringEvent : UnityEvent<string>
     {
     }
+
+    [Serializable]
+    public class PawnEvent : UnityEvent<EncounterPawn>
+    {
+    }
 }

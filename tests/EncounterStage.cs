@@ -17,14 +17,17 @@ public static class EncounterStage
 {
     public static readonly string[] Enemies = { "Trollblin", "Batwing", "Slimeball", "Bonehead", "Nohyas" };
 
-    /// <summary>Registers the enemy prefabs and the Encounter scene, and readies the sound and ads the battle uses.</summary>
-    public static void Prepare()
+    /// <summary>
+    /// Registers the enemy prefabs and the Encounter scene, and readies the sound and ads the battle uses; addToScene
+    /// puts more in the scene (under its root, before it wakes).
+    /// </summary>
+    public static void Prepare(System.Action<GameObject> addToScene = null)
     {
         foreach (string name in Enemies)
         {
             Resources.Prefabs["Enemies/" + name] = EnemyPrefab(name);
         }
-        EngineHost.Scenes["Encounter"] = Fill;
+        EngineHost.Scenes["Encounter"] = () => Fill(addToScene);
         // The active hero carries over between battles; each test's battle starts without one.
         CombatManager.ActiveHeroIndex = -1;
     }
@@ -51,11 +54,12 @@ public static class EncounterStage
         Stage.Set(enemy, ("_animator", enemy.gameObject.AddComponent<Animator>()),
             ("_centerPoint", Stage.Object(enemy.gameObject, "Center").transform),
             ("_floaterPoint", Stage.Object(enemy.gameObject, "Floater").transform),
-            ("_indicator", Stage.Object(enemy.gameObject, "Indicator", false)));
+            ("_indicator", Stage.Object(enemy.gameObject, "Indicator", false)),
+            ("_tauntBalloonPoint", Stage.Object(enemy.gameObject, "Taunt").transform));
         return enemy.gameObject;
     }
 
-    private static void Fill()
+    private static void Fill(System.Action<GameObject> addToScene)
     {
         GameObject root = new GameObject("Encounter");
         root.SetActive(false);
@@ -122,6 +126,7 @@ public static class EncounterStage
             ("_itemBar", itemBar),
             ("_pauseButton", Stage.Object(root, "Pause")));
 
+        addToScene?.Invoke(root);
         root.SetActive(true);
     }
 

@@ -18,14 +18,15 @@ public static class KingdomStage
     public static readonly CubeIndex Story = new CubeIndex(0, 2, -2);
     public static readonly CubeIndex Rock = new CubeIndex(0, -2, 2);
 
-    /// <summary>Registers the scene of each kingdom.</summary>
-    public static void Prepare()
+    /// <summary>Registers the scene of each kingdom; the tutorial kingdom is the first kingdom's map with addToTutorial's parts.</summary>
+    public static void Prepare(System.Action<GameObject> addToTutorial = null)
     {
         foreach (Kingdom kingdom in System.Enum.GetValues(typeof(Kingdom)))
         {
             EngineHost.Scenes[kingdom.ToString()] = () => Fill(kingdom);
         }
         EngineHost.Scenes["Worldmap"] = FillWorldmap;
+        EngineHost.Scenes[WorldLoader.TutorialKingdomScene] = () => Fill(Kingdom.Rhyboflaven, addToTutorial);
     }
 
     /// <summary>
@@ -88,7 +89,7 @@ public static class KingdomStage
         return (Mathf.Abs(index.x) + Mathf.Abs(index.y) + Mathf.Abs(index.z)) / 2;
     }
 
-    private static void Fill(Kingdom kingdom)
+    private static void Fill(Kingdom kingdom, System.Action<GameObject> addToScene = null)
     {
         GameObject root = new GameObject(kingdom.ToString());
         root.SetActive(false);
@@ -138,6 +139,7 @@ public static class KingdomStage
             ("_questController", quests), ("_player", player), ("_camera", camera),
             ("_townPrefab", Town()), ("_warpTilePrefab", WarpTile()), ("_canvasCamera", camera.GetComponent<Camera>()));
 
+        addToScene?.Invoke(root);
         root.SetActive(true);
     }
 

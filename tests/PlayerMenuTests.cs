@@ -9,7 +9,7 @@ using static SceneParts;
 
 public class PlayerMenuTests
 {
-    private class Menu
+    internal class Menu
     {
         public PlayerMenuController Controller;
         public Animator[] Characters;
@@ -44,9 +44,9 @@ public class PlayerMenuTests
 
     /// <summary>
     /// The player menu: the two heroes, a sword panel for each (two slots, their upgrade buttons), the carousel of
-    /// spare swords and the bar that closes the menu.
+    /// spare swords and the bar that closes the menu; addToScene puts more in it before it wakes.
     /// </summary>
-    private static Menu FillMenu()
+    internal static Menu FillMenu(System.Action<GameObject, Menu> addToScene = null)
     {
         Menu menu = new Menu();
         EngineHost.Scenes["PlayerMenu"] = () =>
@@ -85,6 +85,7 @@ public class PlayerMenuTests
             Set(menu.Controller, ("_positionCurve", new AnimationCurve()), ("_scaleCurve", new AnimationCurve()), ("_camera", camera),
                 ("_transitionCanvas", menu.Transition), ("_characters", characters), ("_inventories", inventories));
             menu.Bar = Add<MenuBar>(root, ("_transitionCanvas", menu.Transition));
+            addToScene?.Invoke(root, menu);
             Open(root);
         };
         return menu;
