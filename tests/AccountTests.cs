@@ -12,50 +12,21 @@ using Melvevia;
 using Melvevia.Response;
 using Melvevia.Signals;
 using RestSharp;
-using RSG;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using Zenject;
+using static World;
 
 public class AccountTests
 {
-    /// <summary>The port the settings in src/Resources name for the server stand-in.</summary>
-    private const int Port = 5080;
-
-    /// <summary>The game's container, as the start installs it: the root installer, then the installers in Resources.</summary>
-    internal static DiContainer Install()
-    {
-        World.Start();
-        return SceneParts.Container;
-    }
-
-    /// <summary>Runs frames until the promise settles; gives its value, or the default when it was rejected.</summary>
-    private static T Settle<T>(IPromise<T> promise)
-    {
-        T result = default(T);
-        bool settled = false;
-        promise.Done(value => { result = value; settled = true; }, e => settled = true);
-        Assert.True(EngineHost.RunUntil(() => settled, 10f));
-        return result;
-    }
-
-    /// <summary>Runs frames until the promise settles; true when it resolved.</summary>
-    private static bool Settle(IPromise promise)
-    {
-        bool? resolved = null;
-        promise.Done(() => resolved = true, e => resolved = false);
-        Assert.True(EngineHost.RunUntil(() => resolved != null, 10f));
-        return resolved.Value;
-    }
-
     /// <summary>The text of the last mail of the subject that the account service sent to the address.</summary>
     private static string LastMail(string address, string subject)
     {
         using (HttpClient http = new HttpClient())
         {
-            string outbox = http.GetStringAsync("http://127.0.0.1:" + Port + "/outbox?to=" + Uri.EscapeDataString(address)).Result;
+            string outbox = http.GetStringAsync("http://127.0.0.1:" + World.Port + "/outbox?to=" + Uri.EscapeDataString(address)).Result;
             return JsonDocument.Parse(outbox).RootElement.EnumerateArray()
                 .Last(mail => mail.GetProperty("subject").GetString() == subject).GetProperty("text").GetString();
         }
@@ -75,9 +46,9 @@ public class AccountTests
     [Fact]
     public void RegisteringCreatesTheIdentityAndProfileThatSignInToTheGameServer()
     {
-        DiContainer container = Install();
+        DiContainer container = World.Start();
         MelveviaService melvevia = container.Resolve<MelveviaService>();
-        using (Server.Program.Start(Port))
+        using (World.Serve())
         {
             Register(container, "Alice", "alice@example.com", "1234");
             Assert.True(melvevia.IsLoggedIn);
@@ -95,11 +66,11 @@ public class AccountTests
     [Fact]
     public void ATakenNameRaisesItsSignalAndKeepsNoToken()
     {
-        DiContainer container = Install();
+        DiContainer container = World.Start();
         MelveviaService melvevia = container.Resolve<MelveviaService>();
         List<string> heard = new List<string>();
         container.Resolve<IdentityAlreadyInUseSignal>().Event += message => heard.Add(message);
-        using (Server.Program.Start(Port))
+        using (World.Serve())
         {
             Settle(melvevia.Register("bob", "secret"));
             Assert.Null(Settle(melvevia.Register("Bob", "other")));
@@ -113,11 +84,11 @@ public class AccountTests
     [Fact]
     public void LoggingInWithTheRightPinKeepsTheTokenForTheNextSessionAndAWrongPinClearsIt()
     {
-        DiContainer container = Install();
+        DiContainer container = World.Start();
         MelveviaService melvevia = container.Resolve<MelveviaService>();
         List<string> heard = new List<string>();
         container.Resolve<InvalidCredentialsSignal>().Event += message => heard.Add(message);
-        using (Server.Program.Start(Port))
+        using (World.Serve())
         {
             Register(container, "carol", "carol@example.com", "4321");
             melvevia.ForgetTokens();
@@ -135,9 +106,9 @@ public class AccountTests
     [Fact]
     public void AForgottenPinIsResetThroughTheMailedTokenAndTheUserNameIsMailed()
     {
-        DiContainer container = Install();
+        DiContainer container = World.Start();
         MelveviaService melvevia = container.Resolve<MelveviaService>();
-        using (Server.Program.Start(Port))
+        using (World.Serve())
         {
             Register(container, "dave", "dave@example.com", "1111");
             melvevia.ForgetTokens();
@@ -157,10 +128,10 @@ public class AccountTests
     [Fact]
     public void TheMailedCodeConfirmsTheAddressOfAnAccountThatNeedsIt()
     {
-        DiContainer container = Install();
+        DiContainer container = World.Start();
         MelveviaService melvevia = container.Resolve<MelveviaService>();
         CoppaMailController coppa = container.Resolve<CoppaMailController>();
-        using (Server.Program.Start(Port))
+        using (World.Serve())
         {
             Register(container, "erin", "erin@example.com", "1234");
             Assert.False(Settle(coppa.HasConfirmedMail()));
@@ -177,11 +148,11 @@ public class AccountTests
     [Fact]
     public void TheRequiredLegalDocsFollowTheCountryElseTheDeviceLanguageElseUsEnglish()
     {
-        DiContainer container = Install();
+        DiContainer container = World.Start();
         CoppaMailController coppa = container.Resolve<CoppaMailController>();
         CultureInfo culture = CultureInfo.CurrentUICulture;
         List<string> picked = new List<string>();
-        using (Server.Program.Start(Port))
+        using (World.Serve())
         {
             try
             {
@@ -209,9 +180,9 @@ public class AccountTests
     [Fact]
     public void DisplayNamesPreferencesAndStateAreKeptForTheUser()
     {
-        DiContainer container = Install();
+        DiContainer container = World.Start();
         MelveviaService melvevia = container.Resolve<MelveviaService>();
-        using (Server.Program.Start(Port))
+        using (World.Serve())
         {
             Assert.Equal(string.Empty, Settle(melvevia.GetDisplayName()).displayName);
             Register(container, "frank", "frank@example.com", "1234");
@@ -241,12 +212,12 @@ public class AccountTests
     [Fact]
     public void AnUnauthorizedCallRaisesNotAuthorizedAndTheGenericError()
     {
-        DiContainer container = Install();
+        DiContainer container = World.Start();
         MelveviaService melvevia = container.Resolve<MelveviaService>();
         List<string> heard = new List<string>();
         container.Resolve<NotAuthorizedSignal>().Event += message => heard.Add("not authorized");
         container.Resolve<GenericErrorSignal>().Event += error => heard.Add(error.error);
-        using (Server.Program.Start(Port))
+        using (World.Serve())
         {
             Assert.False(Settle(melvevia.DeleteState()));
         }
@@ -258,13 +229,13 @@ public class AccountTests
     [Fact]
     public void TheCountryComesFromTheGameServerOnceAndElseFromTheDevice()
     {
-        DiContainer container = Install();
+        DiContainer container = World.Start();
         ICountryDetector detector = container.Resolve<ICountryDetector>();
         CultureInfo culture = CultureInfo.CurrentUICulture;
         try
         {
             CultureInfo.CurrentUICulture = new CultureInfo("de-DE");
-            using (Server.Program.Start(Port))
+            using (World.Serve())
             {
                 Assert.Equal("US", Settle(detector.DetectCountry()));
             }
@@ -292,7 +263,7 @@ public class AccountTests
     [Fact]
     public void TheTesterOverrideOpensOnAThreeFingerHoldAndTakesOnlyTwoLetterCodes()
     {
-        DiContainer container = Install();
+        DiContainer container = World.Start();
         FieldInfo clientField = typeof(BackendService).GetField("_client", BindingFlags.Instance | BindingFlags.NonPublic);
         RecordingClient client = new RecordingClient { BaseUrl = ((IRestClient)clientField.GetValue(container.Resolve<BackendService>())).BaseUrl };
         clientField.SetValue(container.Resolve<BackendService>(), client);
@@ -315,7 +286,7 @@ public class AccountTests
         Assert.False(panel.activeSelf);
         Assert.Equal("NL", current.text);
         Assert.Equal("NL", Settle(container.Resolve<ICountryDetector>().DetectCountry()));
-        using (Server.Program.Start(Port))
+        using (World.Serve())
         {
             Settle(container.Resolve<BackendService>().Me());
         }
@@ -325,7 +296,7 @@ public class AccountTests
     [Fact]
     public void TermsOpenInTheDeviceLanguageAndAcceptingStoresTheChoiceOnce()
     {
-        DiContainer container = Install();
+        DiContainer container = World.Start();
         Button[] buttons = null;
         EngineHost.Scenes["Terms"] = () =>
         {
@@ -339,7 +310,7 @@ public class AccountTests
         TermsAndPrivacyController terms = container.Resolve<TermsAndPrivacyController>();
         CultureInfo culture = CultureInfo.CurrentUICulture;
         bool accepted = false;
-        using (Server.Program.Start(Port))
+        using (World.Serve())
         {
             try
             {

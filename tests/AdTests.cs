@@ -1,11 +1,9 @@
-using System.Linq;
 using Common.Download;
 using GoogleMobileAds.Api;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using Zenject;
 
 public class AdTests
 {
@@ -16,7 +14,7 @@ public class AdTests
 
     private static AdController Controller
     {
-        get { return Object.FindObjectOfType<ProjectContext>().Container.Resolve<AdController>(); }
+        get { return World.Container.Resolve<AdController>(); }
     }
 
     private static ModalWindow Modal
@@ -24,29 +22,15 @@ public class AdTests
         get { return Object.FindObjectOfType<ModalWindow>(); }
     }
 
-    private static AudioSource Source(string mixerGroup)
-    {
-        return Object.FindObjectOfType<SoundManager>().GetComponentsInChildren<AudioSource>()
-            .First(source => source.outputAudioMixerGroup.name == mixerGroup);
-    }
-
-    /// <summary>A fresh ad service, then the game started on it.</summary>
-    private static void Start()
-    {
-        RewardBasedVideoAd.ResetForTests();
-        Debug.Lines.Clear();
-        World.Start();
-    }
-
     [Fact]
     public void AWatchedVideoPaysItsRewardWithTheGameMutedMeanwhileThenTheNextOneLoads()
     {
-        Start();
+        World.Start();
         Assert.Single(Ads.Requests);
         Assert.Contains("Error: Video Failed to load: No fill", Debug.Lines);
         PlayerPrefs.SetInt("MutedSfx", 0);
         bool mutedDuringVideo = false;
-        Ads.OnAdStarted += (sender, e) => mutedDuringVideo = Source("Music").mute && Source("Voice").mute;
+        Ads.OnAdStarted += (sender, e) => mutedDuringVideo = SoundTests.Source("Music").mute && SoundTests.Source("Voice").mute;
         Ads.SimulateLoaded();
         Ads.SimulateReward("revive", 1);
 
@@ -56,16 +40,16 @@ public class AdTests
 
         Assert.True(rewarded);
         Assert.True(mutedDuringVideo);
-        Assert.False(Source("Music").mute);
-        Assert.True(Source("Sfx").mute);
+        Assert.False(SoundTests.Source("Music").mute);
+        Assert.True(SoundTests.Source("Sfx").mute);
         Assert.Equal(2, Ads.Requests.Count);
     }
 
     [Fact]
     public void OfflineTheGameSaysSoAndNoVideoIsShown()
     {
-        Start();
-        ReachabilitySettings settings = Object.FindObjectOfType<ProjectContext>().Container.Resolve<ReachabilitySettings>();
+        World.Start();
+        ReachabilitySettings settings = World.Container.Resolve<ReachabilitySettings>();
         Program.Set(settings, ("_pingAddressIpv4", ""), ("_pingAddressIpv6", ""));
         Ads.SimulateLoaded();
         bool? rewarded = null;
@@ -82,7 +66,7 @@ public class AdTests
     [Fact]
     public void ALoadThatFailsOnTheNetworkEndsThePendingVideoAndANewLoadFollows()
     {
-        Start();
+        World.Start();
         bool? rewarded = null;
         Controller.ShowVideoAd().Done(result => rewarded = result);
         Assert.True(EngineHost.RunUntil(() => Ads.ShowCalls == 1, 5f));

@@ -10,8 +10,6 @@ using Zenject;
 /// <summary>Page views, interactions and sword details tracked through the AnalyticsController (J55).</summary>
 public class AnalyticsTests
 {
-    private const int Port = 5080;
-
     /// <summary>The call's name, then the keys' values in its context data, in order.</summary>
     private static string Describe(TrackedCall call, params string[] keys)
     {
@@ -23,31 +21,28 @@ public class AnalyticsTests
     {
         GameObject root = new GameObject("Page");
         root.SetActive(false);
-        SceneParts.Add<PageTracker>(root, ("_stateCall", stateCall), ("_section", AnalyticsSection.swords), ("_sendUserRank", true));
-        Button button = SceneParts.Add<Button>(root);
+        Program.Child<PageTracker>(root, ("_stateCall", stateCall), ("_section", AnalyticsSection.swords), ("_sendUserRank", true));
+        Button button = Program.Child<Button>(root);
         button.interactable = interactable;
-        SceneParts.Set(button.gameObject.AddComponent<InteractionTracker>(), ("_interaction", "surely_you_quest:click:play"), ("_page", page),
+        Program.Set(button.gameObject.AddComponent<InteractionTracker>(), ("_interaction", "surely_you_quest:click:play"), ("_page", page),
             ("_section", AnalyticsSection.quest), ("_content", new[] { new InteractionTracker.TrackingContent { Key = "hero", Value = "knight" } }));
-        SceneParts.Open(root);
+        World.Open(root);
         EngineHost.Frame();
         return button;
     }
 
     private static SyradexSword.Sword Sword(string slug)
     {
-        return SceneParts.Set(ScriptableObject.CreateInstance<SyradexSword.Sword>(), ("_slug", slug));
+        return Program.Set(ScriptableObject.CreateInstance<SyradexSword.Sword>(), ("_slug", slug));
     }
 
     [Fact]
     public void PageViewsInteractionsAndSwordDetailsBecomeTrackedStatesAndActionsWithTheirContext()
     {
-        World.Start();
-        DiContainer container = SceneParts.Container;
-        bool synced = false;
-        using (Server.Program.Start(Port))
+        DiContainer container = World.Start();
+        using (World.Serve())
         {
-            container.Resolve<ContentManager>().SyncAllContent().Done(() => synced = true);
-            Assert.True(EngineHost.RunUntil(() => synced, 10f));
+            Assert.True(World.Settle(container.Resolve<ContentManager>().SyncAllContent()));
         }
         ADBMobile.ResetForTests();
 
@@ -73,7 +68,7 @@ public class AnalyticsTests
 
         Program.Press(OpenPage(string.Empty, string.Empty, true));
         Program.Press(OpenPage(string.Empty, "hq", false));
-        SceneParts.Container.Resolve<SwordDetailSignal.Trigger>().Fire(Sword("dawnblade"), "swords");
+        World.Container.Resolve<SwordDetailSignal.Trigger>().Fire(Sword("dawnblade"), "swords");
 
         Assert.Empty(ADBMobile.States);
         Assert.Empty(ADBMobile.Actions);

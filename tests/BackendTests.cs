@@ -4,36 +4,16 @@ using System.Reflection;
 using GalnoRex;
 using GalnoRex.Signals;
 using RestSharp;
-using RSG;
 using SyradexApps.ErrorApp;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using Zenject;
+using static World;
 
 public class BackendTests
 {
-    /// <summary>The port the settings in src/Resources name for the server stand-in.</summary>
-    private const int Port = 5080;
-
-    /// <summary>The game's container, as the start installs it: the root installer, then the installers in Resources.</summary>
-    private static DiContainer Install()
-    {
-        World.Start();
-        return SceneParts.Container;
-    }
-
-    /// <summary>Runs frames until the promise settles; gives its value, or null when it was rejected.</summary>
-    private static object Settle<T>(IPromise<T> promise)
-    {
-        object result = null;
-        bool settled = false;
-        promise.Done(value => { result = value; settled = true; }, e => settled = true);
-        Assert.True(EngineHost.RunUntil(() => settled, 10f));
-        return result;
-    }
-
     private static List<string> HearErrors(DiContainer container)
     {
         List<string> heard = new List<string>();
@@ -47,13 +27,13 @@ public class BackendTests
     [Fact]
     public void TheConfigIsDownloadedOnceAndGivesTheApiUrlAndVersion()
     {
-        BackendService backend = Install().Resolve<BackendService>();
+        BackendService backend = World.Start().Resolve<BackendService>();
         IRestClient client = (IRestClient)typeof(BackendService).GetField("_client", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(backend);
         BackendConfig config;
-        using (Server.Program.Start(Port))
+        using (World.Serve())
         {
             Settle(backend.Initialize().Then(() => backend.GetBackendConfig()));
-            config = (BackendConfig)Settle(backend.GetBackendConfig());
+            config = Settle(backend.GetBackendConfig());
         }
 
         Assert.Equal(new Version(1, 1, 0), config.AppVersion);
@@ -64,13 +44,13 @@ public class BackendTests
     [Fact]
     public void ACommandPostsToThePlayerAndItsEventsRaiseTheirSignals()
     {
-        DiContainer container = Install();
+        DiContainer container = World.Start();
         BackendService backend = container.Resolve<BackendService>();
         List<string> heard = new List<string>();
         container.Resolve<JobStartedEventSignal>().Event += data => heard.Add("job " + data.jobId);
         container.Resolve<CreditsEventSignal>().Event += data => heard.Add("credits " + data.amount);
         container.Resolve<ContentItemUnlockEventSignal>().Event += data => heard.Add("unlock " + data.contentItemId);
-        using (Server.Program.Start(Port))
+        using (World.Serve())
         {
             Settle(backend.AuthenticateFromMelvevia("account"));
             Settle(backend.JobStart(7));
@@ -83,10 +63,10 @@ public class BackendTests
     [Fact]
     public void ErrorAnswersGoToTheirSignalsAndNoAnswerIsANetworkError()
     {
-        DiContainer container = Install();
+        DiContainer container = World.Start();
         BackendService backend = container.Resolve<BackendService>();
         List<string> heard = HearErrors(container);
-        using (Server.Program.Start(Port))
+        using (World.Serve())
         {
             Settle(backend.JobStart(1));
             Settle(backend.AuthenticateFromMelvevia("account"));
@@ -110,9 +90,9 @@ public class BackendTests
     [Fact]
     public void TheErrorScreenOpensOnceShowsEachQueuedErrorByItsCodeInTurnAndIsDismissed()
     {
-        BackendService backend = Install().Resolve<BackendService>();
-        SceneParts.English();
-        using (Server.Program.Start(Port))
+        BackendService backend = World.Start().Resolve<BackendService>();
+        World.English();
+        using (World.Serve())
         {
             Settle(backend.AuthenticateFromMelvevia("account"));
             Settle(backend.TimeGameComplete(5));
@@ -136,10 +116,10 @@ public class BackendTests
     [Fact]
     public void ACooldownOfAGameTakesItsIdFromTheRequest()
     {
-        DiContainer container = Install();
+        DiContainer container = World.Start();
         BackendService backend = container.Resolve<BackendService>();
         List<string> heard = HearErrors(container);
-        using (Server.Program.Start(Port))
+        using (World.Serve())
         {
             Settle(backend.AuthenticateFromMelvevia("account"));
             Settle(backend.CommunityGameStart(4, 10));
@@ -152,10 +132,10 @@ public class BackendTests
     [Fact]
     public void AnUnlockThatIsAlreadyDoneIsRefusedWithoutTheErrorScreen()
     {
-        DiContainer container = Install();
+        DiContainer container = World.Start();
         BackendService backend = container.Resolve<BackendService>();
         List<string> heard = HearErrors(container);
-        using (Server.Program.Start(Port))
+        using (World.Serve())
         {
             Settle(backend.AuthenticateFromMelvevia("account"));
             Assert.NotNull(Settle(backend.UnlockTrophy(3)));

@@ -4,7 +4,6 @@ using GoogleMobileAds.Api;
 using SyradexSword;
 using TMPro;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -24,17 +23,18 @@ public class CombatTests
         EncounterManager.EncounterInfo = info == null ? EncounterManager.StoryQuest.EncounterInfo : Resources.Load<EncounterInfo>(info);
         EncounterManager.QuestDifficulty = difficulty;
         SwordLootScreen.NewSword = null;
-        Time.timeScale = 4f;
+    }
+
+    /// <summary>The first story quest's battle, its first wave engaged.</summary>
+    private static CombatManager StoryBattle()
+    {
+        Begin(null, "StoryQuests/Story00");
+        return EncounterStage.Start();
     }
 
     private static List<Wave> Waves()
     {
-        return (List<Wave>)Stage.Get(Object.FindObjectOfType<EncounterManager>(), "_waves");
-    }
-
-    private static void Tap(Component target)
-    {
-        ExecuteEvents.Execute(target.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerDownHandler);
+        return (List<Wave>)World.Get(Object.FindObjectOfType<EncounterManager>(), "_waves");
     }
 
     /// <summary>Taps the first living enemy every frame, as the player does, until the battle is won.</summary>
@@ -45,7 +45,7 @@ public class CombatTests
             Enemy enemy = combat.AliveEnemies.FirstOrDefault(e => e != null && e.IsAlive);
             if (enemy != null)
             {
-                Tap(enemy);
+                EncounterStage.Tap(enemy);
             }
             return combat.BattleEnded;
         }, 30f), "the battle was not won");
@@ -55,13 +55,13 @@ public class CombatTests
     /// <summary>Continue and upgrade, under the loot.</summary>
     private static Button[] LootButtons()
     {
-        return ((GameObject)Stage.Get(Object.FindObjectOfType<EncounterLootReward>(), "_buttons")).GetComponentsInChildren<Button>(true);
+        return ((GameObject)World.Get(Object.FindObjectOfType<EncounterLootReward>(), "_buttons")).GetComponentsInChildren<Button>(true);
     }
 
     /// <summary>The game-over screen's button of that field: continue, watch-ad or close.</summary>
     private static GameObject GameOverButton(string field)
     {
-        return (GameObject)Stage.Get(Object.FindObjectOfType<GameOverScreen>(), field);
+        return (GameObject)World.Get(Object.FindObjectOfType<GameOverScreen>(), field);
     }
 
     private static void Defeat(CombatManager combat)
@@ -92,9 +92,7 @@ public class CombatTests
     [Fact]
     public void AStoryQuestFightsItsFormationsInOrderAndItsSwordGoesToTheChestFirst()
     {
-        Begin(null, "StoryQuests/Story00");
-
-        CombatManager combat = EncounterStage.Start();
+        CombatManager combat = StoryBattle();
 
         Assert.Equal(new[] { 2f, 4f }, Waves().Select(wave => wave.PointCost));
         Assert.Equal("broadsword", SwordLootScreen.NewSword.Tag);
@@ -107,8 +105,7 @@ public class CombatTests
     [Fact]
     public void HitsInTheEnemysElementCountTripleAndTheLastDeathWinsTheTurn()
     {
-        Begin(null, "StoryQuests/Story00");
-        CombatManager combat = EncounterStage.Start();
+        CombatManager combat = StoryBattle();
         combat.IsEngaged = false;
         EncounterHero hero = combat.ActiveHero;
         Enemy first = combat.AliveEnemies[0];
@@ -131,8 +128,7 @@ public class CombatTests
     [Fact]
     public void EnemiesStrikeTheActiveHeroTheOtherHealsAndEarlyInTheTutorialNoHeroFalls()
     {
-        Begin(null, "StoryQuests/Story00");
-        CombatManager combat = EncounterStage.Start();
+        CombatManager combat = StoryBattle();
         EncounterHero active = combat.ActiveHero;
         EncounterHero passive = combat.PassiveHero;
         passive.Hero.HitPoints.Current = 50f;
@@ -151,8 +147,7 @@ public class CombatTests
     [Fact]
     public void InputActsOnlyWhenAllowed()
     {
-        Begin(null, "StoryQuests/Story00");
-        CombatManager combat = EncounterStage.Start();
+        CombatManager combat = StoryBattle();
         int active = CombatManager.ActiveHeroIndex;
         EncounterHero hero = combat.ActiveHero;
         Enemy enemy = combat.AliveEnemies[0];
@@ -173,7 +168,7 @@ public class CombatTests
         Assert.True(combat.IsEngaged);
 
         combat.PrimeAbility();
-        Tap(enemy);
+        EncounterStage.Tap(enemy);
         Assert.Equal(0f, player.AbilityCharge);
         Assert.True(EngineHost.RunUntil(() => enemy.Health < 1f && combat.IsEngaged, 10f), "the ability did not hit");
 
@@ -184,7 +179,7 @@ public class CombatTests
         combat.DisableAttacks = true;
         float health = combat.AliveEnemies[0].Health;
         EngineHost.RunUntil(() => hero.Cooldown <= 0f, 5f);
-        Tap(combat.AliveEnemies[0]);
+        EncounterStage.Tap(combat.AliveEnemies[0]);
         Assert.Equal(health, combat.AliveEnemies[0].Health);
 
         combat.Attack(enemy, Element.Type.None, 1000f, combat.Heroes[1 - active]);
@@ -217,8 +212,7 @@ public class CombatTests
     [Fact]
     public void AnAdThatPaysRevivesTheHeroesOnceAndContinueThenRetreats()
     {
-        Begin(null, "StoryQuests/Story00");
-        CombatManager combat = EncounterStage.Start();
+        CombatManager combat = StoryBattle();
         Player.Instance.Difficulty.WaveBudget = 12;
         Defeat(combat);
         Assert.True(GameOverButton("_watchAdButton").activeSelf);
@@ -240,8 +234,7 @@ public class CombatTests
     [Fact]
     public void AnAdThatPaysNothingLeavesThePartyDownAndTheScreenUsable()
     {
-        Begin(null, "StoryQuests/Story00");
-        CombatManager combat = EncounterStage.Start();
+        CombatManager combat = StoryBattle();
         Defeat(combat);
 
         RewardBasedVideoAd.Instance.SimulateLoaded();

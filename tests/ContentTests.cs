@@ -6,18 +6,15 @@ using Common.Content;
 using Common.Download;
 using Common.Repositories;
 using GalnoRex.Content;
-using RSG;
 using Temple;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using Zenject;
+using static World;
 
 public class ContentTests
 {
-    /// <summary>The port the settings in src/Resources name for the server stand-in.</summary>
-    private const int Port = 5080;
-
     private static readonly Texture2D Fallback = new Texture2D(8, 8);
 
     /// <summary>
@@ -26,10 +23,9 @@ public class ContentTests
     /// </summary>
     private static DiContainer Install(string dataFolder = null)
     {
-        World.Start(dataFolder ?? World.NewDataFolder());
+        DiContainer container = World.Start(dataFolder);
         Debug.Lines.Clear();
         Localizer.SetLanguage("en-US", false);
-        DiContainer container = SceneParts.Container;
         container.Resolve<TextureDownloader.Settings>().FallbackTexture = Fallback;
         return container;
     }
@@ -44,20 +40,13 @@ public class ContentTests
         typeof(TutorialDialogueRepository), typeof(TutorialVideoRepository), typeof(VideoRepository), typeof(VlogRepository),
     };
 
-    private static T Settle<T>(IPromise<T> promise)
+    /// <summary>Syncs the content from the server stand-in, for the repositories resolved so far.</summary>
+    private static void SyncOnline(DiContainer container)
     {
-        T result = default(T);
-        bool settled = false;
-        promise.Done(value => { result = value; settled = true; }, e => settled = true);
-        Assert.True(EngineHost.RunUntil(() => settled, 10f));
-        return result;
-    }
-
-    private static void Settle(IPromise promise)
-    {
-        bool settled = false;
-        promise.Done(() => settled = true, e => settled = true);
-        Assert.True(EngineHost.RunUntil(() => settled, 10f));
+        using (World.Serve())
+        {
+            Settle(container.Resolve<ContentManager>().SyncAllContent());
+        }
     }
 
     private static uint[] Ids(CharacterRepository characters)
@@ -75,10 +64,7 @@ public class ContentTests
     {
         DiContainer container = Install();
         List<IContentContainer> repositories = Repositories.Select(type => (IContentContainer)container.Resolve(type)).ToList();
-        using (Server.Program.Start(Port))
-        {
-            Settle(container.Resolve<ContentManager>().SyncAllContent());
-        }
+        SyncOnline(container);
 
         Assert.All(repositories, repository => Assert.NotEmpty(repository.GetAllContent()));
         CharacterRepository characters = container.Resolve<CharacterRepository>();
@@ -97,10 +83,7 @@ public class ContentTests
     {
         DiContainer container = Install();
         SwordRepository swords = container.Resolve<SwordRepository>();
-        using (Server.Program.Start(Port))
-        {
-            Settle(container.Resolve<ContentManager>().SyncAllContent());
-        }
+        SyncOnline(container);
 
         List<Common.Content.Sword> shop = swords.GetShoppableSwords().ToList();
         Assert.Equal(5, shop.Select(sword => sword.Id).Distinct().Count());
@@ -116,10 +99,7 @@ public class ContentTests
     {
         DiContainer container = Install();
         ContentLookup lookup = container.Resolve<ContentLookup>();
-        using (Server.Program.Start(Port))
-        {
-            Settle(container.Resolve<ContentManager>().SyncAllContent());
-        }
+        SyncOnline(container);
 
         Assert.Equal("Dawnblade", lookup.GetNameForContent(101, ContentType.sword));
         Assert.Equal("swords/dawnblade.png", lookup.GetImageUrlForContent(101, ContentType.sword));
@@ -136,7 +116,7 @@ public class ContentTests
         CharacterRepository characters = container.Resolve<CharacterRepository>();
         ContentManager manager = container.Resolve<ContentManager>();
         const string local = "[{\"id\": 299, \"name\": \"Only here\"}]";
-        using (Server.Program.Start(Port))
+        using (World.Serve())
         {
             Settle(manager.SyncAllContent());
             File.WriteAllText(LocalFile("character"), local);
@@ -160,10 +140,7 @@ public class ContentTests
         string dataFolder = World.NewDataFolder();
         DiContainer online = Install(dataFolder);
         online.Resolve<CharacterRepository>();
-        using (Server.Program.Start(Port))
-        {
-            Settle(online.Resolve<ContentManager>().SyncAllContent());
-        }
+        SyncOnline(online);
         File.Delete(LocalFile("trophy"));
 
         DiContainer offline = Install(dataFolder);
@@ -183,7 +160,7 @@ public class ContentTests
         IAssetDownloader<Texture2D> downloader = container.Resolve<IAssetDownloader<Texture2D>>();
         RawImage image = new GameObject("Image").AddComponent<RawImage>();
         Texture2D downloaded;
-        using (Server.Program.Start(Port))
+        using (World.Serve())
         {
             container.Resolve<ImageDownloadSpinner>().DownloadTo("swords/dawnblade.png", image);
             Assert.False(image.enabled);
@@ -209,7 +186,7 @@ public class ContentTests
         DiContainer container = Install();
         IAssetDownloader<Texture2D> downloader = container.Resolve<IAssetDownloader<Texture2D>>();
         Assert.Same(Fallback, Settle(downloader.Download(string.Empty)));
-        using (Server.Program.Start(Port))
+        using (World.Serve())
         {
             Assert.Same(Fallback, Settle(downloader.Download("swords/missing.txt")));
             EngineHost.Frame();

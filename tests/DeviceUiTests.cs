@@ -4,15 +4,9 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using Zenject;
 
 public class DeviceUiTests
 {
-    private static DiContainer Container
-    {
-        get { return Object.FindObjectOfType<ProjectContext>().Container; }
-    }
-
     private static ModalWindow Modal
     {
         get { return Object.FindObjectOfType<ModalWindow>(); }
@@ -51,7 +45,7 @@ public class DeviceUiTests
         Button popup = BackButton(screen, 5, popupClicks);
         Button page = BackButton(screen, 1, pageClicks);
         Program.Child<AndroidQuitHandler>(screen);
-        Container.InjectGameObject(screen);
+        World.Container.InjectGameObject(screen);
         screen.SetActive(true);
         EngineHost.Frame();
 
@@ -80,7 +74,7 @@ public class DeviceUiTests
         Resources.Prefabs["UI/ModalRateWindow"] = prefab;
         GameObject canvas = new GameObject("Canvas");
         CheckRating rating = canvas.AddComponent<CheckRating>();
-        Container.Inject(rating);
+        World.Container.Inject(rating);
 
         rating.CheckForRating();
         Assert.Null(canvas.GetComponentInChildren<ModalRateWindow>());

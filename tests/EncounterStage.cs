@@ -1,12 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
-using Common.Download;
 using Common.Signals;
 using RSG;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using Zenject;
 
 /// <summary>
 /// What the Encounter scene and the enemy prefabs hold (their files are not written): the battle with its
@@ -18,8 +17,8 @@ public static class EncounterStage
     public static readonly string[] Enemies = { "Trollblin", "Batwing", "Slimeball", "Bonehead", "Nohyas" };
 
     /// <summary>
-    /// Registers the enemy prefabs and the Encounter scene, and readies the sound and ads the battle uses; addToScene
-    /// puts more in the scene (under its root, before it wakes).
+    /// Registers the enemy prefabs and the Encounter scene, with the battle at four times the speed; addToScene puts
+    /// more in the scene (under its root, before it wakes).
     /// </summary>
     public static void Prepare(System.Action<GameObject> addToScene = null)
     {
@@ -30,6 +29,7 @@ public static class EncounterStage
         EngineHost.Scenes["Encounter"] = () => Fill(addToScene);
         // The active hero carries over between battles; each test's battle starts without one.
         CombatManager.ActiveHeroIndex = -1;
+        Time.timeScale = 4f;
     }
 
     /// <summary>Loads the Encounter scene and runs frames until the first wave is engaged.</summary>
@@ -42,6 +42,17 @@ public static class EncounterStage
         return combat;
     }
 
+    /// <summary>A tap on the enemy, as the player's finger gives it.</summary>
+    public static void Tap(Component target)
+    {
+        ExecuteEvents.Execute(target.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerDownHandler);
+    }
+
+    public static AnimationCurve Linear()
+    {
+        return new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f));
+    }
+
     private static void Assert(bool condition, string message)
     {
         Xunit.Assert.True(condition, message);
@@ -49,13 +60,13 @@ public static class EncounterStage
 
     private static GameObject EnemyPrefab(string name)
     {
-        Enemy enemy = Stage.Prefab<Enemy>(name);
+        Enemy enemy = World.Add<Enemy>(EngineHost.Prefab(name));
         JsonUtility.FromJsonOverwrite(Resources.Load<TextAsset>("Enemies/" + name).text, enemy);
-        Stage.Set(enemy, ("_animator", enemy.gameObject.AddComponent<Animator>()),
-            ("_centerPoint", Stage.Object(enemy.gameObject, "Center").transform),
-            ("_floaterPoint", Stage.Object(enemy.gameObject, "Floater").transform),
-            ("_indicator", Stage.Object(enemy.gameObject, "Indicator", false)),
-            ("_tauntBalloonPoint", Stage.Object(enemy.gameObject, "Taunt").transform));
+        Program.Set(enemy, ("_animator", enemy.gameObject.AddComponent<Animator>()),
+            ("_centerPoint", World.Part(enemy.gameObject, "Center").transform),
+            ("_floaterPoint", World.Part(enemy.gameObject, "Floater").transform),
+            ("_indicator", World.Part(enemy.gameObject, "Indicator", false)),
+            ("_tauntBalloonPoint", World.Part(enemy.gameObject, "Taunt").transform));
         return enemy.gameObject;
     }
 
@@ -64,34 +75,34 @@ public static class EncounterStage
         GameObject root = new GameObject("Encounter");
         root.SetActive(false);
 
-        Stage.Child<ObjectPool>(root, ("_prefabs", new[] { "HealingParticlesPassive", "FingerTap04", "SwordChangeEffect", "SplintGemPickup" }
+        Program.Child<ObjectPool>(root, ("_prefabs", new[] { "HealingParticlesPassive", "FingerTap04", "SwordChangeEffect", "SplintGemPickup" }
             .Select(name => EngineHost.Prefab(name)).ToList()));
-        GameObject camera = Stage.Object(root, "Main Camera");
+        GameObject camera = World.Part(root, "Main Camera");
         camera.tag = "MainCamera";
         camera.AddComponent<Camera>();
-        Screenshake shake = Stage.Add<Screenshake>(camera);
+        Screenshake shake = World.Add<Screenshake>(camera);
 
         CombatManager combat = root.AddComponent<CombatManager>();
         EncounterManager encounter = root.AddComponent<EncounterManager>();
         DuffIndicator[] duffs = Enumerable.Range(0, 11).Select(_ => Duff(root)).ToArray();
         HealthBar[] bars = Enumerable.Range(0, 9).Select(_ => Bar(root)).ToArray();
-        ItemBar itemBar = Stage.Child<ItemBar>(root, ("_bar", Stage.Object(root, "Items", false)), ("_button", Stage.Object(root, "ItemButton")));
+        ItemBar itemBar = Program.Child<ItemBar>(root, ("_bar", World.Part(root, "Items", false)), ("_button", World.Part(root, "ItemButton")));
         EncounterLootReward loot = Loot(root);
 
-        Stage.Set(combat,
+        Program.Set(combat,
             ("_heroes", new[] { Hero(root), Hero(root) }),
-            ("_enemyContainer", Stage.Child<Animator>(root)),
+            ("_enemyContainer", Program.Child<Animator>(root)),
             ("_enemySpawnpoints", Enumerable.Range(0, 9).Select(i => Spawnpoint(root, i)).ToArray()),
             ("_duffIndicators", duffs),
             ("_healthBars", bars),
-            ("_abilitySequence", Stage.Child<AbilitySequence>(root, ("_combatManager", combat))),
-            ("_nohyasTypeChange", Stage.Child<NohyasTypeChange>(root, ("_combatManager", combat))),
-            ("_abilityButton", Stage.Child<AbilityButton>(root, ("_fill", Stage.Child<Image>(root)), ("_button", Stage.Child<Button>(root)))),
+            ("_abilitySequence", Program.Child<AbilitySequence>(root, ("_combatManager", combat))),
+            ("_nohyasTypeChange", Program.Child<NohyasTypeChange>(root, ("_combatManager", combat))),
+            ("_abilityButton", Program.Child<AbilityButton>(root, ("_fill", Program.Child<Image>(root)), ("_button", Program.Child<Button>(root)))),
             ("_itemBar", itemBar),
-            ("_itemButtonAnimation", Stage.Child<ItemButtonAnimation>(root, ("_animator", Stage.Child<Animator>(root)))),
+            ("_itemButtonAnimation", Program.Child<ItemButtonAnimation>(root, ("_animator", Program.Child<Animator>(root)))),
             ("_lootReward", loot),
             ("_screenShake", shake),
-            ("_floaterContainer", Stage.Object(root, "Floaters").transform),
+            ("_floaterContainer", World.Part(root, "Floaters").transform),
             ("_floaterPrefab", Floater()),
             ("_healingPrefab", EngineHost.Prefab("Healing").transform),
             ("_revivePrefab", EngineHost.Prefab("Revive").transform),
@@ -99,32 +110,32 @@ public static class EncounterStage
             ("_ineffectiveHitPrefab", EngineHost.Prefab("IneffectiveHit")),
             ("_effectPrefabs", Element.Types.Select(type => new ElementFingerTap { ElementType = type, Prefabs = new List<GameObject> { EngineHost.Prefab("Tap" + type) } }).ToList()));
 
-        GameObject screen = Stage.Object(root, "GameOver");
+        GameObject screen = World.Part(root, "GameOver");
         screen.SetActive(false);
         screen.AddComponent<CanvasGroup>();
-        GameOverScreen gameOver = Stage.Add<GameOverScreen>(screen,
-            ("_screen", Stage.Object(screen, "Screen")),
-            ("_continueButton", Stage.Child<Button>(screen).gameObject),
-            ("_watchAdButton", Stage.Child<Button>(screen).gameObject),
-            ("_closeButton", Stage.Child<Button>(screen).gameObject),
+        GameOverScreen gameOver = World.Add<GameOverScreen>(screen,
+            ("_screen", World.Part(screen, "Screen")),
+            ("_continueButton", Program.Child<Button>(screen).gameObject),
+            ("_watchAdButton", Program.Child<Button>(screen).gameObject),
+            ("_closeButton", Program.Child<Button>(screen).gameObject),
             ("_combatManager", combat),
             ("_encounterManager", encounter),
-            ("_initialMusic", Stage.Child<MusicOnStart>(root)));
-        Object.FindObjectOfType<ProjectContext>().Container.Inject(gameOver);
+            ("_initialMusic", Program.Child<MusicOnStart>(root)));
+        World.Container.Inject(gameOver);
         screen.SetActive(true);
 
-        Stage.Set(encounter,
+        Program.Set(encounter,
             ("_defaultFormations", new[] { "Formations/TrollblinPair", "Formations/MixedTrio", "Formations/Horde" }.Select(Resources.Load<Formation>).ToArray()),
-            ("_waveCounter", Stage.Child<WaveCounter>(root, ("_text", Stage.Child<TextMeshProUGUI>(root)))),
+            ("_waveCounter", Program.Child<WaveCounter>(root, ("_text", Program.Child<TextMeshProUGUI>(root)))),
             ("_lootReward", loot),
-            ("_bottomBarAnimator", Stage.Child<Animator>(root)),
-            ("_topBarAnimator", Stage.Child<Animator>(root)),
-            ("_expBar", Stage.Child<ExperienceBar>(root, ("_container", Stage.Object(root, "Exp", false)), ("_fill", Stage.Child<Image>(root)),
-                ("_level", Stage.Child<TextMeshProUGUI>(root)), ("_rewardBanner", Stage.Object(root, "LevelUp", false)))),
-            ("_buttonContainer", Stage.Child<Animator>(root)),
+            ("_bottomBarAnimator", Program.Child<Animator>(root)),
+            ("_topBarAnimator", Program.Child<Animator>(root)),
+            ("_expBar", Program.Child<ExperienceBar>(root, ("_container", World.Part(root, "Exp", false)), ("_fill", Program.Child<Image>(root)),
+                ("_level", Program.Child<TextMeshProUGUI>(root)), ("_rewardBanner", World.Part(root, "LevelUp", false)))),
+            ("_buttonContainer", Program.Child<Animator>(root)),
             ("_gameOverScreen", gameOver),
             ("_itemBar", itemBar),
-            ("_pauseButton", Stage.Object(root, "Pause")));
+            ("_pauseButton", World.Part(root, "Pause")));
 
         addToScene?.Invoke(root);
         root.SetActive(true);
@@ -132,49 +143,54 @@ public static class EncounterStage
 
     private static EncounterHero Hero(GameObject root)
     {
-        GameObject go = Stage.Object(root, "Hero");
-        return Stage.Add<EncounterHero>(go,
-            ("_encounterSword", Stage.Child<EncounterSword>(go, ("_activeAbility", Stage.Asset<ActiveAbility>()))),
-            ("_elementRing", Stage.Object(go, "Ring")),
-            ("_subRing", Stage.Child<SVGImporter.SVGRenderer>(go)),
-            ("_elementIcon", Stage.Child<SVGImporter.SVGRenderer>(go)),
-            ("_activeAnimator", Stage.Child<Animator>(go)),
+        GameObject go = World.Part(root, "Hero");
+        return World.Add<EncounterHero>(go,
+            ("_encounterSword", Program.Child<EncounterSword>(go, ("_activeAbility", World.Asset<ActiveAbility>()))),
+            ("_elementRing", World.Part(go, "Ring")),
+            ("_subRing", Program.Child<SVGImporter.SVGRenderer>(go)),
+            ("_elementIcon", Program.Child<SVGImporter.SVGRenderer>(go)),
+            ("_activeAnimator", Program.Child<Animator>(go)),
             ("_animator", go.AddComponent<Animator>()),
             ("_healthBar", Bar(go)),
-            ("_swordSwapButton", Stage.Child<Animator>(go).gameObject),
-            ("_hitParticlePoint", Stage.Object(go, "Hit").transform),
-            ("_heroHit", Stage.Asset<SoundGroup>(("_clips", new AudioClip[0]))),
-            ("_healingSFX", Stage.Asset<SoundGroup>(("_clips", new AudioClip[0]))),
-            ("_centerPoint", Stage.Object(go, "Center").transform),
-            ("_floaterPoint", Stage.Object(go, "Floater").transform),
-            ("_indicator", Stage.Object(go, "Indicator", false)));
+            ("_swordSwapButton", Program.Child<Animator>(go).gameObject),
+            ("_hitParticlePoint", World.Part(go, "Hit").transform),
+            ("_heroHit", Silent()),
+            ("_healingSFX", Silent()),
+            ("_centerPoint", World.Part(go, "Center").transform),
+            ("_floaterPoint", World.Part(go, "Floater").transform),
+            ("_indicator", World.Part(go, "Indicator", false)));
+    }
+
+    private static SoundGroup Silent()
+    {
+        return World.Asset<SoundGroup>(("_clips", new AudioClip[0]));
     }
 
     private static GameObject Floater()
     {
         GameObject floater = EngineHost.Prefab("Floater");
-        Stage.Add<DamageFloater>(floater, ("_text", Stage.Child<TextMeshProUGUI>(floater)));
+        World.Add<DamageFloater>(floater, ("_text", Program.Child<TextMeshProUGUI>(floater)));
         return floater;
     }
 
     private static Transform Spawnpoint(GameObject root, int slot)
     {
-        Transform point = Stage.Object(root, "Spawn" + slot).transform;
+        Transform point = World.Part(root, "Spawn" + slot).transform;
         point.position = new Vector3(slot, 0f, 0f);
         return point;
     }
 
     private static DuffIndicator Duff(GameObject root)
     {
-        GameObject go = Stage.Object(root, "Duff");
-        return Stage.Add<DuffIndicator>(go, ("_container", Stage.Object(go, "Container")), ("_radial", go.AddComponent<Image>()),
-            ("_icon", Stage.Child<SVGImporter.SVGImage>(go)));
+        GameObject go = World.Part(root, "Duff");
+        return World.Add<DuffIndicator>(go, ("_container", World.Part(go, "Container")), ("_radial", go.AddComponent<Image>()),
+            ("_icon", Program.Child<SVGImporter.SVGImage>(go)));
     }
 
     private static HealthBar Bar(GameObject parent)
     {
-        GameObject go = Stage.Object(parent, "HealthBar");
-        return Stage.Add<HealthBar>(go, ("_container", Stage.Object(go, "Container")), ("_fill", Stage.Child<Image>(go)));
+        GameObject go = World.Part(parent, "HealthBar");
+        return World.Add<HealthBar>(go, ("_container", World.Part(go, "Container")), ("_fill", Program.Child<Image>(go)));
     }
 
     private static EncounterLootReward Loot(GameObject root)
@@ -183,15 +199,14 @@ public static class EncounterStage
         gem.AddComponent<SVGImporter.SVGRenderer>();
         gem.AddComponent<Animator>();
         gem.AddComponent<Collider2D>();
-        EncounterLoot lootPrefab = Stage.Add<EncounterLoot>(gem, ("_horizontalCurve", new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f))),
-            ("_verticalCurve", new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f))), ("_explosionCurve", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 0f))),
-            ("_duration", 0.3f), ("_lootPickup", Stage.Asset<SoundGroup>(("_clips", new AudioClip[0]))),
-            ("_lootDrop", Stage.Asset<SoundGroup>(("_clips", new AudioClip[0]))));
-        GameObject buttons = Stage.Object(root, "LootButtons");
-        return Stage.Child<EncounterLootReward>(root, ("_lootPrefab", lootPrefab), ("_dropPoint", Stage.Object(root, "Drop").transform),
-            ("_endPoint", Stage.Object(root, "Counter").transform), ("_buttons", buttons),
-            ("_continueButton", Stage.Child<Button>(buttons)), ("_upgradeButton", Stage.Child<Button>(buttons)),
-            ("_counter", Stage.Child<TextMeshProUGUI>(root)));
+        EncounterLoot lootPrefab = World.Add<EncounterLoot>(gem, ("_horizontalCurve", Linear()), ("_verticalCurve", Linear()), ("_explosionCurve", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 0f))),
+            ("_duration", 0.3f), ("_lootPickup", Silent()),
+            ("_lootDrop", Silent()));
+        GameObject buttons = World.Part(root, "LootButtons");
+        return Program.Child<EncounterLootReward>(root, ("_lootPrefab", lootPrefab), ("_dropPoint", World.Part(root, "Drop").transform),
+            ("_endPoint", World.Part(root, "Counter").transform), ("_buttons", buttons),
+            ("_continueButton", Program.Child<Button>(buttons)), ("_upgradeButton", Program.Child<Button>(buttons)),
+            ("_counter", Program.Child<TextMeshProUGUI>(root)));
     }
 
 }

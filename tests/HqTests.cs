@@ -5,7 +5,7 @@ using SyradexSword;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using static SceneParts;
+using static World;
 
 public class HqTests
 {
@@ -29,34 +29,43 @@ public class HqTests
         {
             GameObject root = new GameObject("HQ");
             root.SetActive(false);
-            hq.Camera = Add<Camera>(root).transform;
-            hq.Pages = new[] { Add<CanvasGroup>(root), Add<CanvasGroup>(root), Add<CanvasGroup>(root) };
-            hq.Arrows = new[] { Add<Button>(root).gameObject, Add<Button>(root).gameObject };
-            hq.Carousel = Add<Animator>(root);
-            hq.Controller = Add<HqController>(root, ("_cameraTransform", hq.Camera), ("_buttons", hq.Arrows),
-                ("_raycasters", new[] { Add<GraphicRaycaster>(root), Add<GraphicRaycaster>(root), Add<GraphicRaycaster>(root) }),
+            hq.Camera = Program.Child<Camera>(root).transform;
+            hq.Pages = new[] { Program.Child<CanvasGroup>(root), Program.Child<CanvasGroup>(root), Program.Child<CanvasGroup>(root) };
+            hq.Arrows = new[] { Program.Child<Button>(root).gameObject, Program.Child<Button>(root).gameObject };
+            hq.Carousel = Program.Child<Animator>(root);
+            hq.Controller = Program.Child<HqController>(root, ("_cameraTransform", hq.Camera), ("_buttons", hq.Arrows),
+                ("_raycasters", new[] { Program.Child<GraphicRaycaster>(root), Program.Child<GraphicRaycaster>(root), Program.Child<GraphicRaycaster>(root) }),
                 ("_canvasGroups", hq.Pages), ("_carouselAnimator", hq.Carousel));
-            hq.Door = Add<Button>(root);
+            hq.Door = Program.Child<Button>(root);
             hq.Door.gameObject.AddComponent<HqDoor>();
 
-            DialogueCharacter character = Add<DialogueCharacter>(root, ("_description", Add<Text>(root)));
+            DialogueCharacter character = Program.Child<DialogueCharacter>(root, ("_description", Program.Child<Text>(root)));
             character.gameObject.AddComponent<Animator>();
-            hq.Dialogue = Add<DialogueRecapController>(root, ("_character", character));
+            hq.Dialogue = Program.Child<DialogueRecapController>(root, ("_character", character));
             hq.Dialogue.gameObject.SetActive(false);
             hq.DoorOpen = new GameObject("DoorOpen");
             hq.DoorOpen.transform.SetParent(root.transform);
-            Add<RecapController>(root, ("_transitionCanvas", Add<CanvasGroup>(root)), ("_recap", hq.Dialogue), ("_doorOpen", hq.DoorOpen),
-                ("_doorClosed", Add<Image>(root).gameObject), ("_characters", Add<Image>(root).gameObject));
+            Program.Child<RecapController>(root, ("_transitionCanvas", Program.Child<CanvasGroup>(root)), ("_recap", hq.Dialogue), ("_doorOpen", hq.DoorOpen),
+                ("_doorClosed", Program.Child<Image>(root).gameObject), ("_characters", Program.Child<Image>(root).gameObject));
             Open(root);
         };
         return hq;
     }
 
-    private static void Load(string scene)
+    /// <summary>A player at the tutorial step back after that many hours away, no recap shown yet in this run.</summary>
+    private static void BackAfter(double hours, int tutorialIndex)
     {
-        SceneLoader.Instance.LoadScene(scene, false, false);
-        World.WaitForScene(scene);
-        EngineHost.Frame();
+        RecapController.HasShownRecap = false;
+        Player.Instance.TutorialIndex = tutorialIndex;
+        Player.Instance.LastTime = DateTime.UtcNow.AddHours(-hours).ToBinary().ToString();
+    }
+
+    /// <summary>Loads the HQ and sees its door open, with no recap over it.</summary>
+    private static void LoadWithoutRecap(Hq hq)
+    {
+        Load("HQ");
+        Assert.False(hq.Dialogue.gameObject.activeSelf);
+        Assert.True(hq.DoorOpen.activeSelf);
     }
 
     private static void WaitForTheScroll(Hq hq)
@@ -117,10 +126,8 @@ public class HqTests
         World.Start();
         English();
         Hq hq = FillHq();
-        RecapController.HasShownRecap = false;
-        Player.Instance.TutorialIndex = (int)TutorialProgression.Fight2Done;
         // Forty hours away make the sword bonus certain: 0.01 + 40 × 0.03 is over 1.
-        Player.Instance.LastTime = DateTime.UtcNow.AddHours(-40).ToBinary().ToString();
+        BackAfter(40, (int)TutorialProgression.Fight2Done);
 
         Load("HQ");
         Assert.True(hq.Dialogue.gameObject.activeSelf);
@@ -130,9 +137,7 @@ public class HqTests
         Assert.Contains(SwordLootScreen.NewSword, SwordCollection.Instance.GetAllSwords());
         Assert.True(SwordLootScreen.IsFromHQ);
 
-        Load("HQ");
-        Assert.False(hq.Dialogue.gameObject.activeSelf);
-        Assert.True(hq.DoorOpen.activeSelf);
+        LoadWithoutRecap(hq);
         NoExceptions();
     }
 
@@ -141,20 +146,12 @@ public class HqTests
     {
         World.Start();
         Hq hq = FillHq();
-        RecapController.HasShownRecap = false;
-        Player.Instance.TutorialIndex = (int)TutorialProgression.Fight2Done - 1;
-        Player.Instance.LastTime = DateTime.UtcNow.AddHours(-40).ToBinary().ToString();
-        Load("HQ");
-        Assert.False(hq.Dialogue.gameObject.activeSelf);
-        Assert.True(hq.DoorOpen.activeSelf);
+        BackAfter(40, (int)TutorialProgression.Fight2Done - 1);
+        LoadWithoutRecap(hq);
 
         Load("Encounter");
-        RecapController.HasShownRecap = false;
-        Player.Instance.TutorialIndex = (int)TutorialProgression.Fight2Done;
-        Player.Instance.LastTime = DateTime.UtcNow.AddHours(-1.9).ToBinary().ToString();
-        Load("HQ");
-        Assert.False(hq.Dialogue.gameObject.activeSelf);
-        Assert.True(hq.DoorOpen.activeSelf);
+        BackAfter(1.9, (int)TutorialProgression.Fight2Done);
+        LoadWithoutRecap(hq);
         NoExceptions();
     }
 }

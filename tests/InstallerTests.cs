@@ -72,14 +72,12 @@ public class InstallerTests
     [Fact]
     public void AnOverrideTurnedOnInTheLastInstallerReplacesOnlyItsDefaultSettings()
     {
-        EngineHost.Reset();
-        Debug.Print = false;
-        EngineHost.PersistentDataPath = World.NewDataFolder();
+        World.NewDevice();
         ScriptableObjectInstaller overrides = Resources.Load<ScriptableObjectInstaller>("Installers/SettingsOverrideInstaller");
         JsonUtility.FromJsonOverwrite("{\"_rewardSettings\": {\"Override\": true, \"Settings\": {\"_rewardOverlayScene\": \"Chests\"}}}", overrides);
         Program.Boot();
 
-        Assert.Equal("Chests", SceneParts.Container.Resolve<RewardController.Settings>().RewardOverlayScene);
-        Assert.Equal("Terms", SceneParts.Container.Resolve<TermsAndPrivacyController.Settings>().Scene);
+        Assert.Equal("Chests", World.Container.Resolve<RewardController.Settings>().RewardOverlayScene);
+        Assert.Equal("Terms", World.Container.Resolve<TermsAndPrivacyController.Settings>().Scene);
     }
 }

@@ -37,32 +37,23 @@ public static class KingdomStage
     {
         GameObject root = new GameObject("Worldmap");
         root.SetActive(false);
-        Camera camera = Stage.Child<Camera>(root);
+        Camera camera = Program.Child<Camera>(root);
         WorldmapTown home = WorldmapTown(root, Kingdom.Rhyboflaven, 0, new Vector3(5f, 5f, 0f));
-        Stage.Child<WorldmapController>(root, ("_camera", camera), ("_zoomTime", 0.2f),
-            ("_player", Stage.Child<WorldmapPlayer>(root, ("_fallbackTown", home.transform))));
+        Program.Child<WorldmapController>(root, ("_camera", camera), ("_zoomTime", 0.2f),
+            ("_player", Program.Child<WorldmapPlayer>(root, ("_fallbackTown", home.transform))));
         WorldmapTown(root, Kingdom.Rhyboflaven, 1, new Vector3(7f, 5f, 0f));
         WorldmapTown(root, Kingdom.Transylbria, 0, new Vector3(20f, 5f, 0f));
-        GameObject story = Stage.Object(root, "StoryQuest");
-        Stage.Add<WorldmapStoryQuest>(story, ("_portal", Stage.Object(story, "Portal")), ("_canvas", Stage.Object(story, "StoryCanvas")));
+        GameObject story = World.Part(root, "StoryQuest");
+        World.Add<WorldmapStoryQuest>(story, ("_portal", World.Part(story, "Portal")), ("_canvas", World.Part(story, "StoryCanvas")));
         root.SetActive(true);
     }
 
     private static WorldmapTown WorldmapTown(GameObject root, Kingdom kingdom, int id, Vector3 position)
     {
-        GameObject town = Stage.Object(root, kingdom + "Town" + id);
+        GameObject town = World.Part(root, kingdom + "Town" + id);
         town.transform.position = position;
         town.AddComponent<SVGImporter.SVGRenderer>();
-        return Stage.Add<WorldmapTown>(town, ("_kingdom", kingdom), ("_townId", id), ("_greyedVersion", ScriptableObject.CreateInstance<SVGImporter.SVGAsset>()));
-    }
-
-    /// <summary>The kingdom's scene, loaded as the world loader loads it, with its first frame run.</summary>
-    public static KingdomController Load(Kingdom kingdom)
-    {
-        SyradexSword.SceneLoader.Instance.LoadScene(kingdom.ToString(), false, false);
-        World.WaitForScene(kingdom.ToString());
-        EngineHost.Frame();
-        return Object.FindObjectOfType<KingdomController>();
+        return World.Add<WorldmapTown>(town, ("_kingdom", kingdom), ("_townId", id), ("_greyedVersion", ScriptableObject.CreateInstance<SVGImporter.SVGAsset>()));
     }
 
     /// <summary>A short tap, as the player's finger gives it.</summary>
@@ -95,36 +86,36 @@ public static class KingdomStage
         root.SetActive(false);
 
         KingdomController controller = root.AddComponent<KingdomController>();
-        Grid grid = Stage.Child<Grid>(root);
-        QuestController quests = Stage.Child<QuestController>(root);
-        Transform worldmap = Stage.Object(root, "Worldmap").transform;
+        Grid grid = Program.Child<Grid>(root);
+        QuestController quests = Program.Child<QuestController>(root);
+        Transform worldmap = World.Part(root, "Worldmap").transform;
         worldmap.position = new Vector3(-10f, -10f, 0f);
-        MapPlayer player = Stage.Child<MapPlayer>(root, ("_kingdomController", controller), ("_graphic", Stage.Object(root, "Figure")),
+        MapPlayer player = Program.Child<MapPlayer>(root, ("_kingdomController", controller), ("_graphic", World.Part(root, "Figure")),
             ("_worldmap", worldmap), ("_walkSpeed", 100f));
-        KingdomCamera camera = Stage.Child<KingdomCamera>(root, ("_moveSpeed", 100f));
+        KingdomCamera camera = Program.Child<KingdomCamera>(root, ("_moveSpeed", 100f));
         camera.gameObject.AddComponent<Camera>();
         camera.transform.position = new Vector3(0f, 0f, -10f);
-        Stage.Child<TreasureLine>(root, ("_dotPrefab", EngineHost.Prefab("Dot")));
-        Stage.Child<RewardBannerLoader>(root, ("_questCompleteBanner", Stage.Object(root, "QuestComplete")));
+        Program.Child<TreasureLine>(root, ("_dotPrefab", EngineHost.Prefab("Dot")));
+        Program.Child<RewardBannerLoader>(root, ("_questCompleteBanner", World.Part(root, "QuestComplete")));
 
-        GameObject balloon = Stage.Object(root, "Balloon");
+        GameObject balloon = World.Part(root, "Balloon");
         balloon.AddComponent<Animator>();
-        DialogueController panel = Stage.Child<DialogueController>(root, ("_panel", Stage.Object(root, "DialoguePanel", false)),
-            ("_balloon", Stage.Add<DialogueBalloon>(balloon, ("_text", Stage.Child<TextMeshProUGUI>(balloon)), ("_animator", balloon.GetComponent<Animator>()),
-                ("_leftPointer", Stage.Object(balloon, "Left")), ("_rightPointer", Stage.Object(balloon, "Right")),
-                ("_leftName", Stage.Child<TextMeshProUGUI>(balloon)), ("_rightName", Stage.Child<TextMeshProUGUI>(balloon)))));
-        GameObject character = Stage.Object(root, "Character");
+        DialogueController panel = Program.Child<DialogueController>(root, ("_panel", World.Part(root, "DialoguePanel", false)),
+            ("_balloon", World.Add<DialogueBalloon>(balloon, ("_text", Program.Child<TextMeshProUGUI>(balloon)), ("_animator", balloon.GetComponent<Animator>()),
+                ("_leftPointer", World.Part(balloon, "Left")), ("_rightPointer", World.Part(balloon, "Right")),
+                ("_leftName", Program.Child<TextMeshProUGUI>(balloon)), ("_rightName", Program.Child<TextMeshProUGUI>(balloon)))));
+        GameObject character = World.Part(root, "Character");
         character.AddComponent<Animator>();
-        Stage.Add<DialogueCharacter>(character, ("_description", Stage.Child<Text>(character)), ("_buttons", Stage.Object(character, "Buttons")));
+        World.Add<DialogueCharacter>(character, ("_description", Program.Child<Text>(character)), ("_buttons", World.Part(character, "Buttons")));
 
-        Stage.Set(quests, ("_easyQuestPrefab", Quest("Easy")), ("_mediumQuestPrefab", Quest("Medium")), ("_hardQuestPrefab", Quest("Hard")),
+        Program.Set(quests, ("_easyQuestPrefab", Quest("Easy")), ("_mediumQuestPrefab", Quest("Medium")), ("_hardQuestPrefab", Quest("Hard")),
             ("_storyQuestPrefab", Quest("Story")),
             ("_dialoguePanel", panel),
-            ("_dialogueStoryController", Stage.Child<DialogueStoryController>(root, ("_dialoguePanel", panel), ("_questController", quests))),
-            ("_dialogueRandomController", Stage.Child<DialogueRandomController>(root, ("_character", character.GetComponent<DialogueCharacter>()),
+            ("_dialogueStoryController", Program.Child<DialogueStoryController>(root, ("_dialoguePanel", panel), ("_questController", quests))),
+            ("_dialogueRandomController", Program.Child<DialogueRandomController>(root, ("_character", character.GetComponent<DialogueCharacter>()),
                 ("_questController", quests), ("_lines", new[] { "[quest_random_0]", "[quest_random_1]" }))),
             ("_player", player), ("_camera", camera), ("_kingdomController", controller),
-            ("_storyQuestIndicator", Stage.Child<ItemIndicator>(root, ("_arrow", Stage.Object(root, "Arrow")))),
+            ("_storyQuestIndicator", Program.Child<ItemIndicator>(root, ("_arrow", World.Part(root, "Arrow")))),
             ("_worldmap", worldmap), ("_defaultEncounterInfo", Resources.Load<EncounterInfo>("EncounterInfos/Rhyboflaven")));
 
         foreach (CubeIndex index in Indices())
@@ -133,9 +124,9 @@ public static class KingdomStage
         }
 
         GameObject cloud = EngineHost.Prefab("Cloud");
-        Stage.Child<SVGImporter.SVGRenderer>(cloud);
-        Stage.Set(controller, ("_kingdom", kingdom), ("_grid", grid),
-            ("_cloudController", Stage.Child<CloudController>(root, ("_cloudPrefabs", new List<GameObject> { cloud }))),
+        Program.Child<SVGImporter.SVGRenderer>(cloud);
+        Program.Set(controller, ("_kingdom", kingdom), ("_grid", grid),
+            ("_cloudController", Program.Child<CloudController>(root, ("_cloudPrefabs", new List<GameObject> { cloud }))),
             ("_questController", quests), ("_player", player), ("_camera", camera),
             ("_townPrefab", Town()), ("_warpTilePrefab", WarpTile()), ("_canvasCamera", camera.GetComponent<Camera>()));
 
@@ -156,43 +147,43 @@ public static class KingdomStage
 
     private static void Tile(GameObject grid, CubeIndex index)
     {
-        MapTile tile = Stage.Child<MapTile>(grid, ("index", index), ("_startRevealed", Distance(index) <= 2),
+        MapTile tile = Program.Child<MapTile>(grid, ("index", index), ("_startRevealed", Distance(index) <= 2),
             ("_questDifficulty", (QuestDifficulty)((index.x + 8) % 3)));
         tile.name = "Tile" + index;
         tile.transform.position = new Vector3(index.x + index.z * 0.5f, index.z * 0.866f, 0f);
         if (index.Equals(new CubeIndex(0, 0, 0)) || index.Equals(Town1))
         {
-            Stage.Set(tile, ("_state", TileState.Town), ("_townId", index.x / 2));
+            Program.Set(tile, ("_state", TileState.Town), ("_townId", index.x / 2));
         }
         else if (index.Equals(Warp))
         {
-            Stage.Set(tile, ("_state", TileState.WarpTile), ("_warpKingdom", Kingdom.DinosaurKingdom), ("_warpTown", 0));
+            Program.Set(tile, ("_state", TileState.WarpTile), ("_warpKingdom", Kingdom.DinosaurKingdom), ("_warpTown", 0));
         }
         else if (index.Equals(Story))
         {
-            Stage.Set(tile, ("_state", TileState.StoryQuest), ("_storyQuestIndex", 0), ("_storyQuest", Resources.Load<StoryQuest>("StoryQuests/Story00")));
+            Program.Set(tile, ("_state", TileState.StoryQuest), ("_storyQuestIndex", 0), ("_storyQuest", Resources.Load<StoryQuest>("StoryQuests/Story00")));
         }
         else if (index.Equals(Rock))
         {
-            Stage.Set(tile, ("_state", TileState.NotWalkable));
+            Program.Set(tile, ("_state", TileState.NotWalkable));
         }
     }
 
     private static GameObject Quest(string name)
     {
         GameObject quest = EngineHost.Prefab(name + "Quest");
-        return Stage.Add<QuestItem>(quest, ("_questButton", quest.AddComponent<InteractiveMapElement>()),
+        return World.Add<QuestItem>(quest, ("_questButton", quest.AddComponent<InteractiveMapElement>()),
             ("_questAnimator", quest.AddComponent<Animator>())).gameObject;
     }
 
     private static MapTown Town()
     {
         GameObject town = EngineHost.Prefab("Town");
-        GameObject canvas = Stage.Object(town, "Canvas");
+        GameObject canvas = World.Part(town, "Canvas");
         canvas.AddComponent<Canvas>();
-        return Stage.Add<MapTown>(town, ("_canvas", canvas), ("_townName", Stage.Child<TextLocalizer>(canvas)), ("_background", Stage.Child<Image>(canvas)),
-            ("_banner", Stage.Child<SVGImporter.SVGImage>(canvas)), ("_animator", town.AddComponent<Animator>()),
-            ("_buttons", Stage.Object(canvas, "Buttons", false)),
+        return World.Add<MapTown>(town, ("_canvas", canvas), ("_townName", Program.Child<TextLocalizer>(canvas)), ("_background", Program.Child<Image>(canvas)),
+            ("_banner", Program.Child<SVGImporter.SVGImage>(canvas)), ("_animator", town.AddComponent<Animator>()),
+            ("_buttons", World.Part(canvas, "Buttons", false)),
             ("_townbackgroundSprites", Enumerable.Range(0, 5).Select(i => "Towns/Background" + i).ToArray()),
             ("_bannerAssets", new SVGImporter.SVGAsset[5]));
     }
@@ -200,8 +191,8 @@ public static class KingdomStage
     private static WarpTile WarpTile()
     {
         GameObject warp = EngineHost.Prefab("Warp");
-        Stage.Child<SVGImporter.SVGRenderer>(warp);
+        Program.Child<SVGImporter.SVGRenderer>(warp);
         warp.AddComponent<InteractiveMapElement>();
-        return Stage.Add<WarpTile>(warp);
+        return World.Add<WarpTile>(warp);
     }
 }

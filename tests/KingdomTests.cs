@@ -10,7 +10,7 @@ public class KingdomTests
     private static readonly CubeIndex Center = new CubeIndex(0, 0, 0);
 
     /// <summary>A player past the tutorial, in the kingdom; the tiles of the given ring come out of the fog first.</summary>
-    private static KingdomController Begin(Kingdom kingdom = Kingdom.Rhyboflaven, int revealedRing = -1)
+    private static void Begin(Kingdom kingdom = Kingdom.Rhyboflaven, int revealedRing = -1)
     {
         Start();
         KingdomStage.Prepare();
@@ -20,7 +20,7 @@ public class KingdomTests
         {
             map.RevealTile(kingdom, KingdomStage.ChildIndex(index));
         }
-        return KingdomStage.Load(kingdom);
+        World.Load(kingdom.ToString());
     }
 
     /// <summary>A player past the tutorial who has chosen English.</summary>
@@ -38,7 +38,7 @@ public class KingdomTests
 
     private static Button ModalButton(string field)
     {
-        return (Button)Stage.Get(Object.FindObjectOfType<ModalWindow>(), field);
+        return (Button)World.Get(Object.FindObjectOfType<ModalWindow>(), field);
     }
 
     [Fact]
@@ -110,7 +110,7 @@ public class KingdomTests
         Begin();
         CubeIndex index = new CubeIndex(3, -3, 0);
         MapTile tile = KingdomStage.Tile(index);
-        GameObject cloud = (GameObject)Stage.Get(tile, "_cloud");
+        GameObject cloud = (GameObject)World.Get(tile, "_cloud");
         Assert.True(cloud.activeSelf);
 
         tile.RevealArea();
@@ -125,13 +125,13 @@ public class KingdomTests
     {
         Begin();
         MapTown home = KingdomStage.Tile(Center).GetComponentInChildren<MapTown>();
-        Assert.False(((GameObject)Stage.Get(home, "_buttons")).activeSelf);
+        Assert.False(((GameObject)World.Get(home, "_buttons")).activeSelf);
         Assert.True(Player.Instance.VisitedFirstTown);
         Player.Instance.Party.Heroes[0].HitPoints.Current = 1f;
 
         MapTown other = KingdomStage.Tile(KingdomStage.Town1).GetComponentInChildren<MapTown>();
         KingdomStage.Tap(other);
-        Assert.True(EngineHost.RunUntil(() => ((GameObject)Stage.Get(other, "_buttons")).activeSelf, 10f));
+        Assert.True(EngineHost.RunUntil(() => ((GameObject)World.Get(other, "_buttons")).activeSelf, 10f));
 
         Assert.Equal(KingdomStage.Town1, MapDataController.Instance.LastVisitedTown);
         Assert.True(MapDataController.Instance.HasTown(Kingdom.Rhyboflaven, 1));
@@ -165,7 +165,7 @@ public class KingdomTests
     {
         Begin();
         WarpTile warp = KingdomStage.Tile(KingdomStage.Warp).GetComponentInChildren<WarpTile>();
-        GameObject modal = (GameObject)Stage.Get(Object.FindObjectOfType<ModalWindow>(), "_panel");
+        GameObject modal = (GameObject)World.Get(Object.FindObjectOfType<ModalWindow>(), "_panel");
         PointerEventData press = new PointerEventData(EventSystem.current) { position = Vector2.zero };
 
         ExecuteEvents.Execute(warp.gameObject, press, ExecuteEvents.pointerDownHandler);
@@ -187,7 +187,7 @@ public class KingdomTests
         MapDataController.Instance.SetPlayerPosition(Kingdom.Rhyboflaven, KingdomStage.Story, Vector3.one);
         MapDataController.Instance.SetEncounterResult(EncounterResult.Succes);
         KingdomStage.Prepare();
-        KingdomStage.Load(Kingdom.Rhyboflaven);
+        World.Load("Rhyboflaven");
 
         Difficulty difficulty = Player.Instance.Difficulty;
         Assert.Equal(2, difficulty.EnemyLevel);
@@ -219,14 +219,12 @@ public class KingdomTests
         map.StoryQuestPosition = new Vector3(1f, 2f, 0f);
         Player.Instance.StoryIndex = 25;
         KingdomStage.Prepare();
-        SyradexSword.SceneLoader.Instance.LoadScene("Worldmap", false, false);
-        World.WaitForScene("Worldmap");
-        EngineHost.Frame();
+        World.Load("Worldmap");
 
         Assert.Equal(new Vector3(5f, 5f, 0f), Object.FindObjectOfType<WorldmapPlayer>().transform.position);
         Assert.Null(GameObject.Find("TransylbriaTown0"));
         WorldmapTown locked = GameObject.Find("RhyboflavenTown1").GetComponent<WorldmapTown>();
-        Assert.Same(Stage.Get(locked, "_greyedVersion"), locked.GetComponent<SVGImporter.SVGRenderer>().vectorGraphics);
+        Assert.Same(World.Get(locked, "_greyedVersion"), locked.GetComponent<SVGImporter.SVGRenderer>().vectorGraphics);
         Assert.Null(locked.GetComponent<InteractiveMapElement>());
         Assert.True(GameObject.Find("Portal").activeSelf);
         Assert.Null(GameObject.Find("StoryCanvas"));

@@ -67,8 +67,7 @@ public class LanguageTests : IDisposable
     [Fact]
     public void WithNoStoredChoiceTheDeviceLanguagePicksExactlyThenByPrefixElseTheFirst()
     {
-        EngineHost.Reset();
-        EngineHost.PersistentDataPath = World.NewDataFolder();
+        World.NewDevice();
 
         CultureInfo.CurrentUICulture = new CultureInfo("de-DE");
         Assert.Equal("de-DE", Localizer.GetDefaultLanguageId());

@@ -11,8 +11,6 @@ using Zenject;
 /// <summary>The login chain (J39 to J41) through LoginController, as the game's installers bind it.</summary>
 public class LoginTests
 {
-    private const int Port = 5080;
-
     private static List<string> Hear(DiContainer container)
     {
         List<string> heard = new List<string>();
@@ -30,7 +28,7 @@ public class LoginTests
     /// <summary>Registers the name from the login scene (its PIN 1234) and runs until the game is logged in.</summary>
     internal static void Register(string name)
     {
-        LoginController login = SceneParts.Container.Resolve<LoginController>();
+        LoginController login = World.Container.Resolve<LoginController>();
         bool loggedIn = false;
         login.Login().Done(() => loggedIn = true);
         RegistrationRequest request = Registration(name, name + "@example.com", "1234");
@@ -41,12 +39,11 @@ public class LoginTests
     [Fact]
     public void RegisteringFromTheLoginSceneLogsIn()
     {
-        World.Start();
-        DiContainer container = SceneParts.Container;
+        DiContainer container = World.Start();
         LoginController login = container.Resolve<LoginController>();
         List<string> heard = Hear(container);
         bool loggedIn = false;
-        using (Server.Program.Start(Port))
+        using (World.Serve())
         {
             login.Login().Done(() => loggedIn = true);
             Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == "Login", 5f));
@@ -65,7 +62,7 @@ public class LoginTests
     public void InvalidRegistrationInputIsRefused()
     {
         World.Start();
-        LoginController login = SceneParts.Container.Resolve<LoginController>();
+        LoginController login = World.Container.Resolve<LoginController>();
 
         Assert.False(login.IsValidUserName("abc"));
         Assert.False(login.IsValidUserName("ab c d"));
@@ -78,13 +75,12 @@ public class LoginTests
     public void AStoredTokenLogsInAtOnceAndLogoutForgetsBoth()
     {
         string data = World.NewDataFolder();
-        using (Server.Program.Start(Port))
+        using (World.Serve())
         {
             World.Start(data);
             Register("bob");
 
-            World.Start(data);
-            DiContainer second = SceneParts.Container;
+            DiContainer second = World.Start(data);
             List<string> heard = Hear(second);
             bool loggedIn = false;
             second.Resolve<LoginController>().Login().Done(() => loggedIn = true);
@@ -102,13 +98,12 @@ public class LoginTests
     [Fact]
     public void UserNameAndPinLogInAndAWrongPinOnlyRaisesInvalidCredentials()
     {
-        using (Server.Program.Start(Port))
+        using (World.Serve())
         {
             World.Start();
             Register("carol");
 
-            World.Start();
-            DiContainer container = SceneParts.Container;
+            DiContainer container = World.Start();
             LoginController login = container.Resolve<LoginController>();
             List<string> heard = Hear(container);
             bool loggedIn = false;

@@ -10,9 +10,7 @@ public class NotificationTests
     /// <summary>A fresh install on a fresh device: no stored counter, no notifications.</summary>
     private static void NewDevice()
     {
-        EngineHost.Reset();
-        Debug.Print = false;
-        EngineHost.PersistentDataPath = World.NewDataFolder();
+        World.NewDevice();
         EtceteraAndroid.ResetForTests();
         LocalNotification.Repeating.Clear();
     }

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using Xunit;
-using static SceneParts;
+using static World;
 
 public class PlayerMenuTests
 {
@@ -32,13 +32,13 @@ public class PlayerMenuTests
     /// <summary>A sword item that a drag can carry.</summary>
     private static CarouselSword SwordItem(GameObject go)
     {
-        Set(go.AddComponent<CarouselItemDrag>(), ("_graphic", EngineHost.Prefab("Graphic")));
+        Program.Set(go.AddComponent<CarouselItemDrag>(), ("_graphic", EngineHost.Prefab("Graphic")));
         return go.AddComponent<CarouselSword>();
     }
 
     private static EquipSwordCarousel Carousel(GameObject root, Transform dragCanvas)
     {
-        return Add<EquipSwordCarousel>(root, ("_content", Add<RectTransform>(root)), ("_dragCanvas", dragCanvas),
+        return Program.Child<EquipSwordCarousel>(root, ("_content", Program.Child<RectTransform>(root)), ("_dragCanvas", dragCanvas),
             ("_itemPrefab", SwordItem(EngineHost.Prefab("Sword"))));
     }
 
@@ -46,7 +46,7 @@ public class PlayerMenuTests
     /// The player menu: the two heroes, a sword panel for each (two slots, their upgrade buttons), the carousel of
     /// spare swords and the bar that closes the menu; addToScene puts more in it before it wakes.
     /// </summary>
-    internal static Menu FillMenu(System.Action<GameObject, Menu> addToScene = null)
+    private static Menu FillMenu(System.Action<GameObject, Menu> addToScene = null)
     {
         Menu menu = new Menu();
         EngineHost.Scenes["PlayerMenu"] = () =>
@@ -54,12 +54,12 @@ public class PlayerMenuTests
             GameObject root = new GameObject("PlayerMenu");
             root.SetActive(false);
             menu.Controller = root.AddComponent<PlayerMenuController>();
-            Camera camera = Add<Camera>(root);
+            Camera camera = Program.Child<Camera>(root);
             camera.gameObject.AddComponent<Screenshake>();
-            menu.Transition = Add<CanvasGroup>(root);
-            Transform dragCanvas = Add<RectTransform>(root);
-            menu.Characters = new[] { Add<Animator>(root), Add<Animator>(root) };
-            PlayerCharacter[] characters = Enumerable.Range(0, 2).Select(i => Add<PlayerCharacter>(root, ("_characterIndex", i),
+            menu.Transition = Program.Child<CanvasGroup>(root);
+            Transform dragCanvas = Program.Child<RectTransform>(root);
+            menu.Characters = new[] { Program.Child<Animator>(root), Program.Child<Animator>(root) };
+            PlayerCharacter[] characters = Enumerable.Range(0, 2).Select(i => Program.Child<PlayerCharacter>(root, ("_characterIndex", i),
                 ("_animator", menu.Characters[i]), ("_activeBool", "Active"), ("_swordModeBool", "SwordMode"))).ToArray();
             menu.Carousel = Carousel(root, dragCanvas);
             menu.Slots = new CarouselSword[4];
@@ -67,33 +67,34 @@ public class PlayerMenuTests
             PlayerInventory[] inventories = new PlayerInventory[2];
             for (int i = 0; i < 4; i++)
             {
-                menu.Slots[i] = SwordItem(Add<RectTransform>(root).gameObject);
-                Set(menu.Slots[i].gameObject.AddComponent<CarouselSwordItemDrop>(), ("_onDrop", new UnityEvent()));
-                menu.Upgrades[i] = Add<Button>(root);
-                Add<TextMeshProUGUI>(menu.Upgrades[i].gameObject);
+                menu.Slots[i] = SwordItem(Program.Child<RectTransform>(root).gameObject);
+                Program.Set(menu.Slots[i].gameObject.AddComponent<CarouselSwordItemDrop>(), ("_onDrop", new UnityEvent()));
+                menu.Upgrades[i] = Program.Child<Button>(root);
+                Program.Child<TextMeshProUGUI>(menu.Upgrades[i].gameObject);
             }
             for (int i = 0; i < 2; i++)
             {
-                PanelUpgradeContainer[] containers = Enumerable.Range(0, 2).Select(order => Add<PanelUpgradeContainer>(root, ("_sword", order),
-                    ("_nextAttackValue", Add<TextMeshProUGUI>(root)), ("_upgradeButton", menu.Upgrades[2 * i + order]))).ToArray();
-                inventories[i] = Add<PlayerInventory>(root, ("_primarySword", menu.Slots[2 * i]), ("_secondarySword", menu.Slots[2 * i + 1]),
+                PanelUpgradeContainer[] containers = Enumerable.Range(0, 2).Select(order => Program.Child<PanelUpgradeContainer>(root, ("_sword", order),
+                    ("_nextAttackValue", Program.Child<TextMeshProUGUI>(root)), ("_upgradeButton", menu.Upgrades[2 * i + order]))).ToArray();
+                inventories[i] = Program.Child<PlayerInventory>(root, ("_primarySword", menu.Slots[2 * i]), ("_secondarySword", menu.Slots[2 * i + 1]),
                     ("_swordCarousel", menu.Carousel), ("_dragCanvas", dragCanvas), ("_upgradeContainers", containers),
                     ("_particleSwordUpgrade", EngineHost.Prefab("Particles")));
                 menu.Slots[2 * i].GetComponent<CarouselSwordItemDrop>().OnSwordDrop.AddListener(inventories[i].UpdateDrop);
                 menu.Slots[2 * i + 1].GetComponent<CarouselSwordItemDrop>().OnSwordDrop.AddListener(inventories[i].UpdateDrop);
             }
-            Set(menu.Controller, ("_positionCurve", new AnimationCurve()), ("_scaleCurve", new AnimationCurve()), ("_camera", camera),
+            Program.Set(menu.Controller, ("_positionCurve", new AnimationCurve()), ("_scaleCurve", new AnimationCurve()), ("_camera", camera),
                 ("_transitionCanvas", menu.Transition), ("_characters", characters), ("_inventories", inventories));
-            menu.Bar = Add<MenuBar>(root, ("_transitionCanvas", menu.Transition));
+            menu.Bar = Program.Child<MenuBar>(root, ("_transitionCanvas", menu.Transition));
             addToScene?.Invoke(root, menu);
             Open(root);
         };
         return menu;
     }
 
-    private static Menu OpenMenu()
+    /// <summary>The player menu (addToScene puts more in it), loaded through a black transition, its first two frames run.</summary>
+    internal static Menu OpenMenu(System.Action<GameObject, Menu> addToScene = null)
     {
-        Menu menu = FillMenu();
+        Menu menu = FillMenu(addToScene);
         SceneLoader.Instance.LoadScene("PlayerMenu", Color.black);
         World.WaitForScene("PlayerMenu");
         EngineHost.Frame();
@@ -110,8 +111,8 @@ public class PlayerMenuTests
         Menu menu = FillMenu();
         GameObject hq = new GameObject("HQ");
         hq.SetActive(false);
-        GameObject badge = Add<Image>(hq).gameObject;
-        ToPlayerMenuButton button = Add<ToPlayerMenuButton>(hq, ("_camera", Add<Camera>(hq)), ("_TransitionCanvas", Add<CanvasGroup>(hq)),
+        GameObject badge = Program.Child<Image>(hq).gameObject;
+        ToPlayerMenuButton button = Program.Child<ToPlayerMenuButton>(hq, ("_camera", Program.Child<Camera>(hq)), ("_TransitionCanvas", Program.Child<CanvasGroup>(hq)),
             ("_scene", "PlayerMenu"), ("_newNotification", badge));
         hq.SetActive(true);
         EngineHost.Frame();
@@ -142,9 +143,9 @@ public class PlayerMenuTests
         World.Start();
         Player.Instance.TutorialIndex = 1;
         GameObject root = new GameObject("Bar");
-        CanvasGroup transition = Add<CanvasGroup>(root);
+        CanvasGroup transition = Program.Child<CanvasGroup>(root);
         transition.alpha = 0f;
-        MenuBar bar = Add<MenuBar>(root, ("_transitionCanvas", transition));
+        MenuBar bar = Program.Child<MenuBar>(root, ("_transitionCanvas", transition));
 
         bar.CloseCharacterMenu();
 
@@ -224,13 +225,13 @@ public class PlayerMenuTests
     {
         GameObject root = new GameObject("Health");
         root.SetActive(false);
-        bar = Add<Image>(root);
-        PlayerMenuHealthBar[] bars = new[] { bar, Add<Image>(root) }.Select(image => Add<PlayerMenuHealthBar>(root, ("_fill", true),
+        bar = Program.Child<Image>(root);
+        PlayerMenuHealthBar[] bars = new[] { bar, Program.Child<Image>(root) }.Select(image => Program.Child<PlayerMenuHealthBar>(root, ("_fill", true),
             ("_bar", (RectTransform)image.transform))).ToArray();
-        HealthController controller = Add<HealthController>(root, ("_prohyasBar", bars[0]), ("_vambreBar", bars[1]), ("_level", Add<Text>(root)));
-        PlayerCharacter character = Add<PlayerCharacter>(root, ("_animator", Add<Animator>(root)), ("_eatTrigger", "Eat"),
+        HealthController controller = Program.Child<HealthController>(root, ("_prohyasBar", bars[0]), ("_vambreBar", bars[1]), ("_level", Program.Child<Text>(root)));
+        PlayerCharacter character = Program.Child<PlayerCharacter>(root, ("_animator", Program.Child<Animator>(root)), ("_eatTrigger", "Eat"),
             ("_healParticles", EngineHost.Prefab("Particles")), ("_healParticlesPosition", root.transform));
-        HealthItemDrop drop = Add<HealthItemDrop>(root, ("_heroIndex", 0), ("_controller", controller), ("_character", character));
+        HealthItemDrop drop = Program.Child<HealthItemDrop>(root, ("_heroIndex", 0), ("_controller", controller), ("_character", character));
         root.SetActive(true);
         return drop;
     }
@@ -239,7 +240,7 @@ public class PlayerMenuTests
     {
         HealthItem healthItem = HealthCollection.Instance.GetAllItems().Single(item => item.name == tag);
         healthItem.CarryAmount = amount;
-        CarouselHealthItem carouselItem = Add<CarouselHealthItem>(new GameObject("Carousel"));
+        CarouselHealthItem carouselItem = Program.Child<CarouselHealthItem>(new GameObject("Carousel"));
         carouselItem.LinkCarousel(healthItem, null);
         return carouselItem;
     }

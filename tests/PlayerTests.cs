@@ -3,32 +3,14 @@ using System.IO;
 using System.Linq;
 using Common.User;
 using GalnoRex;
-using RSG;
 using UnityEngine;
 using Xunit;
 using Zenject;
+using static World;
 
 /// <summary>The online player (J43, J48, J54): its state from the game server, its rank, display name and profile files.</summary>
 public class PlayerTests
 {
-    private const int Port = 5080;
-
-    private static void Settle(IPromise promise)
-    {
-        bool settled = false;
-        promise.Done(() => settled = true, e => settled = true);
-        Assert.True(EngineHost.RunUntil(() => settled, 10f));
-    }
-
-    private static T Settle<T>(IPromise<T> promise)
-    {
-        T result = default(T);
-        bool settled = false;
-        promise.Done(value => { result = value; settled = true; }, e => settled = true);
-        Assert.True(EngineHost.RunUntil(() => settled, 10f));
-        return result;
-    }
-
     /// <summary>Every part of the player's state, as the controller answers for it.</summary>
     private static string Summary(PlayerController player)
     {
@@ -51,10 +33,9 @@ public class PlayerTests
             "time games 1601 done ; community 401 plays 1 score 7; trophy True achievement True; daily reward True";
         string data = World.NewDataFolder();
         List<string> heard = new List<string>();
-        using (Server.Program.Start(Port))
+        using (World.Serve())
         {
-            World.Start(data);
-            DiContainer container = SceneParts.Container;
+            DiContainer container = World.Start(data);
             container.Resolve<ContentUpdatedSignal>().Event += id => heard.Add("content " + id);
             container.Resolve<PlayerUpdatedSignal>().Event += () => heard.Add("player");
             BackendService backend = container.Resolve<BackendService>();
@@ -73,7 +54,7 @@ public class PlayerTests
             Assert.Equal(expected, Summary(container.Resolve<PlayerController>()));
 
             World.Start(data);
-            PlayerController synced = SceneParts.Container.Resolve<PlayerController>();
+            PlayerController synced = World.Container.Resolve<PlayerController>();
             Settle(synced.SyncPlayerState());
             Assert.Equal(expected, Summary(synced));
         }
@@ -85,8 +66,7 @@ public class PlayerTests
     [Fact]
     public void TheLevelAddsTheWholeSwordLevelsAndTheRankFollowsItsCurve()
     {
-        World.Start();
-        DiContainer container = SceneParts.Container;
+        DiContainer container = World.Start();
         MeResponseVO.State state = container.Resolve<Common.User.Player>().PlayerState;
         state.swords.Add(new MeResponseVO.State.Sword { id = 1, xp = 25 });
         state.swords.Add(new MeResponseVO.State.Sword { id = 2, xp = 5 });
@@ -106,13 +86,13 @@ public class PlayerTests
     public void TheDisplayNameIsSetForTheUserAndReadBackByTheNextSync()
     {
         string data = World.NewDataFolder();
-        using (Server.Program.Start(Port))
+        using (World.Serve())
         {
             World.Start(data);
             LoginTests.Register("gina");
-            PlayerController player = SceneParts.Container.Resolve<PlayerController>();
+            PlayerController player = World.Container.Resolve<PlayerController>();
             int updates = 0;
-            SceneParts.Container.Resolve<PlayerUpdatedSignal>().Event += () => updates++;
+            World.Container.Resolve<PlayerUpdatedSignal>().Event += () => updates++;
             Assert.False(player.HasDisplayName());
 
             Assert.Equal("BraveDragon", Settle(player.SetDisplayName(new List<string> { "Brave", "Dragon" })));
@@ -120,7 +100,7 @@ public class PlayerTests
             Assert.Equal(1, updates);
 
             World.Start(data);
-            PlayerController next = SceneParts.Container.Resolve<PlayerController>();
+            PlayerController next = World.Container.Resolve<PlayerController>();
             Assert.Equal(string.Empty, next.GetDisplayName());
             Settle(next.SyncPlayerState());
             Assert.Equal("BraveDragon", next.GetDisplayName());
@@ -132,17 +112,17 @@ public class PlayerTests
     {
         string data = World.NewDataFolder();
         World.Start(data);
-        ProfileManager profiles = SceneParts.Container.Resolve<ProfileManager>();
+        ProfileManager profiles = World.Container.Resolve<ProfileManager>();
         profiles.WriteToProfile(new List<int> { 1 }, "progress.json");
         Assert.Null(profiles.ReadFromProfile<List<int>>("progress.json"));
-        using (Server.Program.Start(Port))
+        using (World.Serve())
         {
             LoginTests.Register("hana");
             profiles.WriteToProfile(new List<int> { 3, 4 }, "progress.json");
             Assert.Equal(new[] { 3, 4 }, profiles.ReadFromProfile<List<int>>("progress.json"));
             Assert.True(File.Exists(Path.Combine(data, "users", "hana", "progress.json")));
 
-            SceneParts.Container.Resolve<LoginController>().Logout();
+            World.Container.Resolve<LoginController>().Logout();
             LoginTests.Register("ivan");
         }
 

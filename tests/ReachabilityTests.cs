@@ -7,15 +7,9 @@ using Common.Download;
 using RSG;
 using UnityEngine;
 using Xunit;
-using Zenject;
 
 public class ReachabilityTests
 {
-    private static DiContainer Container
-    {
-        get { return Object.FindObjectOfType<ProjectContext>().Container; }
-    }
-
     private static ReachabilitySettings Settings(string ipv4, string ipv6, string url)
     {
         ReachabilitySettings settings = ScriptableObject.CreateInstance<ReachabilitySettings>();
@@ -45,7 +39,7 @@ public class ReachabilityTests
     public void TheBoundCheckerPingsTheSetAddressesAndTheDownloadCheckerWaitsForTheFirstBytes()
     {
         World.Start();
-        Assert.True(Answer(Container.Resolve<IInternetReachabilityChecker>().CheckReachability()));
+        Assert.True(Answer(World.Container.Resolve<IInternetReachabilityChecker>().CheckReachability()));
 
         int port = FreePort();
         using (HttpListener server = new HttpListener())
@@ -61,7 +55,7 @@ public class ReachabilityTests
             });
             string url = "http://127.0.0.1:" + port + "/AssetBundles/iOS/misc.en-us.manifest";
             DownloadInternetReachabilityChecker download = new DownloadInternetReachabilityChecker(
-                Container.Resolve<ICoroutineProvider>(), null, Settings(null, null, url));
+                World.Container.Resolve<ICoroutineProvider>(), null, Settings(null, null, url));
 
             Assert.True(Answer(download.CheckReachability()));
         }
@@ -72,7 +66,7 @@ public class ReachabilityTests
     {
         World.Start();
         Time.timeScale = 10f;
-        ICoroutineProvider coroutines = Container.Resolve<ICoroutineProvider>();
+        ICoroutineProvider coroutines = World.Container.Resolve<ICoroutineProvider>();
         ReachabilitySettings nowhere = Settings("0.0.0.0", "::", "http://127.0.0.1:" + FreePort() + "/misc.manifest");
 
         Assert.False(Answer(new PingInternetReachabilityChecker(coroutines, nowhere).CheckReachability()));

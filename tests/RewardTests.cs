@@ -8,38 +8,20 @@ using Common.User;
 using GalnoRex;
 using GalnoRex.Content;
 using GalnoRex.Signals;
-using RSG;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 using Zenject;
+using static World;
 using ChestData = GalnoRex.EventsResponseVO.Event.RewardCollectionData;
 
 /// <summary>Daily rewards, the reward overlay's queue and the chests (J50, J51), through the game's RewardController.</summary>
 public class RewardTests
 {
-    private const int Port = 5080;
-
-    private static bool Settle(IPromise promise)
-    {
-        bool? resolved = null;
-        promise.Done(() => resolved = true, e => resolved = false);
-        Assert.True(EngineHost.RunUntil(() => resolved != null, 10f));
-        return resolved.Value;
-    }
-
-    private static void Settle<T>(IPromise<T> promise)
-    {
-        bool settled = false;
-        promise.Done(value => settled = true, e => settled = true);
-        Assert.True(EngineHost.RunUntil(() => settled, 10f));
-    }
-
     /// <summary>Started, signed in to the game server with the content synced and the player's state read.</summary>
     private static DiContainer SignIn()
     {
-        World.Start();
-        DiContainer container = SceneParts.Container;
+        DiContainer container = World.Start();
         Settle(container.Resolve<BackendService>().AuthenticateFromMelvevia("account"));
         Settle(container.Resolve<ContentManager>().SyncAllContent());
         Settle(container.Resolve<PlayerController>().SyncPlayerState());
@@ -51,7 +33,7 @@ public class RewardTests
     {
         using (HttpClient http = new HttpClient())
         {
-            HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, "http://127.0.0.1:" + Port + "/api/v1/players/me")
+            HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, "http://127.0.0.1:" + World.Port + "/api/v1/players/me")
             {
                 Content = new FormUrlEncodedContent(new Dictionary<string, string> { { "command", "sword-external-unlock" }, { "swordId", swordId.ToString() } })
             };
@@ -66,7 +48,7 @@ public class RewardTests
     public void AnEligiblePlayerClaimsTheSlotsRewardAndAClaimInTheCooldownRaisesItsSignal()
     {
         List<string> heard = new List<string>();
-        using (Server.Program.Start(Port))
+        using (World.Serve())
         {
             DiContainer container = SignIn();
             container.Resolve<CooldownErrorSignal>().Event += (id, seconds) => heard.Add("cooldown " + id + " " + (seconds > 0));
@@ -90,10 +72,9 @@ public class RewardTests
     public void AfterTheAppStartsRewardsAndPendingChestsAreShownOneByOneAndClosingClearsTheNewSwords()
     {
         List<string> heard = new List<string>();
-        using (Server.Program.Start(Port))
+        using (World.Serve())
         {
-            World.Start();
-            DiContainer container = SceneParts.Container;
+            DiContainer container = World.Start();
             BackendService backend = container.Resolve<BackendService>();
             Settle(backend.AuthenticateFromMelvevia("account"));
             Settle(backend.BuyRewardCollection(1201, 1));
@@ -135,7 +116,7 @@ public class RewardTests
     [Fact]
     public void OpeningAndUpgradingAChestSendTheirCommandsButLevelZeroOrThreeOrNoPaintUpgradesNothing()
     {
-        using (Server.Program.Start(Port))
+        using (World.Serve())
         {
             DiContainer container = SignIn();
             BackendService backend = container.Resolve<BackendService>();

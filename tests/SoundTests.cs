@@ -1,13 +1,12 @@
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Audio;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
 public class SoundTests
 {
-    private static AudioSource Source(string mixerGroup)
+    internal static AudioSource Source(string mixerGroup)
     {
         return Object.FindObjectOfType<SoundManager>().GetComponentsInChildren<AudioSource>()
             .First(source => source.outputAudioMixerGroup.name == mixerGroup);
@@ -22,8 +21,7 @@ public class SoundTests
     public void TheStoredMuteSettingsApplyAtStartAToggleChangesThemAndSoundsPlayThroughTheirSources()
     {
         string data = World.NewDataFolder();
-        EngineHost.Reset();
-        EngineHost.PersistentDataPath = data;
+        World.NewDevice(data);
         PlayerPrefs.SetInt("MutedMusic", 0);
         PlayerPrefs.Save();
         World.Start(data);
@@ -36,7 +34,7 @@ public class SoundTests
         Program.Set(toggleObject.AddComponent<SoundToggle>(), ("_audio", 1));
         toggleObject.SetActive(true);
         EngineHost.Frame();
-        ExecuteEvents.Execute(toggleObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+        Program.Press(toggleObject.transform);
         Assert.True(Source("Sfx").mute);
         toggleObject.SetActive(false);
         Assert.Equal(0, PlayerPrefs.GetInt("MutedSfx"));

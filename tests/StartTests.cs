@@ -10,8 +10,7 @@ public class StartTests
     [Fact]
     public void TheMenuUnlocksOnceThePlayerAndBundlesAreInAndPlayStartsTheIntro()
     {
-        EngineHost.Reset();
-        EngineHost.PersistentDataPath = World.NewDataFolder();
+        World.NewDevice();
         Program.Boot();
         EngineHost.Frame();
         EngineHost.Frame();

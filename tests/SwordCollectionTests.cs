@@ -7,7 +7,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using Xunit;
-using static SceneParts;
+using static World;
 
 public class SwordCollectionTests
 {
@@ -35,16 +35,16 @@ public class SwordCollectionTests
         List<string> details = ListenForDetails();
         GameObject root = new GameObject("SwordPage");
         root.SetActive(false);
-        SwordCarousel carousel = Add<SwordCarousel>(root, ("_content", Add<RectTransform>(root)), ("_unequippedOnly", false),
+        SwordCarousel carousel = Program.Child<SwordCarousel>(root, ("_content", Program.Child<RectTransform>(root)), ("_unequippedOnly", false),
             ("_itemPrefab", EngineHost.Prefab("Sword").AddComponent<CarouselSword>()));
-        SVGImage holder = Add<SVGImage>(root);
-        SVGImage silhouette = Add<SVGImage>(root);
-        TextLocalizer description = Add<TextLocalizer>(root);
-        CollectionPanel panel = Add<CollectionPanel>(root, ("_swordCarousel", carousel), ("_swordHolder", holder), ("_swordHolder2", silhouette),
-            ("_elementType", Add<SVGImage>(root)), ("_header", Add<TextLocalizer>(root)), ("_description", description));
+        SVGImage holder = Program.Child<SVGImage>(root);
+        SVGImage silhouette = Program.Child<SVGImage>(root);
+        TextLocalizer description = Program.Child<TextLocalizer>(root);
+        CollectionPanel panel = Program.Child<CollectionPanel>(root, ("_swordCarousel", carousel), ("_swordHolder", holder), ("_swordHolder2", silhouette),
+            ("_elementType", Program.Child<SVGImage>(root)), ("_header", Program.Child<TextLocalizer>(root)), ("_description", description));
         UnityEvent selectionChanged = new UnityEvent();
         selectionChanged.AddListener(panel.UpdatePanel);
-        Set(carousel, ("_onSelectionChanged", selectionChanged));
+        Program.Set(carousel, ("_onSelectionChanged", selectionChanged));
         Open(root);
         EngineHost.Frame();
 
@@ -72,11 +72,11 @@ public class SwordCollectionTests
         List<string> details = ListenForDetails();
         GameObject root = new GameObject("Info");
         root.SetActive(false);
-        GameObject panel = Add<MenuPanel>(root).gameObject;
-        TMPro.TextMeshProUGUI attack = Add<TMPro.TextMeshProUGUI>(root);
-        InfoPanel info = Add<InfoPanel>(root, ("_panel", panel), ("_item", Add<SVGImage>(root)), ("_background", Add<SVGImage>(root)),
-            ("_ability", Add<SVGImage>(root)), ("_typeIcon", Add<SVGImage>(root)), ("_header", Add<TMPro.TextMeshProUGUI>(root)),
-            ("_abilityDescription", Add<TMPro.TextMeshProUGUI>(root)), ("_attack", attack));
+        GameObject panel = Program.Child<MenuPanel>(root).gameObject;
+        TMPro.TextMeshProUGUI attack = Program.Child<TMPro.TextMeshProUGUI>(root);
+        InfoPanel info = Program.Child<InfoPanel>(root, ("_panel", panel), ("_item", Program.Child<SVGImage>(root)), ("_background", Program.Child<SVGImage>(root)),
+            ("_ability", Program.Child<SVGImage>(root)), ("_typeIcon", Program.Child<SVGImage>(root)), ("_header", Program.Child<TMPro.TextMeshProUGUI>(root)),
+            ("_abilityDescription", Program.Child<TMPro.TextMeshProUGUI>(root)), ("_attack", attack));
         Open(root);
         Sword spear = SwordCollection.Instance.GetSwordByTag("spear");
         spear.ApplyLevel(2);

@@ -3,7 +3,6 @@ using SVGImporter;
 using SyradexSword;
 using TMPro;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 public class TrophyTests
@@ -75,7 +74,7 @@ public class TrophyTests
         TrophyBoardItem[] items = board.GetComponentsInChildren<TrophyBoardItem>();
         Assert.Equal(TrophyController.Instance.Trophies.Select(trophy => trophy.IsCompleted ? "Full(Clone)" : "Empty(Clone)"), items.Select(item => item.name));
         TrophyBoardItem collector = items[System.Array.FindIndex(TrophyController.Instance.Trophies, trophy => trophy.Title == "[trophy_collector]")];
-        ExecuteEvents.Execute(collector.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+        Program.Press(collector);
         Assert.True(info.gameObject.activeSelf);
         Assert.Equal("3/4", progress.text);
     }

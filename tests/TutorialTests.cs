@@ -3,10 +3,9 @@ using SyradexSword;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
-using static SceneParts;
+using static World;
 
 public class TutorialTests
 {
@@ -16,14 +15,9 @@ public class TutorialTests
 
     #region Scene parts
 
-    private static AnimationCurve Linear()
-    {
-        return new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f));
-    }
-
     private static RectTransform Rect(GameObject parent, string name, bool active = true)
     {
-        return Stage.Add<RectTransform>(Stage.Object(parent, name, active));
+        return World.Add<RectTransform>(World.Part(parent, name, active));
     }
 
     /// <summary>
@@ -32,14 +26,14 @@ public class TutorialTests
     /// </summary>
     private static TutorialUIOverlay Overlay(GameObject root, int count, Camera camera, string tag)
     {
-        GameObject go = Stage.Object(root, "Overlay");
-        GameObject balloon = Stage.Object(go, "Balloon", false);
-        Stage.Add<TutorialTextBalloon>(balloon, ("_faceProhyas", Stage.Object(balloon, "Prohyas")), ("_faceVambre", Stage.Object(balloon, "Vambre")),
-            ("_textfield", Stage.Child<TextMeshProUGUI>(balloon)));
+        GameObject go = World.Part(root, "Overlay");
+        GameObject balloon = World.Part(go, "Balloon", false);
+        World.Add<TutorialTextBalloon>(balloon, ("_faceProhyas", World.Part(balloon, "Prohyas")), ("_faceVambre", World.Part(balloon, "Vambre")),
+            ("_textfield", Program.Child<TextMeshProUGUI>(balloon)));
         TutorialOverlayState[] states = Enumerable.Range(0, count).Select(i =>
         {
             bool plain = i == 0 || i == count - 1;
-            TutorialUIPoint point = Stage.Child<TutorialUIPoint>(go, ("_shape", TutorialOverlayShape.CIRCLE), ("_scale", new Vector2(200f, 200f)));
+            TutorialUIPoint point = Program.Child<TutorialUIPoint>(go, ("_shape", TutorialOverlayShape.CIRCLE), ("_scale", new Vector2(200f, 200f)));
             point.transform.position = new Vector3(i, 0f, 0f);
             return new TutorialOverlayState
             {
@@ -50,9 +44,9 @@ public class TutorialTests
         }).ToArray();
         RectTransform canvas = Rect(go, "Canvas");
         canvas.position = new Vector3(0f, 0f, 5f);
-        return Stage.Add<TutorialUIOverlay>(go, ("_tutorialOverlayStates", states), ("_background", Stage.Object(go, "Background", false)),
+        return World.Add<TutorialUIOverlay>(go, ("_tutorialOverlayStates", states), ("_background", World.Part(go, "Background", false)),
             ("_mask1", Mask(go)), ("_mask2", Mask(go)), ("_finger", Rect(go, "Finger", false)), ("_canvas", canvas), ("_mainCamera", camera),
-            ("_localizedAudio", Stage.Asset<LocalizedAudio>(("_bundle", "voices"))), ("_tweenSpeed", 10f), ("_tweenIn", Linear()), ("_tweenOut", Linear()),
+            ("_localizedAudio", World.Asset<LocalizedAudio>(("_bundle", "voices"))), ("_tweenSpeed", 10f), ("_tweenIn", EncounterStage.Linear()), ("_tweenOut", EncounterStage.Linear()),
             ("_fingerGuideTime", 0.3f));
     }
 
@@ -70,12 +64,12 @@ public class TutorialTests
 
     private static int OverlayState()
     {
-        return (int)Stage.Get(TheOverlay(), "_index");
+        return (int)World.Get(TheOverlay(), "_index");
     }
 
     private static GameObject OverlayPart(string field)
     {
-        object part = Stage.Get(TheOverlay(), field);
+        object part = World.Get(TheOverlay(), field);
         return part as GameObject ?? ((Component)part).gameObject;
     }
 
@@ -99,11 +93,6 @@ public class TutorialTests
     private static void WaitForOverlay(int state)
     {
         Assert.True(EngineHost.RunUntil(() => OverlayState() == state, 10f), "the overlay stayed at " + OverlayState() + ", not " + state);
-    }
-
-    private static void Click(Component target)
-    {
-        ExecuteEvents.Execute(target.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
     }
 
     /// <summary>A finger held on the screen until the step moves on, as a tap to continue.</summary>
@@ -130,36 +119,36 @@ public class TutorialTests
         for (int i = 0; i < 2; i++)
         {
             int index = i;
-            heroClicks[i] = Stage.Add<ClickElement>(combat.Heroes[i].gameObject);
+            heroClicks[i] = World.Add<ClickElement>(combat.Heroes[i].gameObject);
             heroClicks[i].OnClick.AddListener(() => combat.ActivateHero(index));
-            swordButtons[i] = Stage.Add<Button>((GameObject)Stage.Get(combat.Heroes[i], "_swordSwapButton"));
+            swordButtons[i] = World.Add<Button>((GameObject)World.Get(combat.Heroes[i], "_swordSwapButton"));
             swordButtons[i].onClick.AddListener(() => combat.SwapSwords(index));
         }
-        Button ability = Stage.Add<Button>(((Component)Stage.Get(combat, "_abilityButton")).gameObject);
+        Button ability = World.Add<Button>(((Component)World.Get(combat, "_abilityButton")).gameObject);
         ability.onClick.AddListener(combat.PrimeAbility);
-        ItemBar itemBar = (ItemBar)Stage.Get(combat, "_itemBar");
-        GameObject itemGo = (GameObject)Stage.Get(itemBar, "_button");
-        Button item = Stage.Add<Button>(itemGo);
-        Stage.Add<ItemButtonAnimation>(itemGo, ("_animator", itemGo.AddComponent<Animator>())).enabled = false;
+        ItemBar itemBar = (ItemBar)World.Get(combat, "_itemBar");
+        GameObject itemGo = (GameObject)World.Get(itemBar, "_button");
+        Button item = World.Add<Button>(itemGo);
+        World.Add<ItemButtonAnimation>(itemGo, ("_animator", itemGo.AddComponent<Animator>())).enabled = false;
         item.onClick.AddListener(combat.PrimeItemUse);
-        Button close = Stage.Child<Button>((GameObject)Stage.Get(itemBar, "_bar"));
+        Button close = Program.Child<Button>((GameObject)World.Get(itemBar, "_bar"));
         close.onClick.AddListener(combat.PrimeItemUse);
 
         RectTransform tauntBalloon = Rect(root, "TauntBalloon");
         tauntBalloon.gameObject.AddComponent<Animator>();
-        EnemyTaunt taunt = Stage.Child<EnemyTaunt>(root, ("_camera", camera), ("_canvas", Rect(root, "TauntCanvas")), ("_balloon", tauntBalloon),
-            ("_textfield", Stage.Child<TextMeshProUGUI>(tauntBalloon.gameObject)), ("_localizedAudio", Stage.Asset<LocalizedAudio>(("_bundle", "voices"))));
-        TutorialUIPoint[] reminders = Enumerable.Range(0, 4).Select(i => Stage.Child<TutorialUIPoint>(root, ("_scale", new Vector2(300f, 300f)))).ToArray();
-        HealthCarousel carousel = Stage.Child<HealthCarousel>(root, ("_content", Stage.Object(root, "Items").transform),
-            ("_carouselItemPrefab", Stage.Prefab<CarouselHealthItem>("HealthItem").gameObject), ("_combatManager", combat));
+        EnemyTaunt taunt = Program.Child<EnemyTaunt>(root, ("_camera", camera), ("_canvas", Rect(root, "TauntCanvas")), ("_balloon", tauntBalloon),
+            ("_textfield", Program.Child<TextMeshProUGUI>(tauntBalloon.gameObject)), ("_localizedAudio", World.Asset<LocalizedAudio>(("_bundle", "voices"))));
+        TutorialUIPoint[] reminders = Enumerable.Range(0, 4).Select(i => Program.Child<TutorialUIPoint>(root, ("_scale", new Vector2(300f, 300f)))).ToArray();
+        HealthCarousel carousel = Program.Child<HealthCarousel>(root, ("_content", World.Part(root, "Items").transform),
+            ("_carouselItemPrefab", World.Add<CarouselHealthItem>(EngineHost.Prefab("HealthItem")).gameObject), ("_combatManager", combat));
 
-        Stage.Child<TutorialEncounter>(root, ("_storyQuest", Resources.Load<StoryQuest>("StoryQuests/Tutorial")), ("_encounterManager", encounter),
+        Program.Child<TutorialEncounter>(root, ("_storyQuest", Resources.Load<StoryQuest>("StoryQuests/Tutorial")), ("_encounterManager", encounter),
             ("_combatManager", combat), ("_heroes", combat.Heroes), ("_reminderUIPoints", reminders), ("_itemBar", itemBar),
-            ("_bottomBar", Stage.Get(encounter, "_bottomBarAnimator")), ("_topBar", Stage.Get(encounter, "_topBarAnimator")), ("_itemButton", item),
+            ("_bottomBar", World.Get(encounter, "_bottomBarAnimator")), ("_topBar", World.Get(encounter, "_topBarAnimator")), ("_itemButton", item),
             ("_abilityButton", ability), ("_prohyasSwapSwordButton", swordButtons[0]), ("_vambreSwapSwordButton", swordButtons[1]),
             ("_healthCarousel", carousel), ("_closeHealthCarouselButtons", new[] { close }), ("_prohyasClickElement", heroClicks[0]),
             ("_vambreClickElement", heroClicks[1]), ("_overlay", Overlay(root, 27, camera, "[tutorial_encounter_0]")), ("_enemyTaunt", taunt),
-            ("_waveCounter", ((Component)Stage.Get(encounter, "_waveCounter")).gameObject),
+            ("_waveCounter", ((Component)World.Get(encounter, "_waveCounter")).gameObject),
             ("_prohyasDeathVoiceName", "prohyas_death"), ("_vambreDeathVoiceName", "vambre_death"));
     }
 
@@ -174,8 +163,7 @@ public class TutorialTests
         EncounterStage.Prepare(AddEncounterTutorial);
         CombatManager.ActiveHeroIndex = 0;
         EncounterManager.StoryQuest = null;
-        EncounterManager.EncounterInfo = Stage.Asset<EncounterInfo>(("_formations", new[] { Resources.Load<Formation>("Formations/TrollblinPair") }));
-        Time.timeScale = 4f;
+        EncounterManager.EncounterInfo = World.Asset<EncounterInfo>(("_formations", new[] { Resources.Load<Formation>("Formations/TrollblinPair") }));
         return EncounterStage.Start();
     }
 
@@ -186,12 +174,14 @@ public class TutorialTests
 
     private static string Step()
     {
-        return Stage.Get(Object.FindObjectOfType<TutorialEncounter>(), "_sequence").ToString();
+        return World.Get(Object.FindObjectOfType<TutorialEncounter>(), "_sequence").ToString();
     }
 
-    private static void WaitForStep(string step)
+    /// <summary>Runs frames until the tutorial (the battle's, unless another's step is given) is at the step.</summary>
+    private static void WaitForStep(string step, System.Func<string> current = null)
     {
-        Assert.True(EngineHost.RunUntil(() => Step() == step, 10f), "the tutorial stayed at " + Step() + ", not " + step);
+        current = current ?? Step;
+        Assert.True(EngineHost.RunUntil(() => current() == step, 10f), "the tutorial stayed at " + current() + ", not " + step);
     }
 
     /// <summary>Taps the enemy, as the player does, until it has taken that many hits (or died, with times 0).</summary>
@@ -205,16 +195,16 @@ public class TutorialTests
             bool done = times == 0 ? !enemy.IsAlive : hits >= times;
             if (!done)
             {
-                ExecuteEvents.Execute(enemy.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerDownHandler);
+                EncounterStage.Tap(enemy);
             }
             return done;
         }, 10f), "the taps did not hit");
         enemy.OnGetHit.RemoveListener(count);
     }
 
-    private static Button TutorialButton(string field)
+    private static T EncounterPart<T>(string field) where T : class
     {
-        return (Button)Stage.Get(Object.FindObjectOfType<TutorialEncounter>(), field);
+        return World.Get(Object.FindObjectOfType<TutorialEncounter>(), field) as T;
     }
 
     [Fact]
@@ -233,8 +223,8 @@ public class TutorialTests
         Assert.True(EngineHost.RunUntil(() => OverlayPart("_finger").activeSelf, 5f), "the finger did not show");
         // The enemy growls, and once that balloon is done, scorns a weak hit.
         EnemyTaunt taunt = Object.FindObjectOfType<EnemyTaunt>();
-        TMP_Text tauntText = (TMP_Text)Stage.Get(taunt, "_textfield");
-        Animator tauntBalloon = ((Component)Stage.Get(taunt, "_balloon")).GetComponent<Animator>();
+        TMP_Text tauntText = (TMP_Text)World.Get(taunt, "_textfield");
+        Animator tauntBalloon = ((Component)World.Get(taunt, "_balloon")).GetComponent<Animator>();
         Assert.True(EngineHost.RunUntil(() => tauntBalloon.GetBool("Show"), 5f));
         Assert.Contains(tauntText.text, Taunts("idle"));
         tauntBalloon.SetBool("Show", false);
@@ -248,16 +238,16 @@ public class TutorialTests
         Assert.False(tauntBalloon.GetBool("Show"));
         Assert.Contains("Log: [ANALYTICS] Tutorial-TappedEnemy", Debug.Lines);
         TapToContinue(() => Step() == "Prohyas_Sword_Swap_B");
-        Program.Press(TutorialButton("_vambreSwapSwordButton"));
+        Program.Press(EncounterPart<Button>("_vambreSwapSwordButton"));
         Assert.Equal("Prohyas_Sword_Swap_B", Step());
-        Program.Press(TutorialButton("_prohyasSwapSwordButton"));
+        Program.Press(EncounterPart<Button>("_prohyasSwapSwordButton"));
         Assert.Equal("Prohyas_Sword_Effective", Step());
         Hit(slime);
         Assert.Equal(6, OverlayState());
 
         // The next wave is Vambre's: a tap on her, then one of the bats down, and the ability charges.
         WaitForStep("Vambre_Character_Swap");
-        Click(combat.Heroes[1]);
+        Program.Press(combat.Heroes[1]);
         Assert.Equal("Vambre_First_Attacks", Step());
         Hit(combat.AliveEnemies[0]);
         WaitForStep("Tutorial_Show_AbilityButton");
@@ -270,34 +260,34 @@ public class TutorialTests
         WaitForBalloon("My ability is charged! Tap the button to use it.");
         Assert.True(Balloon().transform.Find("Vambre").gameObject.activeSelf);
         // Taking the ability back steps back; the ability then finishes the wave.
-        Program.Press(TutorialButton("_abilityButton"));
+        Program.Press(EncounterPart<Button>("_abilityButton"));
         Assert.Equal("Tutorial_Ability_Primed", Step());
-        Program.Press(TutorialButton("_abilityButton"));
+        Program.Press(EncounterPart<Button>("_abilityButton"));
         Assert.Equal("Tutorial_Ability_Ready", Step());
         WaitForOverlay(11);
-        Program.Press(TutorialButton("_abilityButton"));
+        Program.Press(EncounterPart<Button>("_abilityButton"));
         WaitForOverlay(12);
         Hit(bat, 1);
         Assert.Equal("Tutorial_Using_Ability", Step());
 
         // The last wave strikes back: swap to the resting hero, heal with an item and finish the fight.
         WaitForStep("Enemies_Can_Start_Attacking");
-        Assert.False(((GameObject)Stage.Get(Object.FindObjectOfType<TutorialEncounter>(), "_waveCounter")).activeSelf);
+        Assert.False(EncounterPart<GameObject>("_waveCounter").activeSelf);
         WaitForStep("Hero_Hurt");
         Assert.False(combat.IsEngaged);
         WaitForOverlay(13);
         WaitForBalloon("Ouch! Now they fight back.");
         TapToContinue(() => Step() == "Hero_Swap");
-        Click(combat.Heroes[0]);
+        Program.Press(combat.Heroes[0]);
         Assert.Equal("Hero_ShowIdleHeal", Step());
         Assert.Equal(5f, combat.AliveEnemies[0].Cooldown, 1);
         WaitForStep("Tutorial_Open_ItemBar");
-        Button item = TutorialButton("_itemButton");
+        Button item = EncounterPart<Button>("_itemButton");
         Assert.True(item.gameObject.activeSelf);
         WaitForOverlay(16);
         Program.Press(item);
         Assert.Equal("Tutorial_Heal_Hero", Step());
-        Button close = ((Button[])Stage.Get(Object.FindObjectOfType<TutorialEncounter>(), "_closeHealthCarouselButtons"))[0];
+        Button close = EncounterPart<Button[]>("_closeHealthCarouselButtons")[0];
         Program.Press(close);
         Assert.Equal("Tutorial_Heal_Hero", Step());
         combat.Heal(0);
@@ -332,13 +322,13 @@ public class TutorialTests
         // The trollblin's element is the accordion's, the second hero's second sword.
         Assert.Equal(21, OverlayState());
         Assert.False(combat.IsEngaged);
-        Assert.Equal(new Vector2(450f, 120f), ((RectTransform)Stage.Get(TheOverlay(), "_mask2")).sizeDelta);
+        Assert.Equal(new Vector2(450f, 120f), ((RectTransform)World.Get(TheOverlay(), "_mask2")).sizeDelta);
         TutorialOverlayState reminder = TheOverlay().GetState(21);
-        Assert.Same(((TutorialUIPoint[])Stage.Get(Object.FindObjectOfType<TutorialEncounter>(), "_reminderUIPoints"))[3].transform, reminder.FingerGuideLocation);
+        Assert.Same(EncounterPart<TutorialUIPoint[]>("_reminderUIPoints")[3].transform, reminder.FingerGuideLocation);
         Assert.True(EngineHost.RunUntil(() => OverlayPart("_finger").activeSelf, 5f), "the finger did not show");
-        Program.Press(TutorialButton("_prohyasSwapSwordButton"));
+        Program.Press(EncounterPart<Button>("_prohyasSwapSwordButton"));
         Assert.Equal(3, Player.Instance.TutorialIndex);
-        Program.Press(TutorialButton("_vambreSwapSwordButton"));
+        Program.Press(EncounterPart<Button>("_vambreSwapSwordButton"));
 
         Assert.Equal(4, Player.Instance.TutorialIndex);
         Assert.Equal("Tutorial_Hero_Death", Step());
@@ -360,13 +350,13 @@ public class TutorialTests
         WaitForBalloon("Prohyas has fallen! Use a Phoenix Feather on him.");
         Assert.Equal("vambre_death", TheOverlay().GetState(23).VoiceClipName);
         Assert.False(combat.IsEngaged);
-        Button item = TutorialButton("_itemButton");
+        Button item = EncounterPart<Button>("_itemButton");
         Assert.True(item.GetComponent<ItemButtonAnimation>().enabled);
         Program.Press(item);
         Assert.Equal("Tutorial_Revive_Hero", Step());
         combat.Revive(0);
         Assert.Equal("Tutorial_Close_ItemBar2", Step());
-        Program.Press(((Button[])Stage.Get(Object.FindObjectOfType<TutorialEncounter>(), "_closeHealthCarouselButtons"))[0]);
+        Program.Press(EncounterPart<Button[]>("_closeHealthCarouselButtons")[0]);
 
         Assert.Equal(5, Player.Instance.TutorialIndex);
         WaitForOverlay(26);
@@ -392,7 +382,7 @@ public class TutorialTests
     /// <summary>An object of the map on the tile that a tap clicks, with its show animation.</summary>
     private static GameObject MapElement(GameObject root, string name, MapTile tile)
     {
-        GameObject go = Stage.Object(root, name);
+        GameObject go = World.Part(root, name);
         go.transform.position = tile.transform.position;
         go.AddComponent<InteractiveMapElement>();
         go.AddComponent<Animator>();
@@ -409,24 +399,24 @@ public class TutorialTests
         KingdomController controller = root.GetComponent<KingdomController>();
         Grid grid = controller.KingdomGrid;
         MapPlayer player = root.GetComponentsInChildren<MapPlayer>(true)[0];
-        Stage.Set(player, ("_moveAnimators", new[] { Stage.Child<Animator>(player.gameObject) }));
+        Program.Set(player, ("_moveAnimators", new[] { Program.Child<Animator>(player.gameObject) }));
         KingdomCamera camera = root.GetComponentsInChildren<KingdomCamera>(true)[0];
         camera.gameObject.AddComponent<CameraPanning>();
         RectTransform menuButton = Rect(root, "MenuButton");
         menuButton.gameObject.AddComponent<Button>();
         TutorialUIOverlay overlay = Overlay(root, 9, camera.GetComponent<Camera>(), null);
         overlay.GetState(5).CancelCameraMovement = true;
-        DialogueTutorialController dialogue = Stage.Child<DialogueTutorialController>(root,
+        DialogueTutorialController dialogue = Program.Child<DialogueTutorialController>(root,
             ("_dialoguePanel", root.GetComponentsInChildren<DialogueController>(true)[0]),
             ("_dialogue", Resources.Load<Dialogue>("Dialogues/Tutorial")), ("_resolutionDialogue", Resources.Load<Dialogue>("Dialogues/TutorialResolution")));
 
-        Stage.Child<KingdomTutorial>(root, ("_quest", MapElement(root, "TutorialQuest", grid.TileAt(QuestTile))), ("_camera", camera), ("_player", player),
+        Program.Child<KingdomTutorial>(root, ("_quest", MapElement(root, "TutorialQuest", grid.TileAt(QuestTile))), ("_camera", camera), ("_player", player),
             ("_spawnTile", grid.TileAt(new CubeIndex(0, 0, 0))), ("_firstTile", grid.TileAt(FirstTile)), ("_questTile", grid.TileAt(QuestTile)),
             ("_dialogueController", dialogue), ("_walkCurve", new AnimationCurve(new Keyframe(0f, 0.1f), new Keyframe(1f, 0.1f))), ("_overlay", overlay),
             ("_playerMenuButton", menuButton), ("_questController", root.GetComponentsInChildren<QuestController>(true)[0]),
             ("_town", MapElement(root, "TownButton", grid.TileAt(new CubeIndex(0, 0, 0))).GetComponent<InteractiveMapElement>()),
-            ("_townCanvas", Stage.Object(root, "TownCanvas")), ("_townTile", grid.TileAt(new CubeIndex(0, 0, 0))), ("_kingdomController", controller),
-            ("_questIndicator", Stage.Object(root, "QuestIndicator")), ("_easyQuest", MapElement(root, "EasyQuest", grid.TileAt(EasyTile))),
+            ("_townCanvas", World.Part(root, "TownCanvas")), ("_townTile", grid.TileAt(new CubeIndex(0, 0, 0))), ("_kingdomController", controller),
+            ("_questIndicator", World.Part(root, "QuestIndicator")), ("_easyQuest", MapElement(root, "EasyQuest", grid.TileAt(EasyTile))),
             ("_easyTile", grid.TileAt(EasyTile)), ("_encounterInfo", Resources.Load<EncounterInfo>("EncounterInfos/Rhyboflaven")),
             ("_randomController", root.GetComponentsInChildren<DialogueRandomController>(true)[0]));
     }
@@ -447,7 +437,7 @@ public class TutorialTests
 
     private static T KingdomPart<T>(string field) where T : class
     {
-        return Stage.Get(Object.FindObjectOfType<KingdomTutorial>(), field) as T;
+        return World.Get(Object.FindObjectOfType<KingdomTutorial>(), field) as T;
     }
 
     [Fact]
@@ -461,13 +451,13 @@ public class TutorialTests
 
         WaitForOverlay(1);
         Assert.Equal(KingdomPart<MapTile>("_firstTile").transform.position, player.transform.position);
-        Assert.Equal(1.75f, (float)Stage.Get(Object.FindObjectOfType<KingdomCamera>(), "_moveSpeed"));
-        Animator walk = ((Animator[])Stage.Get(player, "_moveAnimators"))[0];
+        Assert.Equal(1.75f, (float)World.Get(Object.FindObjectOfType<KingdomCamera>(), "_moveSpeed"));
+        Animator walk = ((Animator[])World.Get(player, "_moveAnimators"))[0];
         Assert.False(walk.GetBool("Move"));
         KingdomStage.Tap(quest.GetComponent<InteractiveMapElement>());
         Assert.Equal(2, OverlayState());
         Assert.True(walk.GetBool("Move"));
-        GameObject panel = (GameObject)Stage.Get(Object.FindObjectOfType<DialogueController>(), "_panel");
+        GameObject panel = (GameObject)World.Get(Object.FindObjectOfType<DialogueController>(), "_panel");
         Assert.True(EngineHost.RunUntil(() => panel.activeSelf, 10f), "the talk did not begin");
         Assert.True(EngineHost.RunUntil(() => player.CurrentTile == KingdomPart<MapTile>("_questTile"), 10f), "the party did not reach the quest");
         Assert.False(walk.GetBool("Move"));
@@ -489,9 +479,9 @@ public class TutorialTests
         int swords = SwordCollection.Instance.GetAllSwords().Length;
         Assert.True(SwordCollection.Instance.ContainsSword("accordion"));
         TrophyNotification notice = Object.FindObjectOfType<TrophyNotification>();
-        Assert.True(((GameObject)Stage.Get(notice, "_panel")).activeSelf);
-        Assert.Equal("Collector: own 4 swords", ((TMP_Text)Stage.Get(notice, "_title")).text);
-        Assert.True(((Button)Stage.Get(notice, "_button")).interactable);
+        Assert.True(((GameObject)World.Get(notice, "_panel")).activeSelf);
+        Assert.Equal("Collector: own 4 swords", ((TMP_Text)World.Get(notice, "_title")).text);
+        Assert.True(((Button)World.Get(notice, "_button")).interactable);
         Assert.Equal(KingdomPart<MapTile>("_questTile").transform.position, Object.FindObjectOfType<MapPlayer>().transform.position);
         WaitForOverlay(3);
         Program.Press(KingdomPart<RectTransform>("_playerMenuButton").GetComponent<Button>());
@@ -531,7 +521,7 @@ public class TutorialTests
         Assert.True(panning.enabled);
         Assert.True(EngineHost.RunUntil(() => KingdomPart<GameObject>("_townCanvas").activeSelf, 10f), "the party did not reach the town");
         Assert.Equal(hero.HitPoints.Maximum, hero.HitPoints.Current);
-        Assert.False(((GameObject)Stage.Get(Object.FindObjectOfType<MapPlayer>(), "_graphic")).activeSelf);
+        Assert.False(((GameObject)World.Get(Object.FindObjectOfType<MapPlayer>(), "_graphic")).activeSelf);
         GameObject easy = KingdomPart<GameObject>("_easyQuest");
         Assert.True(EngineHost.RunUntil(() => easy.activeSelf, 10f), "the easy quest did not show");
         Assert.Equal(7, OverlayState());
@@ -557,15 +547,15 @@ public class TutorialTests
     {
         // The row's content lies under the carousel, as in the menu scene.
         menu.Carousel.Container.SetParent(menu.Carousel.transform);
-        Button back = Add<Button>(root);
+        Button back = Program.Child<Button>(root);
         back.onClick.AddListener(menu.Bar.CloseCharacterMenu);
-        Button swap = Add<Button>(root);
+        Button swap = Program.Child<Button>(root);
         swap.onClick.AddListener(menu.Controller.OnPlayerSwap);
-        Add<TutorialPlayerMenu>(root, ("_backButton", back), ("_swapClick", swap), ("_primaryUpgradeButton", menu.Upgrades[0]),
+        Program.Child<TutorialPlayerMenu>(root, ("_backButton", back), ("_swapClick", swap), ("_primaryUpgradeButton", menu.Upgrades[0]),
             ("_secondaryUpgradeButton", menu.Upgrades[1]), ("_primaryDragItem", menu.Slots[0].GetComponent<CarouselItemDrag>()),
             ("_secondaryDragItem", menu.Slots[1].GetComponent<CarouselItemDrag>()), ("_carouselInfoButton", new GameObject("CarouselInfo")),
             ("_dropSlots", menu.Slots.Select(slot => slot.GetComponent<CarouselSwordItemDrop>()).ToArray()), ("_carousel", menu.Carousel),
-            ("_playerMenu", menu.Controller), ("_secondUpgradeField", new GameObject("SecondUpgrade")), ("_infoButtons", new[] { Add<Button>(root) }),
+            ("_playerMenu", menu.Controller), ("_secondUpgradeField", new GameObject("SecondUpgrade")), ("_infoButtons", new[] { Program.Child<Button>(root) }),
             ("_overlay", Overlay(root, 8, menu.Controller.GetComponentInChildren<Camera>(true), null)));
     }
 
@@ -575,21 +565,12 @@ public class TutorialTests
         SwordCollection.Instance.AddSwordToInventory("accordion");
         Player.Instance.TutorialIndex = tutorialIndex;
         Player.Instance.Splints = 1000f;
-        PlayerMenuTests.Menu menu = PlayerMenuTests.FillMenu(AddMenuTutorial);
-        SceneLoader.Instance.LoadScene("PlayerMenu", Color.black);
-        World.WaitForScene("PlayerMenu");
-        EngineHost.Frame();
-        return menu;
+        return PlayerMenuTests.OpenMenu(AddMenuTutorial);
     }
 
     private static string MenuStep()
     {
-        return Stage.Get(Object.FindObjectOfType<TutorialPlayerMenu>(), "_sequence").ToString();
-    }
-
-    private static void WaitForMenuStep(string step)
-    {
-        Assert.True(EngineHost.RunUntil(() => MenuStep() == step, 10f), "the tutorial stayed at " + MenuStep() + ", not " + step);
+        return World.Get(Object.FindObjectOfType<TutorialPlayerMenu>(), "_sequence").ToString();
     }
 
     [Fact]
@@ -597,10 +578,10 @@ public class TutorialTests
     {
         PlayerMenuTests.Menu menu = OpenMenuTutorial(1);
         Sword accordion = SwordCollection.Instance.GetSwordByTag("accordion");
-        Button back = (Button)Stage.Get(Object.FindObjectOfType<TutorialPlayerMenu>(), "_backButton");
+        Button back = (Button)World.Get(Object.FindObjectOfType<TutorialPlayerMenu>(), "_backButton");
 
         // The second hero comes first, to take the new sword from the row onto the empty slot.
-        WaitForMenuStep("Vambre_Equip_Sword");
+        WaitForStep("Vambre_Equip_Sword", MenuStep);
         Assert.True(menu.Characters[1].GetBool("Active"));
         Assert.False(back.interactable);
         CarouselSword spare = menu.Carousel.Container.GetComponentInChildren<CarouselSword>();
@@ -615,7 +596,7 @@ public class TutorialTests
 
         // Then the first hero, whose upgrade opens the menu up for three more.
         Assert.Equal("Tutorial_Switch_Hero", MenuStep());
-        Program.Press((Button)Stage.Get(Object.FindObjectOfType<TutorialPlayerMenu>(), "_swapClick"));
+        Program.Press((Button)World.Get(Object.FindObjectOfType<TutorialPlayerMenu>(), "_swapClick"));
         Assert.Equal("Prohyas_Upgrade_Sword", MenuStep());
         Assert.True(EngineHost.RunUntil(() => menu.Slots[0].GetSword().Tag == "broadsword", 2f));
         Program.Press(menu.Upgrades[0]);

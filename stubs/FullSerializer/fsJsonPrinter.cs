@@ -10,11 +10,5 @@ namespace FullSerializer
         {
             return data.Token.ToString(Formatting.None);
         }
-
-        /// <summary>The JSON indented over several lines.</summary>
-        public static string PrettyJson(fsData data)
-        {
-            return data.Token.ToString(Formatting.Indented);
-        }
     }
 }

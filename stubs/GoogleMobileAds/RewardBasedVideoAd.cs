@@ -42,8 +42,6 @@ namespace GoogleMobileAds.Api
 
         public event EventHandler<Reward> OnAdRewarded;
 
-        public event EventHandler<EventArgs> OnAdLeavingApplication;
-
         /// <summary>How many times Show was called, ready or not (test-facing).</summary>
         public int ShowCalls { get; private set; }
 

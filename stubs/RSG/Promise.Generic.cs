@@ -194,22 +194,7 @@ namespace RSG
         public IPromise Then(Func<T, IPromise> onResolved)
         {
             var result = new Promise();
-            AddHandlers(
-                value =>
-                {
-                    IPromise chained;
-                    try
-                    {
-                        chained = onResolved(value);
-                    }
-                    catch (Exception ex)
-                    {
-                        result.Reject(ex);
-                        return;
-                    }
-                    chained.Done(result.Resolve, result.Reject);
-                },
-                result.Reject);
+            AddHandlers(value => Promise.Chain(result, () => onResolved(value)), result.Reject);
             return result;
         }
 
@@ -238,22 +223,7 @@ namespace RSG
         public IPromise<U> Then<U>(Func<T, IPromise<U>> onResolved)
         {
             var result = new Promise<U>();
-            AddHandlers(
-                value =>
-                {
-                    IPromise<U> chained;
-                    try
-                    {
-                        chained = onResolved(value);
-                    }
-                    catch (Exception ex)
-                    {
-                        result.Reject(ex);
-                        return;
-                    }
-                    chained.Done(result.Resolve, result.Reject);
-                },
-                result.Reject);
+            AddHandlers(value => Promise.Chain(result, () => onResolved(value)), result.Reject);
             return result;
         }
 

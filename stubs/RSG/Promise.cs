@@ -167,44 +167,14 @@ namespace RSG
         public IPromise Then(Func<IPromise> onResolved)
         {
             var result = new Promise();
-            AddHandlers(
-                () =>
-                {
-                    IPromise chained;
-                    try
-                    {
-                        chained = onResolved();
-                    }
-                    catch (Exception ex)
-                    {
-                        result.Reject(ex);
-                        return;
-                    }
-                    chained.Done(result.Resolve, result.Reject);
-                },
-                result.Reject);
+            AddHandlers(() => Chain(result, onResolved), result.Reject);
             return result;
         }
 
         public IPromise<U> Then<U>(Func<IPromise<U>> onResolved)
         {
             var result = new Promise<U>();
-            AddHandlers(
-                () =>
-                {
-                    IPromise<U> chained;
-                    try
-                    {
-                        chained = onResolved();
-                    }
-                    catch (Exception ex)
-                    {
-                        result.Reject(ex);
-                        return;
-                    }
-                    chained.Done(result.Resolve, result.Reject);
-                },
-                result.Reject);
+            AddHandlers(() => Chain(result, onResolved), result.Reject);
             return result;
         }
 
@@ -275,6 +245,38 @@ namespace RSG
                 return;
             }
             result.Resolve();
+        }
+
+        // Runs a callback that gives the next promise, which then settles the result; a throwing callback rejects it instead.
+        internal static void Chain(Promise result, Func<IPromise> next)
+        {
+            IPromise chained;
+            try
+            {
+                chained = next();
+            }
+            catch (Exception ex)
+            {
+                result.Reject(ex);
+                return;
+            }
+            chained.Done(result.Resolve, result.Reject);
+        }
+
+        // The same for a promise of a value.
+        internal static void Chain<U>(Promise<U> result, Func<IPromise<U>> next)
+        {
+            IPromise<U> chained;
+            try
+            {
+                chained = next();
+            }
+            catch (Exception ex)
+            {
+                result.Reject(ex);
+                return;
+            }
+            chained.Done(result.Resolve, result.Reject);
         }
 
         private void Settle(PromiseState state)

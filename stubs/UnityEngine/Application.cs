@@ -44,16 +44,6 @@ namespace UnityEngine
             get { return EngineHost.PersistentDataPath; }
         }
 
-        public static string dataPath
-        {
-            get { return AppContext.BaseDirectory; }
-        }
-
-        public static string temporaryCachePath
-        {
-            get { return System.IO.Path.GetTempPath(); }
-        }
-
         public static bool isEditor
         {
             get { return false; }
@@ -62,11 +52,6 @@ namespace UnityEngine
         public static bool isPlaying
         {
             get { return true; }
-        }
-
-        public static bool isMobilePlatform
-        {
-            get { return false; }
         }
 
         public static RuntimePlatform platform
@@ -80,16 +65,7 @@ namespace UnityEngine
 
         public static string identifier { get; set; } = "com.game";
 
-        public static string systemLanguage
-        {
-            get { return System.Globalization.CultureInfo.CurrentCulture.EnglishName; }
-        }
-
         public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.BelowNormal;
-
-        public static int targetFrameRate { get; set; } = -1;
-
-        public static bool runInBackground { get; set; }
 
         /// <summary>True once Quit has been called; the host ends its frame loop.</summary>
         public static bool QuitRequested { get; internal set; }

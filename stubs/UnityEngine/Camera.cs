@@ -54,8 +54,6 @@ namespace UnityEngine
 
         public float nearClipPlane { get; set; } = 0.3f;
 
-        public float farClipPlane { get; set; } = 1000f;
-
         public int pixelWidth
         {
             get { return Screen.width; }
@@ -71,11 +69,6 @@ namespace UnityEngine
         {
             get { return _aspect > 0f ? _aspect : (float)pixelWidth / pixelHeight; }
             set { _aspect = value; }
-        }
-
-        public void ResetAspect()
-        {
-            _aspect = -1f;
         }
 
         /// <summary>Half the height of the view at the given distance in front of the camera.</summary>

@@ -168,10 +168,5 @@ namespace UnityEngine
                 c.Stop();
             }
         }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
-        }
     }
 }

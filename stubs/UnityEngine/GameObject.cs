@@ -77,8 +77,6 @@ namespace UnityEngine
 
         public string tag { get; set; }
 
-        public int layer { get; set; }
-
         public void SetActive(bool value)
         {
             if (_activeSelf == value)

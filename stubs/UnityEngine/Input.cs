@@ -53,15 +53,9 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
-
         public Vector2 position { get; set; }
 
-        public Vector2 deltaPosition { get; set; }
-
         public TouchPhase phase { get; set; }
-
-        public int tapCount { get; set; }
     }
 
     public static class Input
@@ -114,11 +108,6 @@ namespace UnityEngine
             return GetKeyDown(KeyCode.Mouse0 + button);
         }
 
-        public static bool GetMouseButtonUp(int button)
-        {
-            return GetKeyUp(KeyCode.Mouse0 + button);
-        }
-
         /// <summary>Presses a key (KeyCode.Mouse0.. for mouse buttons): GetKeyDown holds in the next frame, GetKey from then until it is released.</summary>
         public static void SimulateKeyDown(KeyCode key)
         {
@@ -130,11 +119,6 @@ namespace UnityEngine
         {
             int down = _keys.TryGetValue(key, out KeyValuePair<int, int> k) && k.Value == Never ? k.Key : Never;
             _keys[key] = new KeyValuePair<int, int>(down, Time.frameCount + 1);
-        }
-
-        public static void SimulateMousePosition(Vector3 position)
-        {
-            mousePosition = position;
         }
 
         /// <summary>The fingers on the screen from now on (none to lift them all).</summary>

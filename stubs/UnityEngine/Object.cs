@@ -22,11 +22,6 @@ namespace UnityEngine
             set { _name = value; }
         }
 
-        public int GetInstanceID()
-        {
-            return _id;
-        }
-
         public override string ToString()
         {
             return name + " (" + GetType().FullName + ")";
@@ -85,14 +80,6 @@ namespace UnityEngine
                 return;
             }
             EngineHost.QueueDestroy(obj, Time.time + t);
-        }
-
-        public static void DestroyImmediate(Object obj)
-        {
-            if (!IsNull(obj))
-            {
-                obj.DestroyNow();
-            }
         }
 
         internal virtual void DestroyNow()

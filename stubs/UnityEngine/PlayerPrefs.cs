@@ -44,12 +44,6 @@ namespace UnityEngine
             Save();
         }
 
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            Save();
-        }
-
         public static int GetInt(string key, int defaultValue = 0)
         {
             return Values.TryGetValue(key, out object v) && (v is long || v is int) ? System.Convert.ToInt32(v) : defaultValue;

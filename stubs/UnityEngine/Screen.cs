@@ -19,25 +19,16 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; private set; } = 1920;
+        public static int width { get; } = 1920;
 
-        public static int height { get; private set; } = 1080;
+        public static int height { get; } = 1080;
 
         public static float dpi
         {
             get { return 96f; }
         }
 
-        public static bool fullScreen { get; set; } = true;
-
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
-            Screen.width = width;
-            Screen.height = height;
-            fullScreen = fullscreen;
-        }
     }
 
     public static class SystemInfo

@@ -27,11 +27,6 @@ namespace UnityEngine
             get { return (float)_clock.Elapsed.TotalSeconds; }
         }
 
-        public static float timeSinceLevelLoad
-        {
-            get { return time; }
-        }
-
         internal static void Reset()
         {
             _clock = Stopwatch.StartNew();

@@ -39,11 +39,6 @@ namespace UnityEngine
             set { localPosition = _parent == null ? value : value - _parent.position; }
         }
 
-        public Vector3 lossyScale
-        {
-            get { return localScale; }
-        }
-
         public Transform parent
         {
             get { return _parent; }
@@ -63,16 +58,6 @@ namespace UnityEngine
         public Vector3 forward
         {
             get { return new Vector3(0, 0, 1); }
-        }
-
-        public Vector3 up
-        {
-            get { return new Vector3(0, 1, 0); }
-        }
-
-        public Vector3 right
-        {
-            get { return new Vector3(1, 0, 0); }
         }
 
         public void SetParent(Transform newParent)
@@ -108,11 +93,6 @@ namespace UnityEngine
             }
         }
 
-        public Transform GetChild(int index)
-        {
-            return Children[index];
-        }
-
         public Transform Find(string name)
         {
             foreach (Transform child in Children)
@@ -137,50 +117,6 @@ namespace UnityEngine
                 _parent.Children.Remove(this);
                 _parent.Children.Add(this);
             }
-        }
-
-        public void SetAsFirstSibling()
-        {
-            if (_parent != null)
-            {
-                _parent.Children.Remove(this);
-                _parent.Children.Insert(0, this);
-            }
-        }
-
-        public int GetSiblingIndex()
-        {
-            return _parent == null ? 0 : _parent.Children.IndexOf(this);
-        }
-
-        public void SetSiblingIndex(int index)
-        {
-            if (_parent != null)
-            {
-                _parent.Children.Remove(this);
-                _parent.Children.Insert(Mathf.Clamp(index, 0, _parent.Children.Count), this);
-            }
-        }
-
-        public bool IsChildOf(Transform other)
-        {
-            for (Transform t = this; t != null; t = t._parent)
-            {
-                if (t == other)
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
-        public void Translate(Vector3 translation)
-        {
-            position += translation;
-        }
-
-        public void LookAt(Vector3 worldPosition)
-        {
         }
 
         public void Rotate(Vector3 eulers)
@@ -224,30 +160,9 @@ namespace UnityEngine
 
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
 
-        public Vector2 offsetMin { get; set; }
-
-        public Vector2 offsetMax { get; set; }
-
-        public Vector3 anchoredPosition3D
-        {
-            get { return anchoredPosition; }
-            set { anchoredPosition = value; }
-        }
-
         public Rect rect
         {
             get { return new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y); }
-        }
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            sizeDelta = axis == Axis.Horizontal ? new Vector2(size, sizeDelta.y) : new Vector2(sizeDelta.x, size);
-        }
-
-        public enum Axis
-        {
-            Horizontal,
-            Vertical
         }
     }
 }

@@ -84,18 +84,6 @@ namespace Zenject
             BindInfo.Single = true;
             return this;
         }
-
-        public ConditionBinder AsCached()
-        {
-            BindInfo.Single = true;
-            return this;
-        }
-
-        public ConditionBinder AsTransient()
-        {
-            BindInfo.Single = false;
-            return this;
-        }
     }
 
     public class ScopeArgBinder : ArgumentsBinder
@@ -107,18 +95,6 @@ namespace Zenject
         public ArgumentsBinder AsSingle()
         {
             BindInfo.Single = true;
-            return this;
-        }
-
-        public ArgumentsBinder AsCached()
-        {
-            BindInfo.Single = true;
-            return this;
-        }
-
-        public ArgumentsBinder AsTransient()
-        {
-            BindInfo.Single = false;
             return this;
         }
     }

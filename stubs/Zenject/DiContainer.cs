@@ -73,11 +73,6 @@ namespace Zenject
             return new FactoryFromBinder<TContract>(info, info.FactoryProduct);
         }
 
-        public bool HasBinding<TContract>()
-        {
-            return _bindings.ContainsKey(typeof(TContract));
-        }
-
         public void Install(IInstaller installer)
         {
             Inject(installer);
@@ -111,11 +106,6 @@ namespace Zenject
         public List<T> ResolveAll<T>()
         {
             return ResolveAll(typeof(T), null).Cast<T>().ToList();
-        }
-
-        public T TryResolve<T>() where T : class
-        {
-            return (T)Resolve(typeof(T), null, true);
         }
 
         public T Instantiate<T>()

@@ -67,8 +67,6 @@ namespace UnityEngine.EventSystems
         {
         }
 
-        public int pointerId { get; set; } = -1;
-
         public InputButton button { get; set; }
 
         public Vector2 position { get; set; }
@@ -76,12 +74,6 @@ namespace UnityEngine.EventSystems
         public Vector2 delta { get; set; }
 
         public Vector2 pressPosition { get; set; }
-
-        public int clickCount { get; set; }
-
-        public GameObject pointerEnter { get; set; }
-
-        public GameObject pointerPress { get; set; }
 
         public GameObject pointerDrag { get; set; }
 

@@ -72,16 +72,6 @@ namespace UnityEngine.EventSystems
             get { return (handler, data) => handler.OnPointerUp(ValidateEventData<PointerEventData>(data)); }
         }
 
-        public static EventFunction<IPointerEnterHandler> pointerEnterHandler
-        {
-            get { return (handler, data) => handler.OnPointerEnter(ValidateEventData<PointerEventData>(data)); }
-        }
-
-        public static EventFunction<IPointerExitHandler> pointerExitHandler
-        {
-            get { return (handler, data) => handler.OnPointerExit(ValidateEventData<PointerEventData>(data)); }
-        }
-
         public static EventFunction<IDropHandler> dropHandler
         {
             get { return (handler, data) => handler.OnDrop(ValidateEventData<PointerEventData>(data)); }
@@ -90,11 +80,6 @@ namespace UnityEngine.EventSystems
         public static EventFunction<IBeginDragHandler> beginDragHandler
         {
             get { return (handler, data) => handler.OnBeginDrag(ValidateEventData<PointerEventData>(data)); }
-        }
-
-        public static EventFunction<IDragHandler> dragHandler
-        {
-            get { return (handler, data) => handler.OnDrag(ValidateEventData<PointerEventData>(data)); }
         }
 
         public static EventFunction<IEndDragHandler> endDragHandler

@@ -82,11 +82,6 @@ namespace UnityEngine.SceneManagement
 
         public static event Action<Scene, Scene> activeSceneChanged;
 
-        public static int sceneCount
-        {
-            get { return _scenes.Count; }
-        }
-
         internal static SceneData ActiveSceneData
         {
             get { return _active; }
@@ -132,11 +127,6 @@ namespace UnityEngine.SceneManagement
         public static Scene GetSceneByName(string name)
         {
             return new Scene(_scenes.FirstOrDefault(s => s.Name == name));
-        }
-
-        public static Scene GetSceneAt(int index)
-        {
-            return new Scene(_scenes[index]);
         }
 
         public static void LoadScene(string sceneName)

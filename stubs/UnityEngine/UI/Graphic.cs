@@ -19,8 +19,6 @@ namespace UnityEngine.UI
     {
         public Color color { get; set; } = Color.white;
 
-        public bool raycastTarget { get; set; } = true;
-
         public RectTransform rectTransform
         {
             get { return (RectTransform)transform; }
@@ -29,15 +27,6 @@ namespace UnityEngine.UI
         public CanvasRenderer canvasRenderer
         {
             get { return GetComponent<CanvasRenderer>() ?? gameObject.AddComponent<CanvasRenderer>(); }
-        }
-
-        public virtual void SetAllDirty()
-        {
-        }
-
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
-        {
-            canvasRenderer.SetAlpha(alpha);
         }
     }
 

@@ -7,13 +7,7 @@ namespace UnityEngine.UI
 
         public Sprite sprite { get; set; }
 
-        public Sprite overrideSprite { get; set; }
-
         public Type type { get; set; }
-
-        public FillMethod fillMethod { get; set; } = FillMethod.Radial360;
-
-        public bool preserveAspect { get; set; }
 
         /// <summary>Kept between 0 and 1, as Unity clamps it.</summary>
         public float fillAmount
@@ -29,22 +23,11 @@ namespace UnityEngine.UI
             Tiled,
             Filled
         }
-
-        public enum FillMethod
-        {
-            Horizontal,
-            Vertical,
-            Radial90,
-            Radial180,
-            Radial360
-        }
     }
 
     public class RawImage : MaskableGraphic
     {
         public Texture texture { get; set; }
-
-        public Rect uvRect { get; set; } = new Rect(0f, 0f, 1f, 1f);
     }
 
     public class Text : MaskableGraphic

@@ -14,12 +14,6 @@ namespace UnityEngine.UI
 
         public RectTransform content { get; set; }
 
-        public RectTransform viewport { get; set; }
-
-        public bool horizontal { get; set; } = true;
-
-        public bool vertical { get; set; } = true;
-
         public Vector2 velocity { get; set; }
 
         public ScrollRectEvent onValueChanged
@@ -43,21 +37,10 @@ namespace UnityEngine.UI
             }
         }
 
-        public float horizontalNormalizedPosition
-        {
-            get { return _normalizedPosition.x; }
-            set { normalizedPosition = new Vector2(value, _normalizedPosition.y); }
-        }
-
         public float verticalNormalizedPosition
         {
             get { return _normalizedPosition.y; }
             set { normalizedPosition = new Vector2(_normalizedPosition.x, value); }
-        }
-
-        public void StopMovement()
-        {
-            velocity = Vector2.zero;
         }
 
         [Serializable]
