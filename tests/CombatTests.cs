@@ -187,6 +187,48 @@ public class CombatTests
         Assert.Equal(active, CombatManager.ActiveHeroIndex);
     }
 
+    /// <summary>The item the player has selected, dropped on a hero.</summary>
+    private static void Use(CarouselHealthItem item, EncounterItemDrop hero)
+    {
+        item.IsSelected = true;
+        World.DragOnto(item.gameObject, hero.gameObject);
+    }
+
+    [Fact]
+    public void ARevivalWorksOnAFallenHeroAHealingOnAnInjuredOneAndAWrongPairIsNotUsedUp()
+    {
+        CombatManager combat = StoryBattle();
+        GameObject root = combat.gameObject;
+        GameObject row = World.Part(root, "Items");
+        Program.Child<HealthCarousel>(root, ("_content", row.transform),
+            ("_carouselItemPrefab", World.Add<CarouselHealthItem>(EngineHost.Prefab("HealthItem")).gameObject), ("_combatManager", combat));
+        EncounterItemDrop[] onHero = Enumerable.Range(0, 2)
+            .Select(i => Program.Child<EncounterItemDrop>(root, ("_combatManager", combat), ("_heroIndex", i))).ToArray();
+        EngineHost.Frame();
+        CarouselHealthItem[] items = row.GetComponentsInChildren<CarouselHealthItem>();
+        CarouselHealthItem potion = items[1];
+        CarouselHealthItem feather = items[3];
+        potion.GetHealthItem().CarryAmount = 1;
+        feather.GetHealthItem().CarryAmount = 1;
+        Hero first = Player.Instance.Party.Heroes[0];
+
+        Use(potion, onHero[0]);
+        Use(feather, onHero[0]);
+        Assert.Equal(1, potion.GetHealthItem().CarryAmount);
+        Assert.Equal(1, feather.GetHealthItem().CarryAmount);
+
+        first.HitPoints.Current = first.HitPoints.Maximum / 2f;
+        Use(potion, onHero[0]);
+        Assert.True(first.HitPoints.Current > first.HitPoints.Maximum / 2f);
+        Assert.Equal(0, potion.GetHealthItem().CarryAmount);
+
+        combat.Attack(combat.AliveEnemies[0], Element.Type.None, 10000f, combat.Heroes[1]);
+        Assert.False(Player.Instance.Party.Heroes[1].IsAlive);
+        Use(feather, onHero[1]);
+        Assert.True(Player.Instance.Party.Heroes[1].IsAlive);
+        Assert.Equal(0, feather.GetHealthItem().CarryAmount);
+    }
+
     [Fact]
     public void AWonEncounterRaisesTheBudgetGathersTheLootLevelsUpAndGoesBackToTheKingdom()
     {
