@@ -15,18 +15,15 @@ using static World;
 
 public class ContentTests
 {
-    private static readonly Texture2D Fallback = new Texture2D(8, 8);
-
     /// <summary>
     /// The game's container on a fresh start over the data folder (the root installer, then the installers in
-    /// Resources), with the test's own fallback texture for the texture downloader.
+    /// Resources).
     /// </summary>
     private static DiContainer Install(string dataFolder = null)
     {
         DiContainer container = World.Start(dataFolder);
         Debug.Lines.Clear();
         Localizer.SetLanguage("en-US", false);
-        container.Resolve<TextureDownloader.Settings>().FallbackTexture = Fallback;
         return container;
     }
 
@@ -185,10 +182,11 @@ public class ContentTests
     {
         DiContainer container = Install();
         IAssetDownloader<Texture2D> downloader = container.Resolve<IAssetDownloader<Texture2D>>();
-        Assert.Same(Fallback, Settle(downloader.Download(string.Empty)));
+        Texture2D fallback = Settle(downloader.Download(string.Empty));
+        Assert.Equal("Fallback", fallback.name);
         using (World.Serve())
         {
-            Assert.Same(Fallback, Settle(downloader.Download("swords/missing.txt")));
+            Assert.Same(fallback, Settle(downloader.Download("swords/missing.txt")));
             EngineHost.Frame();
         }
 

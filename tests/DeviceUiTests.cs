@@ -44,7 +44,6 @@ public class DeviceUiTests
         int[] pageClicks = { 0 };
         Button popup = BackButton(screen, 5, popupClicks);
         Button page = BackButton(screen, 1, pageClicks);
-        Program.Child<AndroidQuitHandler>(screen);
         World.Container.InjectGameObject(screen);
         screen.SetActive(true);
         EngineHost.Frame();
@@ -56,6 +55,7 @@ public class DeviceUiTests
         Assert.Equal(new[] { 1, 1 }, new[] { popupClicks[0], pageClicks[0] });
         page.GetComponent<Image>().canvasRenderer.SetAlpha(0f);
         PressEscape();
+        Assert.True(((GameObject)World.Get(Modal, "_panel")).activeInHierarchy);
         Assert.Equal("Quit the game?", Modal.GetComponentInChildren<TMP_Text>().text);
         Assert.False(Application.QuitRequested);
         Program.Press(Confirm);
@@ -68,10 +68,6 @@ public class DeviceUiTests
     public void TheRatePromptShowsOncePerInstallFromTheFirstStoryOn()
     {
         World.Start();
-        GameObject prefab = EngineHost.Prefab("ModalRateWindow");
-        Program.Set(prefab.AddComponent<ModalRateWindow>(), ("_rateButton", Program.Child<Button>(prefab)),
-            ("_closeButton", Program.Child<Button>(prefab)));
-        Resources.Prefabs["UI/ModalRateWindow"] = prefab;
         GameObject canvas = new GameObject("Canvas");
         CheckRating rating = canvas.AddComponent<CheckRating>();
         World.Container.Inject(rating);

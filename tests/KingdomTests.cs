@@ -177,7 +177,7 @@ public class KingdomTests
         ExecuteEvents.Execute(warp.gameObject, press, ExecuteEvents.pointerUpHandler);
         Assert.False(modal.activeSelf);
         KingdomStage.Tap(warp);
-        Assert.True(modal.activeSelf);
+        Assert.True(modal.activeInHierarchy);
     }
 
     [Fact]

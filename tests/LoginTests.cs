@@ -102,6 +102,7 @@ public class LoginTests
         {
             World.Start();
             Register("carol");
+            World.Settle(World.Container.Resolve<BackendService>().BuyRewardCollection(1201, 1));
 
             DiContainer container = World.Start();
             LoginController login = container.Resolve<LoginController>();
@@ -116,6 +117,8 @@ public class LoginTests
             login.ExecuteLoginRequest(new LoginRequest { Username = "Carol", Pin = "1234" });
             Assert.True(EngineHost.RunUntil(() => loggedIn, 10f));
             Assert.Equal(new[] { "invalid credentials", "logged in" }, heard);
+            // On another device the account signs in to its own player.
+            Assert.Equal(900, container.Resolve<Common.User.PlayerController>().GetCredits());
         }
     }
 }

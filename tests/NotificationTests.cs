@@ -35,7 +35,7 @@ public class NotificationTests
     }
 
     [Fact]
-    public void CancellingOneOrAllRemovesThemAndOffAndroidTheSchedulerOnlyLogs()
+    public void CancellingOneOrAllRemovesThemAndTheTesterReachesTheDevicesScheduler()
     {
         NewDevice();
         INotificationScheduler android = new NotificationSchedulerAndroidImpl();
@@ -47,11 +47,12 @@ public class NotificationTests
         android.CancelAllNotifications();
         Assert.Empty(EtceteraAndroid.Notifications);
 
-        GameObject tester = new GameObject("NotificationTester");
-        tester.AddComponent<NotificationTester>().Schedule(60);
-        tester.GetComponent<NotificationTester>().ScheduleDaily(60);
+        NotificationTester tester = new GameObject("NotificationTester").AddComponent<NotificationTester>();
+        tester.Schedule(60);
+        tester.ScheduleDaily(60);
+        Assert.Equal("Test notification", EtceteraAndroid.Notifications[3].subtitle);
+        Assert.Equal(4, LocalNotification.Repeating.Single().Id);
+        tester.Cancel();
         Assert.Empty(EtceteraAndroid.Notifications);
-        Assert.Contains(Debug.Lines, line => line.Contains("Notification <i>`Test title!: Test notification`</i> scheduled"));
-        Assert.Contains(Debug.Lines, line => line.Contains("Daily Notification <i>`Test title!: Test notification`</i>"));
     }
 }

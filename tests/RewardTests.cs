@@ -120,8 +120,9 @@ public class RewardTests
         {
             DiContainer container = SignIn();
             BackendService backend = container.Resolve<BackendService>();
+            // The game keeps one entry per chest, of the level it was first bought at.
             Settle(backend.BuyRewardCollection(1201, 1));
-            Settle(backend.BuyRewardCollection(1201, 1));
+            Settle(backend.BuyRewardCollection(1201, 3));
             PlayerController player = container.Resolve<PlayerController>();
             RewardController rewards = container.Resolve<RewardController>();
             ChestData chest = new ChestData { rewardCollectionId = 1201, level = 1, amount = 1 };
@@ -130,7 +131,7 @@ public class RewardTests
             Settle(rewards.UpgradeChestWithAd(new ChestData { rewardCollectionId = 1201, level = 0, amount = 1 }));
             Settle(rewards.UpgradeChestWithAd(new ChestData { rewardCollectionId = 1201, level = 3, amount = 1 }));
             Assert.Equal(800, player.GetCredits());
-            Assert.Equal(2, player.GetPendingChests().Single().amount);
+            Assert.Equal(new[] { 2, 1 }, player.GetPendingChests().Select(c => new[] { c.amount, c.level }).Single());
 
             Settle(rewards.UpgradeChestWithAd(chest));
             Assert.Equal(850, player.GetCredits());

@@ -371,7 +371,8 @@ public class TutorialTests
 
         Assert.Null(Object.FindObjectOfType<TutorialEncounter>());
         Assert.Null(EncounterManager.StoryQuest);
-        Assert.Single(Player.Instance.Party.Heroes[1].SwordIndices);
+        Assert.NotEqual(1200f, Player.Instance.Party.Heroes[0].HitPoints.Maximum);
+        Assert.DoesNotContain(Debug.Lines, line => line.Contains("Tutorial-EncounterStarted"));
         NoExceptions();
     }
 
@@ -479,7 +480,7 @@ public class TutorialTests
         int swords = SwordCollection.Instance.GetAllSwords().Length;
         Assert.True(SwordCollection.Instance.ContainsSword("accordion"));
         TrophyNotification notice = Object.FindObjectOfType<TrophyNotification>();
-        Assert.True(((GameObject)World.Get(notice, "_panel")).activeSelf);
+        Assert.True(((GameObject)World.Get(notice, "_panel")).activeInHierarchy);
         Assert.Equal("Collector: own 4 swords", ((TMP_Text)World.Get(notice, "_title")).text);
         Assert.True(((Button)World.Get(notice, "_button")).interactable);
         Assert.Equal(KingdomPart<MapTile>("_questTile").transform.position, Object.FindObjectOfType<MapPlayer>().transform.position);

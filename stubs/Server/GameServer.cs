@@ -84,10 +84,10 @@ namespace Server
             return Data("US");
         }
 
-        /// <summary>POST auth/authenticate/melvevia: one player per account token, a new session token each time.</summary>
+        /// <summary>POST auth/authenticate/melvevia: one player per account (the account id the token begins with), a new session token each time.</summary>
         public Answer AuthenticateFromMelvevia(Request request)
         {
-            return SignIn(request, "melvevia:" + request.Parameters["melveviaAuthToken"], request.Parameters["melveviaAuthToken"]);
+            return SignIn(request, "melvevia:" + Account(request), request.Parameters["melveviaAuthToken"]);
         }
 
         /// <summary>POST auth/authenticate/anonymous: one player per device uuid.</summary>
@@ -100,7 +100,7 @@ namespace Server
         public Answer Verify(Request request)
         {
             string uuid = request.Parameters["uuid"];
-            string account = request.Parameters["melveviaAuthToken"];
+            string account = Account(request);
             if (string.IsNullOrEmpty(uuid) || string.IsNullOrEmpty(account) || !_players.ContainsKey("anonymous:" + uuid))
             {
                 return Error(HttpStatusCode.BadRequest, "error.player_verification_failed", "No anonymous player " + uuid);
@@ -127,6 +127,12 @@ namespace Server
                 }
                 return Data(new { events = _commands[command](player, request) });
             });
+        }
+
+        /// <summary>The account of the request's account-service token ("account id|scopes|nonce").</summary>
+        private static string Account(Request request)
+        {
+            return (request.Parameters["melveviaAuthToken"] ?? string.Empty).Split('|')[0];
         }
 
         private Answer SignIn(Request request, string identity, string credential)
@@ -390,30 +396,31 @@ namespace Server
             uint rewardCollectionId = Id(request, "rewardCollectionId");
             int level = Number(request, "level");
             List<object> events = Pay(player);
-            RewardCollection collection = player.RewardCollections.FirstOrDefault(c => c.Id == rewardCollectionId && c.Level == level);
+            // One entry per chest id, of the level it was first bought at, as the game keeps them.
+            RewardCollection collection = player.RewardCollections.FirstOrDefault(c => c.Id == rewardCollectionId);
             if (collection == null)
             {
                 collection = new RewardCollection { Id = rewardCollectionId, Level = level };
                 player.RewardCollections.Add(collection);
             }
             collection.Amount += 1;
-            events.Add(Event("rewardCollection", new { rewardCollectionId, level, amount = 1 }));
+            events.Add(Event("rewardCollection", new { rewardCollectionId, level = collection.Level, amount = 1 }));
             return events;
         }
 
         /// <summary>
-        /// Opens one of the player's chests of the id and level: the chest goes (a rewardCollection event of amount -1)
-        /// and ChestCredits for each level come, of the upgraded level when an upgrade is given. Refused with
+        /// Opens one of the player's chests of the id: the chest goes (a rewardCollection event of amount -1) and
+        /// ChestCredits for each level come, of the upgraded level when an upgrade is given. Refused with
         /// error.reward_collection_not_owned when the player holds no such chest.
         /// </summary>
         private static List<object> RewardCollectionOpen(Player player, Request request)
         {
             uint rewardCollectionId = Id(request, "rewardCollectionId");
             int level = Number(request, "level");
-            RewardCollection collection = player.RewardCollections.FirstOrDefault(c => c.Id == rewardCollectionId && c.Level == level && c.Amount > 0);
+            RewardCollection collection = player.RewardCollections.FirstOrDefault(c => c.Id == rewardCollectionId && c.Amount > 0);
             if (collection == null)
             {
-                throw new GameError(HttpStatusCode.BadRequest, "error.reward_collection_not_owned", "No chest " + rewardCollectionId + " of level " + level);
+                throw new GameError(HttpStatusCode.BadRequest, "error.reward_collection_not_owned", "No chest " + rewardCollectionId);
             }
             int opened = string.IsNullOrEmpty(request.Parameters["upgrade"]) ? level : Number(request, "upgrade");
             collection.Amount -= 1;

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Application: paths, identity and platform calls of a desktop player.
+// Stand-in for UnityEngine.Application: paths, identity and platform calls of the Android player the game runs on.
 using System;
 
 namespace UnityEngine
@@ -56,7 +56,7 @@ namespace UnityEngine
 
         public static RuntimePlatform platform
         {
-            get { return RuntimePlatform.LinuxPlayer; }
+            get { return RuntimePlatform.Android; }
         }
 
         public static string version { get; set; } = "1.0";

@@ -72,7 +72,8 @@ namespace UnityEngine
             SceneManager.CompletePendingLoads();
             foreach (MonoBehaviour mb in Behaviours())
             {
-                if (!mb._started && mb._awoken && mb.isActiveAndEnabled && !mb._destroyed)
+                // An object destroyed with no delay (in Awake, say) gets no Start.
+                if (!mb._started && mb._awoken && mb.isActiveAndEnabled && !mb._destroyed && !DestroyDue(mb) && !DestroyDue(mb.gameObject))
                 {
                     mb._started = true;
                     object result = Send(mb, "Start");
@@ -176,6 +177,11 @@ namespace UnityEngine
         internal static void Remove(GameObject go)
         {
             _objects.Remove(go);
+        }
+
+        private static bool DestroyDue(Object obj)
+        {
+            return _destroyQueue.Exists(entry => entry.Key == obj && entry.Value <= Time.time);
         }
 
         internal static void QueueDestroy(Object obj, float when)

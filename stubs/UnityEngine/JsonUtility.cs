@@ -46,7 +46,10 @@ namespace UnityEngine
             {
                 throw new ArgumentNullException("objectToOverwrite");
             }
-            JsonConvert.PopulateObject(json, objectToOverwrite, UnitySerialization.Settings());
+            // An engine object's fields reference assets by their Resources path, as its asset file does.
+            JsonConvert.PopulateObject(json, objectToOverwrite, objectToOverwrite is Object
+                ? UnitySerialization.Settings(new Resources.AssetPathConverter())
+                : UnitySerialization.Settings());
         }
     }
 

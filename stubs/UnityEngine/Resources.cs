@@ -237,7 +237,7 @@ namespace UnityEngine
         }
 
         /// <summary>Reads a field that references an asset: its Resources path, loaded as the field's type.</summary>
-        private sealed class AssetPathConverter : JsonConverter
+        internal sealed class AssetPathConverter : JsonConverter
         {
             public override bool CanWrite
             {
