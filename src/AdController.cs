@@ -73,7 +73,8 @@ public class AdController : MonoBehaviour {
 
 	public IPromise<bool> ShowVideoAd(bool loadingAd = false)
 	{
-		if (_rewardBasedVideo == null) {
+		// With no ad loaded there is nothing to show, as a device often has none.
+		if (_rewardBasedVideo == null || !IsReadyForAd()) {
 			return Promise<bool>.Resolved(false);
 		}
 		 

@@ -52,9 +52,16 @@ public class CarouselItemDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, 
 
     public void OnBeginDrag(PointerEventData eventData)
     {
+        // A slot that can't be dragged starts no drag: no drop and no end of the drag follow.
+        if (!_item.CanDrag)
+        {
+            eventData.pointerDrag = null;
+            return;
+        }
+
         IsDragging = true;
 
-        if (DragObjectParent == null || !_item.CanDrag)
+        if (DragObjectParent == null)
         {
             return;
         }

@@ -3,9 +3,9 @@ using SyradexSword;
 using UnityEngine;
 
 /// <summary>
-/// Shows a sword in a carousel or in a hero's sword slot. It keeps the sword it showed before the
-/// last change, so the slot's owner can tell what a drop replaced. A sword shown selected has been
-/// seen and is no longer new.
+/// Shows a sword in a carousel or in a hero's sword slot. It keeps the sword that the last drop
+/// replaced, so the slot's owner can tell what a drop changed; a refill (a hero swap) replaces none.
+/// A sword shown selected has been seen and is no longer new.
 /// </summary>
 public class CarouselSword : CarouselItem
 {
@@ -73,10 +73,18 @@ public class CarouselSword : CarouselItem
 
     public void UpdateItem(Sword sword)
     {
-        _previousSword = _sword;
+        _previousSword = IsDropping() ? _sword : sword;
         _sword = sword;
 
         UpdateInfo();
+    }
+
+    /// <summary>
+    /// A drop swaps swords while the dragged one is carried.
+    /// </summary>
+    private static bool IsDropping()
+    {
+        return System.Array.Exists(FindObjectsOfType<CarouselItemDrag>(), drag => drag.HasDragObject());
     }
 
     /// <summary>

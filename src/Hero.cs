@@ -68,12 +68,13 @@ public class Hero : IArchivable
     public void SetSword(int index, Sword sword)
     {
         // A hero created with one sword grows to two slots. The new sword goes in slot 0 and the
-        // old PrimarySword value goes in slot 1, whatever index was passed.
+        // sword that was there goes in slot 1, whatever index was passed.
         if (SwordIndices.Length < SwordCount)
         {
+            int previous = SwordIndices[PrimarySword];
             SwordIndices = new int[SwordCount];
             SwordIndices[0] = SwordCollection.Instance.IndexOfSword(sword);
-            SwordIndices[1] = PrimarySword;
+            SwordIndices[1] = previous;
         }
         else
         {

@@ -134,6 +134,7 @@ public class AccountTests
         using (World.Serve())
         {
             Register(container, "erin", "erin@example.com", "1234");
+            Assert.Equal(14, Settle(coppa.GetCoppaDaysLeft()));
             Assert.False(Settle(coppa.HasConfirmedMail()));
             Assert.True(Settle(melvevia.RegenerateConfirmationCode("unused")));
             Assert.True(Settle(melvevia.RequestResendValidationCode("erin@example.com")));
@@ -141,7 +142,6 @@ public class AccountTests
             Assert.True(Settle(melvevia.EmailConfirm(LastMail("erin@example.com", "confirmation_code"))));
             Settle(melvevia.GetUser());
             Assert.True(Settle(coppa.HasConfirmedMail()));
-            Assert.Equal(0, Settle(coppa.GetCoppaDaysLeft()));
         }
     }
 

@@ -64,21 +64,20 @@ public class AdTests
     }
 
     [Fact]
-    public void ALoadThatFailsOnTheNetworkEndsThePendingVideoAndANewLoadFollows()
+    public void WithNoAdLoadedNothingIsShownAndFailedLoadsAreOnlyLogged()
     {
         World.Start();
         bool? rewarded = null;
         Controller.ShowVideoAd().Done(result => rewarded = result);
-        Assert.True(EngineHost.RunUntil(() => Ads.ShowCalls == 1, 5f));
+        Assert.False(rewarded);
+        Assert.Equal(0, Ads.ShowCalls);
+        Assert.False(SoundTests.Source("Music").mute);
 
         Ads.SimulateFailedToLoad("Invalid request");
         Assert.Contains("Warning: ad Unit: YOUR_AD_UNIT_ID does not seem a valid unit", Debug.Lines);
         Ads.SimulateFailedToLoad("Network Error");
-        Program.Press(Modal.GetComponentsInChildren<Button>()[0]);
-        EngineHost.Frame();
 
-        Assert.False(rewarded);
         Assert.Contains("Error: Video Failed to load: Network Error", Debug.Lines);
-        Assert.Equal(2, Ads.Requests.Count);
+        Assert.False(((GameObject)World.Get(Modal, "_panel")).activeInHierarchy);
     }
 }

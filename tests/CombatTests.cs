@@ -23,6 +23,7 @@ public class CombatTests
         EncounterManager.EncounterInfo = info == null ? EncounterManager.StoryQuest.EncounterInfo : Resources.Load<EncounterInfo>(info);
         EncounterManager.QuestDifficulty = difficulty;
         SwordLootScreen.NewSword = null;
+        SwordLootScreen.IsFromHQ = false;
     }
 
     /// <summary>The first story quest's battle, its first wave engaged.</summary>
@@ -93,6 +94,9 @@ public class CombatTests
     public void AStoryQuestFightsItsFormationsInOrderAndItsSwordGoesToTheChestFirst()
     {
         CombatManager combat = StoryBattle();
+        World.FillLootScenes();
+        Sword broadsword = SwordCollection.Instance.GetSwordByTag("broadsword");
+        int level = broadsword.Level;
 
         Assert.Equal(new[] { 2f, 4f }, Waves().Select(wave => wave.PointCost));
         Assert.Equal("broadsword", SwordLootScreen.NewSword.Tag);
@@ -100,6 +104,12 @@ public class CombatTests
         FightToTheEnd(combat);
         Program.Press(LootButtons()[1]);
         World.WaitForScene("EncounterChestCutscene");
+
+        // The chest gives the sword to the collection, where the one owned levels up, then the kingdom follows.
+        Assert.Equal(level + 1, broadsword.Level);
+        Assert.Null(SwordLootScreen.NewSword);
+        World.ContinueFromLoot();
+        World.WaitForScene("Rhyboflaven");
     }
 
     [Fact]
@@ -200,8 +210,9 @@ public class CombatTests
         CombatManager combat = StoryBattle();
         GameObject root = combat.gameObject;
         GameObject row = World.Part(root, "Items");
-        Program.Child<HealthCarousel>(root, ("_content", row.transform),
-            ("_carouselItemPrefab", World.Add<CarouselHealthItem>(EngineHost.Prefab("HealthItem")).gameObject), ("_combatManager", combat));
+        GameObject itemPrefab = World.Add<CarouselHealthItem>(EngineHost.Prefab("HealthItem")).gameObject;
+        World.Add<CarouselItemDrag>(itemPrefab, ("_graphic", EngineHost.Prefab("Graphic")));
+        Program.Child<HealthCarousel>(root, ("_content", row.transform), ("_carouselItemPrefab", itemPrefab), ("_combatManager", combat));
         EncounterItemDrop[] onHero = Enumerable.Range(0, 2)
             .Select(i => Program.Child<EncounterItemDrop>(root, ("_combatManager", combat), ("_heroIndex", i))).ToArray();
         EngineHost.Frame();
@@ -218,6 +229,11 @@ public class CombatTests
         Assert.Equal(1, feather.GetHealthItem().CarryAmount);
 
         first.HitPoints.Current = first.HitPoints.Maximum / 2f;
+        CarouselHealthItem bigPotion = items[2];
+        bigPotion.GetHealthItem().CarryAmount = 0;
+        Use(bigPotion, onHero[0]);
+        Assert.Equal(first.HitPoints.Maximum / 2f, first.HitPoints.Current);
+        Assert.Equal(0, bigPotion.GetHealthItem().CarryAmount);
         Use(potion, onHero[0]);
         Assert.True(first.HitPoints.Current > first.HitPoints.Maximum / 2f);
         Assert.Equal(0, potion.GetHealthItem().CarryAmount);

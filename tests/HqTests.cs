@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Miteza.Analytics;
 using SyradexSword;
 using UnityEngine;
@@ -128,16 +129,25 @@ public class HqTests
         Hq hq = FillHq();
         // Forty hours away make the sword bonus certain: 0.01 + 40 × 0.03 is over 1.
         BackAfter(40, (int)TutorialProgression.Fight2Done);
+        FillLootScenes();
+        int levels = SwordCollection.Instance.GetAllSwords().Sum(sword => sword.Level);
 
         Load("HQ");
         Assert.True(hq.Dialogue.gameObject.activeSelf);
         Assert.False(hq.DoorOpen.activeSelf);
         hq.Dialogue.Continue();
         World.WaitForScene("LootScreen");
-        Assert.Contains(SwordLootScreen.NewSword, SwordCollection.Instance.GetAllSwords());
-        Assert.True(SwordLootScreen.IsFromHQ);
+        // The upgraded sword levels up as the loot screen opens, and continue goes back to the HQ.
+        Assert.Equal(levels + 1, SwordCollection.Instance.GetAllSwords().Sum(sword => sword.Level));
+        Assert.Null(SwordLootScreen.NewSword);
+        ContinueFromLoot();
+        WaitForScene("HQ");
+        EngineHost.Frame();
+        Assert.False(SwordLootScreen.IsFromHQ);
 
-        LoadWithoutRecap(hq);
+        // The recap showed once.
+        Assert.False(hq.Dialogue.gameObject.activeSelf);
+        Assert.True(hq.DoorOpen.activeSelf);
         NoExceptions();
     }
 

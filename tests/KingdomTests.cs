@@ -79,6 +79,9 @@ public class KingdomTests
         KingdomStage.Tap(story);
         Assert.True(EngineHost.RunUntil(() => GameObject.Find("DialoguePanel") != null, 10f));
         DialogueStoryController dialogue = Object.FindObjectOfType<DialogueStoryController>();
+        // The line and its speaker's name, in the chosen language.
+        TMPro.TMP_Text[] balloon = GameObject.Find("Balloon").GetComponentsInChildren<TMPro.TMP_Text>();
+        Assert.Equal(new[] { "Trollblins on the road again. They come from the hills.", "Prohyas" }, new[] { balloon[0].text, balloon[1].text });
         dialogue.Continue();
         Assert.NotNull(GameObject.Find("DialoguePanel"));
         dialogue.Continue();

@@ -173,6 +173,15 @@ public class PlayerMenuTests
 
         Assert.Equal(1, accordion.Level);
         Assert.Equal(30f, Player.Instance.Splints);
+
+        // The second hero carries one sword; a sword dropped on her slot joins the one she had.
+        menu.Controller.OnPlayerSwap();
+        Assert.True(EngineHost.RunUntil(() => menu.Slots[0].GetSword().Tag == "wand", 2f));
+        DragOnto(spare.gameObject, menu.Slots[0].gameObject);
+        Assert.Equal(new[] { "broadsword", "wand" }, Player.Instance.Party.Heroes[1].SwordIndices.Select(i => SwordCollection.Instance.GetSword(i).Tag));
+        EngineHost.RunUntil(() => false, 0.3f);
+        menu.Controller.OnPlayerSwap();
+        Assert.True(EngineHost.RunUntil(() => menu.Slots[0].GetSword() == accordion, 2f));
         NoExceptions();
     }
 

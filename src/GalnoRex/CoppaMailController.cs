@@ -164,7 +164,7 @@ namespace GalnoRex
                 if (!vo.GetCoppaExpirationDate().HasValue)
                     promise.Resolve(0);
                 else
-                    promise.Resolve(0);
+                    promise.Resolve((vo.GetCoppaExpirationDate().Value.UtcDateTime.Date - DateTime.UtcNow.Date).Days);
             });
 
             return promise;
