@@ -161,10 +161,11 @@ namespace GalnoRex
 
             GetUser().Done(vo =>
             {
-                if (!vo.GetCoppaExpirationDate().HasValue)
+                var expirationDate = vo.GetCoppaExpirationDate();
+                if (!expirationDate.HasValue)
                     promise.Resolve(0);
                 else
-                    promise.Resolve((vo.GetCoppaExpirationDate().Value.UtcDateTime.Date - DateTime.UtcNow.Date).Days);
+                    promise.Resolve((expirationDate.Value.UtcDateTime.Date - DateTime.UtcNow.Date).Days);
             });
 
             return promise;
