@@ -194,6 +194,28 @@ public class ContentTests
     }
 
     [Fact]
+    public void ASpriteOrPreCacheDownloadThatFailsOfflineSettlesAndTheSpriteIsFetchedAgainOnline()
+    {
+        DiContainer container = Install();
+        IFileDownloader files = container.Resolve<IFileDownloader>();
+        SpriteDownloader sprites = new SpriteDownloader(new UriAssetCache<RSG.Promise<Sprite>>(), files);
+        PreCacheDownloader preCache = new PreCacheDownloader(files, container.Resolve<DiskCache>(), container.Resolve<GalnoRex.BackendService>());
+        Uri uri = new Uri("http://127.0.0.1:5080/cdn/swords/dawnblade.png");
+        bool failed = false;
+        sprites.Download(uri).Catch(e => failed = true);
+        Assert.True(EngineHost.RunUntil(() => failed, 5f));
+        Assert.Null(Settle(preCache.Download(uri)));
+
+        using (World.Serve())
+        {
+            Assert.Equal(64, Settle(sprites.Download(uri)).texture.width);
+        }
+        // The cache's writer runs on a pool thread: a write of the failed download would be logged by now.
+        EngineHost.RunUntil(() => false, 1f);
+        World.NoExceptions();
+    }
+
+    [Fact]
     public void TheCachePurgesTheLeastRecentlyReadPastItsLimitAndCachesAgainOnceCleared()
     {
         DiskCache cache = Install().Resolve<DiskCache>();

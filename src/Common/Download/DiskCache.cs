@@ -134,10 +134,12 @@ namespace Common.Download
                     {
                         // The file name is unescaped into a relative URI and then escaped again,
                         // so it should map back to the same file.
-                        Invalidate(UriFromPath(file.Name));
-                        // The size is only reduced when no IOException was caught, so a file that
-                        // failed to delete does not count toward the target.
-                        size -= file.Length;
+                        var uri = UriFromPath(file.Name);
+                        Invalidate(uri);
+                        // The size is only reduced once the file is gone, so a file that failed to
+                        // delete does not count toward the target.
+                        if (!HasItem(uri))
+                            size -= file.Length;
                     }
                     catch (IOException ioex)
                     {

@@ -66,18 +66,18 @@ namespace Common.Download
 
         private void GetTextureFromWeb(Uri uri, IPendingPromise<Texture2D> promise)
         {
-            // Catch resolves the promise on failure, and Then still runs afterwards. Resolve on an
+            // A failed fetch skips Then and only Catch resolves the promise. Resolve on an
             // already-resolved promise throws in RSG.Promise, so the ordering here matters.
             _fileDownloader.Fetch(uri, false)
-                .Catch(ex =>
-                {
-                    promise.Resolve(null);
-                })
                 .Then(result =>
                 {
                     // result.Bytes is handed to the background writer without waiting for the
                     // write to finish.
                     _diskCache.AddItem(uri, result.Bytes);
+                    promise.Resolve(null);
+                })
+                .Catch(ex =>
+                {
                     promise.Resolve(null);
                 })
                 .Finally(() => { });

@@ -8,8 +8,8 @@ using UnityEngine;
 namespace Common.Download
 {
     /// <summary>
-    /// Downloads sprites and shares one promise per URI. Entries are never removed, so every sprite
-    /// stays referenced.
+    /// Downloads sprites and shares one promise per URI. Entries of loaded sprites are never
+    /// removed, so every sprite stays referenced; a failed download is dropped to be tried again.
     /// </summary>
     public sealed class SpriteDownloader : IAssetDownloader<Sprite>
     {
@@ -39,8 +39,8 @@ namespace Common.Download
             // one request.
             _promiseCache.AddAsset(promise, uri);
 
-            // signalOnError is true, so a failure fires the network error signal. The stored
-            // promise is never rejected and stays pending.
+            // signalOnError is true, so a failure also fires the network error signal. The stored
+            // promise is rejected and dropped, so the next call fetches again.
             _fileDownloader.Fetch(uri, true)
                 .Then(www =>
                 {
@@ -49,6 +49,11 @@ namespace Common.Download
                     // The sprite is named after the last URI segment, usually the file name.
                     sprite.name = uri.Segments.Last();
                     promise.Resolve(sprite);
+                })
+                .Catch(ex =>
+                {
+                    _promiseCache.Invalidate(uri);
+                    promise.Reject(ex);
                 }).Done();
 
             return promise;

@@ -101,10 +101,6 @@ namespace Common.Download
         private void GetTextureFromWeb(Uri uri, IPendingPromise<Texture2D> promise)
         {
             _fileDownloader.Fetch(uri, false)
-                .Catch(ex =>
-                {
-                    promise.Resolve(_fallbackTexture);
-                })
                 .Then(www =>
                 {
                     // The bytes are written to disk for next time, and the texture is decoded from
@@ -112,6 +108,10 @@ namespace Common.Download
                     _diskCache.AddItem(uri, www.Bytes);
                     var texture = www.Bytes.ToTexture2D();
                     promise.Resolve(texture);
+                })
+                .Catch(ex =>
+                {
+                    promise.Resolve(_fallbackTexture);
                 })
                 .Finally(() =>
                 {
@@ -125,14 +125,14 @@ namespace Common.Download
         {
             // GetItem settles synchronously, so this whole chain finishes before Download returns.
             _diskCache.GetItem(uri)
-                .Catch(ex =>
-                {
-                    promise.Resolve(_fallbackTexture);
-                })
                 .Then(bytes =>
                 {
                     var texture = bytes.ToTexture2D();
                     promise.Resolve(texture);
+                })
+                .Catch(ex =>
+                {
+                    promise.Resolve(_fallbackTexture);
                 })
                 .Finally(() =>
                 {
