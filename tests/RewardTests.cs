@@ -140,4 +140,26 @@ public class RewardTests
             Assert.Empty(player.GetPendingChests());
         }
     }
+
+    [Fact]
+    public void AnOverlayClosedWhileItLoadsIsUnloadedAndOfflineAnUpgradeWithAnAdFails()
+    {
+        RewardController rewards;
+        using (World.Serve())
+        {
+            DiContainer container = SignIn();
+            // A chest the content doesn't hold is left out of the overlay.
+            Settle(container.Resolve<BackendService>().BuyRewardCollection(1299, 1));
+            Settle(container.Resolve<PlayerController>().SyncPlayerState());
+            rewards = container.Resolve<RewardController>();
+            container.Resolve<AppDidStartSignal.Trigger>().Fire();
+        }
+
+        rewards.StartShowingRewards();
+        EngineHost.Frame();
+        EngineHost.Frame();
+        Assert.False(SceneManager.GetSceneByName("RewardOverlay").isLoaded);
+
+        Assert.False(Settle(rewards.UpgradeChestWithAd(new ChestData { rewardCollectionId = 1201, level = 1, amount = 1 })));
+    }
 }

@@ -234,9 +234,10 @@ namespace Common.RewardOverlay
             SuppressRewardQueuing();
 
             // Queuing resumes on both paths, failure and success, so the counter does not stay
-            // raised.
-            return _backendService.GetRewardCollectionUpgradeFromAd(chestData.level + 1)
-                .Catch(_ => ResumeRewardQueuing())
+            // raised; a failure still rejects the returned promise.
+            IPromise<EventsResponseVO> adReward = _backendService.GetRewardCollectionUpgradeFromAd(chestData.level + 1);
+            adReward.Catch(_ => ResumeRewardQueuing());
+            return adReward
                 .Then(vo =>
                     {
                         ResumeRewardQueuing();
@@ -403,7 +404,8 @@ namespace Common.RewardOverlay
                 return _sceneLoadPromise;
             }
 
-            _sceneLoadPromise = new Promise();
+            Promise sceneLoadPromise = new Promise();
+            _sceneLoadPromise = sceneLoadPromise;
             // Done() with no handlers makes an unhandled rejection surface.
             _sceneLoadPromise.Done();
 
@@ -418,7 +420,14 @@ namespace Common.RewardOverlay
                 _sceneLoader.LoadScene(_settings.RewardOverlayScene, LoadSceneMode.Additive)
                     .Done(() =>
                     {
-                        _sceneLoadPromise.Resolve();
+                        // An overlay closed while its scene loaded could not unload it then; it
+                        // goes now, and a later session keeps its own load.
+                        if (_sceneLoadPromise != sceneLoadPromise)
+                        {
+                            SceneManager.UnloadScene(_settings.RewardOverlayScene);
+                            return;
+                        }
+                        sceneLoadPromise.Resolve();
                     });
             }
 
