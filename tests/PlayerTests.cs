@@ -59,6 +59,9 @@ public class PlayerTests
             Assert.Equal(expected, Summary(synced));
         }
 
+        // Offline the sync fails, and says so.
+        Assert.False(Settle(World.Container.Resolve<PlayerController>().SyncPlayerState()));
+
         Assert.Equal(new[] { "player", "player", "content 101", "player", "content 901", "content 901", "content 902", "content 1601", "content 401",
             "player", "content 1501", "player", "player" }, heard);
     }

@@ -141,12 +141,11 @@ namespace Common.User
                 e => Debug.LogFormat("Error getting display name: {0}\n\n{1}", e, e.StackTrace)
             );
 
-            // Rejects if either request fails. The Catch only logs, so the returned promise still
-            // resolves after a failure, and callers cannot tell a failed sync from a successful
-            // one.
-            IPromise promise = Promise.All(promise1, promise2)
-                .Catch(e => Debug.Log("Error syncing player state!"));
-            promise.Done();
+            // Rejects if either request fails. The Catch only logs, on a branch of its own, so
+            // callers still see the failure.
+            IPromise promise = Promise.All(promise1, promise2);
+            promise.Catch(e => Debug.Log("Error syncing player state!"))
+                .Done();
 
             return promise;
         }
