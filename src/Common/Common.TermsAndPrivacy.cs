@@ -61,6 +61,7 @@ namespace Common
             // Null when acceptance happens without a pending wait, in which case only the stored
             // flag changes.
             _termsAndConditionsPromise?.Resolve();
+            _termsAndConditionsPromise = null;
         }
 
         [Serializable]

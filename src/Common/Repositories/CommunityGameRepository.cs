@@ -56,9 +56,10 @@ namespace Common.Repositories
         
         public  CommunityGame GetNextGame()
         {
-            // Picks the first future game the set yields, not the soonest; games without a start
-            // date are skipped.
-            var game = _games.FirstOrDefault(vo => vo.StartDate is DateTimeOffset value && value > DateTimeOffset.UtcNow);
+            // Picks the soonest future game; games without a start date are skipped.
+            var game = _games.Where(vo => vo.StartDate is DateTimeOffset value && value > DateTimeOffset.UtcNow)
+                             .OrderBy(vo => vo.StartDate)
+                             .FirstOrDefault();
             if (game == null)
             {
                 Debug.Log("No next game found");

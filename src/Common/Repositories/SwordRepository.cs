@@ -97,6 +97,10 @@ namespace Common.Repositories
 
             // Frees spare list capacity once the content is loaded.
             _swords.TrimExcess();
+
+            // The shop and ad selections are picked again from the new swords on their next call.
+            _shopSwords.Clear();
+            _adSwords.Clear();
         }
 
 

@@ -55,8 +55,8 @@ namespace Miteza.Analytics
 		{
 			if (_button && _button.IsInteractable())
 			{
-				// A click with no page set is dropped.
-				if (string.IsNullOrEmpty(_page) || string.IsNullOrEmpty(_page))
+				// A click with no page or no interaction set is dropped.
+				if (string.IsNullOrEmpty(_page) || string.IsNullOrEmpty(_interaction))
 					return;
 
 				var dict = new System.Collections.Generic.Dictionary<string, object>()
