@@ -447,14 +447,13 @@ public class CombatManager : MonoBehaviour
                     // soon as one side is wiped out and later participants do not act.
                     if (AliveHeroes.Count == 0)
                     {
-                        IsEngaged = false;
-
                         // Calling PrimeAbility while primed cancels it, refilling the charge and
-                        // sending the unprimed event.
+                        // sending the unprimed event; it engages again, so disengaging comes after.
                         if (_abilityPrimed)
                         {
                             PrimeAbility();
                         }
+                        IsEngaged = false;
 
                         if (!_itemBar.IsHidden)
                         {
@@ -492,14 +491,14 @@ public class CombatManager : MonoBehaviour
             return;
         }
 
-        if (_abilityPrimed)
+        // While an ability is primed, tapping a hero fires the ability at that hero instead of
+        // switching.
+        if (index != -1 && HandleAbility(_heroes[index]))
         {
             return;
         }
 
-        // While an ability is primed, tapping a hero fires the ability at that hero instead of
-        // switching.
-        if (index != -1 && HandleAbility(_heroes[index]))
+        if (_abilityPrimed)
         {
             return;
         }

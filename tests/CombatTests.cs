@@ -195,6 +195,14 @@ public class CombatTests
         combat.Attack(enemy, Element.Type.None, 1000f, combat.Heroes[1 - active]);
         combat.ActivateHero(1 - active);
         Assert.Equal(active, CombatManager.ActiveHeroIndex);
+
+        // The last hero falls with the ability primed: it is called off and the battle stays over.
+        combat.DisableAttacks = false;
+        player.AbilityCharge = player.AbilityChargeThreshold;
+        combat.PrimeAbility();
+        Defeat(combat);
+        Assert.False(combat.AbilityPrimed);
+        Assert.False(combat.IsEngaged);
     }
 
     /// <summary>The item the player has selected, dropped on a hero.</summary>
