@@ -44,11 +44,16 @@ public class SwordCollection : MonoBehaviour, IArchivable
         for (int i = 0; i < totalSwords; i++)
         {
             string swordName = archive.LoadStr($"inventorySwordName{i}", string.Empty);
-            // The stored name is matched against Tag; an unknown tag adds null and the following
-            // Load receives it.
-            _inventorySwords.Add(GetSwordByTag(swordName));
+            // The stored name is matched against Tag; a tag no longer among the defined swords is
+            // skipped with its data.
+            Sword sword = GetSwordByTag(swordName);
+            if (sword == null)
+            {
+                continue;
+            }
+            _inventorySwords.Add(sword);
 
-            archive.Load($"inventorySwordName{i}Data", _inventorySwords[i]);
+            archive.Load($"inventorySwordName{i}Data", sword);
         }
     }
 
@@ -129,8 +134,8 @@ public class SwordCollection : MonoBehaviour, IArchivable
             {
                 var heighestLevelOfSword = GetHeighestLevelOfType(sword.ElementType);
                 // If another sword of that element is higher, the duplicate jumps to that level;
-                // if this sword is the highest, it gains one level.
-                if (heighestLevelOfSword && heighestLevelOfSword != sword)
+                // if none is higher, it gains one level.
+                if (heighestLevelOfSword && heighestLevelOfSword.Level > sword.Level)
                 {
                     // Upgrade sword
                     _inventorySwords[i].ApplyLevel(heighestLevelOfSword.Level);

@@ -67,6 +67,12 @@ public class StartTests
         Assert.Equal(new[] { "broadsword", "spear", "wand", "accordion" }, SwordCollection.Instance.GetAllSwords().Select(sword => sword.Tag));
         Assert.Equal(3, SwordCollection.Instance.GetSword(0).Level);
         Assert.Equal(2, HealthCollection.Instance.GetAllItems()[1].CarryAmount);
+
+        // A save that lists a sword no longer in the game still loads, without it.
+        File.WriteAllText(Path.Combine(data, "users", "User", "save.json"), save.Replace("accordion", "sabre"));
+        World.Start(data);
+        Assert.Equal(new[] { "broadsword", "spear", "wand" }, SwordCollection.Instance.GetAllSwords().Select(sword => sword.Tag));
+        Assert.False(SwordCollection.Instance.HasNewSword());
     }
 
     [Fact]

@@ -107,6 +107,13 @@ public class SwordCollectionTests
         Assert.True(accordion.IsNewSword);
         Trophy collector = TrophyController.Instance.Trophies.Single(trophy => trophy.Title == "[trophy_collector]");
         Assert.True(collector.IsCompleted);
+
+        // A new sword of the accordion's element comes in at its level, and a duplicate of it levels it up too.
+        Sword sabre = Asset<Sword>(("_tag", "sabre"), ("_elementType", accordion.ElementType));
+        swords.AddSwordToInventory(sabre);
+        Assert.Equal(1, sabre.Level);
+        swords.AddSwordToInventory(sabre);
+        Assert.Equal(2, sabre.Level);
         NoExceptions();
     }
 }
