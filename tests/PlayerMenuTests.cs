@@ -175,8 +175,11 @@ public class PlayerMenuTests
         Assert.Equal(30f, Player.Instance.Splints);
 
         // The second hero carries one sword; a sword dropped on her slot joins the one she had.
+        Assert.True(menu.Upgrades[1].interactable);
         menu.Controller.OnPlayerSwap();
         Assert.True(EngineHost.RunUntil(() => menu.Slots[0].GetSword().Tag == "wand", 2f));
+        // Her empty second slot has nothing to upgrade.
+        Assert.False(menu.Upgrades[1].interactable);
         DragOnto(spare.gameObject, menu.Slots[0].gameObject);
         Assert.Equal(new[] { "broadsword", "wand" }, Player.Instance.Party.Heroes[1].SwordIndices.Select(i => SwordCollection.Instance.GetSword(i).Tag));
         EngineHost.RunUntil(() => false, 0.3f);
