@@ -32,6 +32,7 @@ public class TutorialEncounterCanvas : MonoBehaviour
     /// </summary>
     public void ShowProhyasText(bool active, string text, bool setBlockActive = false)
     {
+        _clickEvent?.RemoveListener(Click);
         _block.SetActive(setBlockActive);
         if (setBlockActive)
             _clickEvent = _block.GetComponent<Button>().onClick;
@@ -41,6 +42,7 @@ public class TutorialEncounterCanvas : MonoBehaviour
 
     public void ShowProhyasText(bool active, string text, Button continueButton)
     {
+        _clickEvent?.RemoveListener(Click);
         _block.SetActive(false);
         continueButton.interactable = false;
         // The continue button stays disabled for half a second so the tap that opened this balloon
@@ -53,6 +55,7 @@ public class TutorialEncounterCanvas : MonoBehaviour
 
     public void ShowProhyasText(bool active, string text, ClickElement continueButton)
     {
+        _clickEvent?.RemoveListener(Click);
         _block.SetActive(false);
         continueButton.enabled = false;
         StartCoroutine(WaitAndDo(0.5f, () => { continueButton.enabled = true; }));
@@ -62,6 +65,7 @@ public class TutorialEncounterCanvas : MonoBehaviour
 
     public void ShowVambreText(bool active, string text, bool setBlockActive = false)
     {
+        _clickEvent?.RemoveListener(Click);
         _block.SetActive(setBlockActive);
         // Unlike the Prohyas overload, the block's onClick is bound even when the block is hidden,
         // so the balloon can only advance once the block is shown.
@@ -72,6 +76,7 @@ public class TutorialEncounterCanvas : MonoBehaviour
 
     public void ShowVambreText(bool active, string text, Button continueButton)
     {
+        _clickEvent?.RemoveListener(Click);
         _block.SetActive(false);
         continueButton.interactable = false;
         StartCoroutine(WaitAndDo(0.5f, () => { continueButton.interactable = true; }));
@@ -82,6 +87,7 @@ public class TutorialEncounterCanvas : MonoBehaviour
 
     public void ShowVambreText(bool active, string text, ClickElement continueButton)
     {
+        _clickEvent?.RemoveListener(Click);
         _block.SetActive(false);
         continueButton.enabled = false;
         StartCoroutine(WaitAndDo(0.5f, () => { continueButton.enabled = true; }));
@@ -130,8 +136,10 @@ public class TutorialEncounterCanvas : MonoBehaviour
     private void ShowBalloon(RectTransform targetBalloon, string text)
     {
         // Hides any balloon still showing before the new one replaces it, so only one balloon is
-        // ever active.
+        // ever active; the block stays as the caller set it.
+        bool blockActive = _block.activeSelf;
         HideBalloon();
+        _block.SetActive(blockActive);
         _canClick = false;
         // Taps are ignored for up to one second; DoScale also sets _canClick when the 0.5 second
         // show animation ends, so the earlier of the two wins.

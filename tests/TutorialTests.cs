@@ -376,6 +376,43 @@ public class TutorialTests
         NoExceptions();
     }
 
+    [Fact]
+    public void TheBattleCanvasShowsOneBalloonAtATimeAndOneTapOnItsSourceGoesOnOnce()
+    {
+        World.Start();
+        GameObject root = new GameObject("TutorialCanvas");
+        RectTransform[] balloons = Enumerable.Range(0, 4).Select(i =>
+        {
+            RectTransform balloon = Rect(root, "Balloon");
+            Program.Child<Text>(balloon.gameObject);
+            return balloon;
+        }).ToArray();
+        Button block = Program.Child<Button>(root);
+        TutorialEncounterCanvas canvas = Program.Child<TutorialEncounterCanvas>(root, ("_prohyasBalloonActive", balloons[0]),
+            ("_prohyasBalloonInActive", balloons[1]), ("_vambreBalloonActive", balloons[2]), ("_vambreBalloonInActive", balloons[3]),
+            ("_block", block.gameObject), ("_showCurve", EncounterStage.Linear()), ("_hideCurve", EncounterStage.Linear()));
+        int next = 0;
+        canvas.OnNext.AddListener(() => next++);
+
+        // A balloon replaced before its tap, on the full-screen block both times.
+        canvas.ShowProhyasText(true, "first", true);
+        canvas.ShowVambreText(true, "second", true);
+        Assert.True(block.gameObject.activeSelf);
+        EngineHost.RunUntil(() => false, 1.1f);
+        Program.Press(block);
+        Assert.Equal(1, next);
+
+        // Replaced by one on another button, only that button goes on.
+        Button[] buttons = { Program.Child<Button>(root), Program.Child<Button>(root) };
+        canvas.ShowProhyasText(true, "third", buttons[0]);
+        canvas.ShowProhyasText(true, "fourth", buttons[1]);
+        EngineHost.RunUntil(() => false, 1.1f);
+        Program.Press(buttons[0]);
+        Assert.Equal(1, next);
+        Program.Press(buttons[1]);
+        Assert.Equal(2, next);
+    }
+
     #endregion
 
     #region Kingdom
