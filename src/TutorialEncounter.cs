@@ -598,11 +598,15 @@ public class TutorialEncounter : MonoBehaviour
                 if (sword.ElementType == element)
                 {
                     position = type;
-                    // This break leaves only the inner loop, so the outer loop goes on; position
-                    // keeps the last matching slot rather than the first.
                     break;
                 }
                 type++;
+            }
+
+            // The inner loop ended early on a match, so the outer one stops too.
+            if (s < 2)
+            {
+                break;
             }
         }
 
@@ -813,7 +817,14 @@ public class TutorialEncounter : MonoBehaviour
     {
         if (_sequence == TutorialIndex.Enemies_Can_Start_Attacking)
         {
-            InvokeAfter(NextSequence, 0.5f);
+            // Another hit within the half second queues another call; only the first moves on.
+            InvokeAfter(() =>
+            {
+                if (_sequence == TutorialIndex.Enemies_Can_Start_Attacking)
+                {
+                    NextSequence();
+                }
+            }, 0.5f);
         }
 
         if (_sequence == TutorialIndex.Tutorial_Enemy_Attacks_Again)
@@ -840,7 +851,14 @@ public class TutorialEncounter : MonoBehaviour
             // Sets the charge 8 below the threshold so a few more hits fill it, and the ability
             // lesson can show charging before Tutorial_Ability_Ready.
             SyradexSword.Player.Instance.AbilityCharge = SyradexSword.Player.Instance.AbilityChargeThreshold - 8.0f;
-            InvokeAfter(NextSequence, 1f);
+            // Another death within the second queues another call; only the first moves on.
+            InvokeAfter(() =>
+            {
+                if (_sequence == TutorialIndex.Vambre_First_Attacks)
+                {
+                    NextSequence();
+                }
+            }, 1f);
         }
 
         if (_sequence == TutorialIndex.Tutorial_Finish_The_Fight)

@@ -273,7 +273,12 @@ public class TutorialTests
         // The last wave strikes back: swap to the resting hero, heal with an item and finish the fight.
         WaitForStep("Enemies_Can_Start_Attacking");
         Assert.False(EncounterPart<GameObject>("_waveCounter").activeSelf);
+        // Two enemies strike at once: the hurt hint still comes before the swap.
+        combat.Attack(combat.AliveEnemies[0], Element.Type.None, 1f, combat.ActiveHero);
+        combat.Attack(combat.AliveEnemies[0], Element.Type.None, 1f, combat.ActiveHero);
         WaitForStep("Hero_Hurt");
+        EngineHost.RunUntil(() => false, 0.5f);
+        Assert.Equal("Hero_Hurt", Step());
         Assert.False(combat.IsEngaged);
         WaitForOverlay(13);
         WaitForBalloon("Ouch! Now they fight back.");
