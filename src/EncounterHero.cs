@@ -437,12 +437,11 @@ public class EncounterHero : EncounterPawn
 
     /// <summary>
     /// Picks a random stance 0 to 3 that differs from the current one, so two attacks in a row
-    /// never share an animation; stance 0 is skipped after startup because the loop exits only on a
-    /// different value.
+    /// never share an animation.
     /// </summary>
     void SetStance(SyradexSword.Sword sword)
     {
-        int random = 0;
+        int random = _currentStance;
         while (random == _currentStance)
         {
             random = Random.Range(0, 4);

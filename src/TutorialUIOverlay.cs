@@ -135,9 +135,9 @@ public class TutorialUIOverlay : MonoBehaviour
 	{
 		HideFinger();
 
-		// Running past the last state leaves _currentState on the one just exited, so its finger
-		// settings still apply in Update.
-		if (_index < _tutorialOverlayStates.Length)
+		// Running before the first or past the last state leaves _currentState on the one just
+		// exited, so its finger settings still apply in Update.
+		if (_index >= 0 && _index < _tutorialOverlayStates.Length)
 		{
 			_currentState = _tutorialOverlayStates[_index];
 			EnterState(_currentState);
