@@ -88,17 +88,19 @@ public class PageTests
         CollapsingHeader header = Program.Child<CollapsingHeader>(list,
             ("_stickCurve", new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(200f, 200f, 1f, 1f))));
         RectTransform headerRect = header.gameObject.AddComponent<RectTransform>();
+        headerRect.anchoredPosition = new Vector2(10f, -30f);
         Program.Set(driver, ("_header", header));
         list.SetActive(true);
         EngineHost.Frame();
 
         Scroll(scroll, 0.8f, 50f);
         Scroll(scroll, 0.6f, 120f);
-        Assert.Equal(70f, headerRect.anchoredPosition.y, 3);
+        Assert.Equal(10f, headerRect.anchoredPosition.x);
+        Assert.Equal(40f, headerRect.anchoredPosition.y, 3);
         Scroll(scroll, 0.4f, 400f);
-        Assert.Equal(200f, headerRect.anchoredPosition.y, 3);
+        Assert.Equal(170f, headerRect.anchoredPosition.y, 3);
         header.ShowHeader();
-        Assert.True(EngineHost.RunUntil(() => headerRect.anchoredPosition.y == 0f, 2f));
+        Assert.True(EngineHost.RunUntil(() => headerRect.anchoredPosition == new Vector2(10f, -30f), 2f));
     }
 
     [Fact]

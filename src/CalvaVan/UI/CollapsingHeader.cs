@@ -69,8 +69,8 @@ namespace CalvaVan.UI
 			DOTween.Kill( this, false );
 			CurrentDelta = Mathf.Clamp( scrollDelta.y, 0f, range );
 			scrollDelta.y = _stickCurve.Evaluate( CurrentDelta );
-			// The x comes straight from the scroll delta and does not keep defaultPosition.
-			rectTransform.anchoredPosition = scrollDelta;
+			// Moves up from defaultPosition only, as the show and hide tweens do.
+			rectTransform.anchoredPosition = defaultPosition + new Vector2( 0f, scrollDelta.y );
 		}
 	}
 }
