@@ -157,7 +157,7 @@ public class SoundManager : MonoBehaviour {
 		StartCoroutine(AudioExt.FadeVolume(1f, duration, _musicSources[_activeMusicIndex]));
 
 		if (isReturningToPreviousAudioAfter)
-			StartCoroutine(WaitTillAudioCompleted(_oldClip,duration));
+			StartCoroutine(WaitTillAudioCompleted(_oldClip, clip.length));
 	}
 
 

@@ -79,6 +79,26 @@ public class SoundTests
     }
 
     [Fact]
+    public void AMusicCrossFadeThatReturnsKeepsTheNewClipForItsLengthThenFadesBack()
+    {
+        World.Start();
+        Time.timeScale = 4f;
+        AudioClip theme = Resources.Load<AudioClip>("Sound/Music/theme");
+        AudioClip fanfare = AudioClip.Create("fanfare", 3 * 44100, 1, 44100, false);
+        AudioSource[] music = Object.FindObjectOfType<SoundManager>().GetComponentsInChildren<AudioSource>()
+            .Where(source => source.outputAudioMixerGroup.name == "Music").ToArray();
+        SoundManager.PlayMusic(theme);
+
+        SoundManager.CrossFadeMusic(fanfare);
+        float until = Time.time + 1.5f;
+        EngineHost.RunUntil(() => Time.time > until, 5f);
+
+        AudioSource playing = music.Single(source => source.clip == fanfare);
+        Assert.Equal(1f, playing.volume);
+        Assert.True(EngineHost.RunUntil(() => music.Single(source => source.clip == theme).volume == 1f && playing.volume == 0f, 5f));
+    }
+
+    [Fact]
     public void AVolumeMufflerSilencesMusicWhileActiveThenRestoresTheStoredSettings()
     {
         World.Start();
