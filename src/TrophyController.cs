@@ -214,12 +214,14 @@ public class TrophyController : MonoBehaviour, IArchivable
 
     private void UpdateTrophies(string statisticTag)
     {
-        // Only active trophies get updates; completed ones are skipped.
-        for (int i = 0; i < _activeTrophies.Count; i++)
+        // Only active trophies get updates; completed ones are skipped. A copy is walked, as a
+        // trophy that completes leaves the active list.
+        Trophy[] trophies = _activeTrophies.ToArray();
+        for (int i = 0; i < trophies.Length; i++)
         {
-            if (_activeTrophies[i].StatisticTag.Equals(statisticTag))
+            if (trophies[i].StatisticTag.Equals(statisticTag))
             {
-                _activeTrophies[i].UpdateValue(_values[statisticTag]);
+                trophies[i].UpdateValue(_values[statisticTag]);
             }
         }
     }

@@ -33,6 +33,27 @@ public class TrophyTests
     }
 
     [Fact]
+    public void TrophiesOnOneStatisticAllCompleteOnTheUpdateThatReachesThem()
+    {
+        World.Start();
+        TrophyController first = TrophyController.Instance;
+        Object.Destroy(first);
+        EngineHost.Frame();
+        Trophy two = World.Asset<Trophy>(("_title", "[two_swords]"), ("_statisticTag", "SwordCount"), ("_completeValue", 2f));
+        Trophy three = World.Asset<Trophy>(("_title", "[three_swords]"), ("_statisticTag", "SwordCount"), ("_completeValue", 3f));
+        GameObject go = new GameObject("Trophies");
+        go.SetActive(false);
+        TrophyController trophies = World.Add<TrophyController>(go, ("_trophyStatistics", World.Get(first, "_trophyStatistics")),
+            ("_trophyNotification", World.Get(first, "_trophyNotification")), ("_trophies", new[] { two, three }));
+        go.SetActive(true);
+
+        trophies.SetValue("SwordCount", 3);
+
+        Assert.True(two.IsCompleted);
+        Assert.True(three.IsCompleted);
+    }
+
+    [Fact]
     public void AnUnknownStatisticIsOnlyLogged()
     {
         World.Start();
