@@ -61,7 +61,11 @@ public class MapDataController : MonoBehaviour, IArchivable
 
     void OnDestroy()
     {
-        Instance = null;
+        // Only the instance Awake kept clears it; a later one going leaves the first in place.
+        if (Instance == this)
+        {
+            Instance = null;
+        }
     }
 
     /// <summary>

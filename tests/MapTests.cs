@@ -1,4 +1,5 @@
 using SyradexSword;
+using UnityEngine;
 using Xunit;
 
 public class MapTests
@@ -39,5 +40,19 @@ public class MapTests
         Assert.Equal(Kingdom.Rhyboflaven, map.LastVisitedKingdom);
         Assert.Equal(new CubeIndex(18, -1, -17), map.LastVisitedTown);
         Assert.Empty(MapDataController.ActiveQuestTiles);
+    }
+
+    [Fact]
+    public void ASecondMapControllerGoingLeavesTheFirstInPlace()
+    {
+        World.Start();
+        MapDataController map = MapDataController.Instance;
+        GameObject second = new GameObject("MapData");
+        second.AddComponent<MapDataController>();
+
+        Object.Destroy(second);
+        EngineHost.Frame();
+
+        Assert.Same(map, MapDataController.Instance);
     }
 }
