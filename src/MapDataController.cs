@@ -103,8 +103,6 @@ public class MapDataController : MonoBehaviour, IArchivable
         }
 
         _lastVisitedKingdom = (Kingdom)archive.LoadInt("_lastVisitedKingdom");
-        // StringToCubeIndex has no empty check, unlike StringToVector3, so a missing
-        // LastVisitedTown or PlayerCubePosition entry makes int.Parse throw.
         _lastVisitedTown = StringToCubeIndex(archive.LoadStr("LastVisitedTown"));
         PlayerWorldPosition = StringToVector3(archive.LoadStr("PlayerWorldPosition"));
         PlayerCubePosition = StringToCubeIndex(archive.LoadStr("PlayerCubePosition"));
@@ -325,6 +323,11 @@ public class MapDataController : MonoBehaviour, IArchivable
 
     CubeIndex StringToCubeIndex(string value)
     {
+        if (string.IsNullOrEmpty(value))
+        {
+            return new CubeIndex();
+        }
+
         string[] data = value.Split(new string[] { "|" }, System.StringSplitOptions.None);
         int[] intData = new int[data.Length];
         for (int i = 0; i < data.Length; i++)

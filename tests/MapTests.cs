@@ -55,4 +55,18 @@ public class MapTests
 
         Assert.Same(map, MapDataController.Instance);
     }
+
+    [Fact]
+    public void AMapArchiveWithoutItsPositionsLoadsThemAtTheOrigin()
+    {
+        World.Start();
+        MapDataController map = MapDataController.Instance;
+        map.SetPlayerPosition(Kingdom.KeelhaulCove, new CubeIndex(4, -4, 0), Vector3.one);
+
+        map.Load(new Archive());
+
+        Assert.Equal(new CubeIndex(), map.LastVisitedTown);
+        Assert.Equal(new CubeIndex(), map.PlayerCubePosition);
+        Assert.Equal(Vector3.zero, map.PlayerWorldPosition);
+    }
 }
