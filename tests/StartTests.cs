@@ -37,6 +37,15 @@ public class StartTests
         Assert.Equal("HQ", SceneManager.GetActiveScene().name);
         Assert.Contains("Log: You cannot load another scene while there is one being loaded", Debug.Lines);
         Assert.Contains("Log: Scene HQ is already loaded", Debug.Lines);
+
+        SceneLoader.Instance.LoadScene("Encounter", false, false);
+        SceneLoader.Instance.LoadPreviousScene();
+        World.WaitForScene("Encounter");
+        EngineHost.Frame();
+        Assert.Equal("Encounter", SceneManager.GetActiveScene().name);
+        SceneLoader.Instance.LoadPreviousScene();
+        World.WaitForScene("HQ");
+        Assert.Equal("HQ", SceneManager.GetActiveScene().name);
     }
 
     [Fact]

@@ -117,7 +117,8 @@ namespace SyradexSword
 
         public void LoadPreviousScene()
         {
-            if (!string.IsNullOrEmpty(_previousScene))
+            // Like the other loads, it starts nothing while a load is running.
+            if (!string.IsNullOrEmpty(_previousScene) && _loadSceneEnumerator == null)
             {
                 _transitionCanvas.SetActive(true);
                 _loadSceneEnumerator = DoLoadScene(_previousScene, _transitionCanvas);
