@@ -242,8 +242,8 @@ public class Localizer
             if (string.IsNullOrEmpty(localizedValue))
             {
                 // If we didn't load a localized string that exists for the tag, then we use
-                // the default language value.
-                Strings[keyValuePair.Key] = fallbackStrings[keyValuePair.Key];
+                // the default language value, or the empty text where the default has none.
+                Strings[keyValuePair.Key] = fallbackStrings.TryGetValue(keyValuePair.Key, out string fallbackValue) ? fallbackValue : localizedValue;
             }
             else
             {
