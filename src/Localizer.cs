@@ -256,8 +256,8 @@ public class Localizer
     {
         var strings = new Dictionary<string, string>();
 
-        // Splits on '\n' only, so "\r" from CRLF files stays at the end of each value.
-        var lines = file.Split('\n');
+        // Splits on "\r\n" as well as '\n', so files with Windows line endings read the same.
+        var lines = file.Split(new[] { "\r\n", "\n" }, StringSplitOptions.None);
         foreach (var line in lines)
         {
             // Lines starting with "//" and blank lines are skipped.
