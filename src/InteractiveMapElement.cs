@@ -13,6 +13,7 @@ public class InteractiveMapElement : MonoBehaviour, IPointerDownHandler, IPointe
 
     readonly float _maxTapTime = 0.5f;
     readonly float _maxMovementOffset = 0.4f;
+    readonly float _defaultDpi = 160f;
 
     float _maxMovementPixels;
     float _pressDownTime;
@@ -25,9 +26,9 @@ public class InteractiveMapElement : MonoBehaviour, IPointerDownHandler, IPointe
 
     void Start()
     {
-        // Converts 0.4 cm to pixels via dpi/2.54. If Screen.dpi reports 0 this becomes 0 and no
-        // tap can ever pass the distance check.
-        _maxMovementPixels = Mathf.Round(_maxMovementOffset*(Screen.dpi/2.54f));
+        // Converts 0.4 cm to pixels via dpi/2.54. Where Screen.dpi is unknown (0), Android's
+        // baseline of 160 dpi is taken, so taps still pass the distance check.
+        _maxMovementPixels = Mathf.Round(_maxMovementOffset*((Screen.dpi > 0f ? Screen.dpi : _defaultDpi)/2.54f));
     }
 
     public void OnPointerDown(PointerEventData eventData)
