@@ -19,6 +19,8 @@ public class IntroMusic : MonoBehaviour
 			return;
 		}
 
+		// Switched back on in case an earlier enable found the music muted.
+		GetComponent<AudioSource>().enabled = true;
 		SoundManager.MuteMusic(true);
 	}
 
