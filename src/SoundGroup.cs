@@ -64,10 +64,11 @@ public class SoundGroup : ScriptableObject
 
     private void PlayLinear()
     {
-        // A null slot stops the cursor, so later calls keep hitting it.
+        // A null slot is logged and passed over, so the next call plays the next clip.
         if (_clips[_playIndex] == null)
         {
             Debug.LogErrorFormat("index {0} of the clips in {1} is null and cannot play", _playIndex, name);
+            _playIndex = (int)Mathf.Repeat(_playIndex + 1, _clips.Length);
             return;
         }
 
