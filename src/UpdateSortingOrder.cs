@@ -19,6 +19,8 @@ public class UpdateSortingOrder : MonoBehaviour
 	void Start()
 	{
 		FindRenderers();
+		// Applied once at the start, as an object that stays within 0.05 of zero is never refreshed.
+		UpdateRenderers();
 	}
 
 	void Update()
