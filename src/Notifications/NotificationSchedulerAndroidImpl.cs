@@ -11,7 +11,7 @@ namespace Notifications
         readonly Color32 _color = new Color32(9, 170, 150, 255);
 
         /// <summary>
-        /// Returns 0 when scheduling throws, matching an id GetNewId never returns.
+        /// Logs the exception and returns 0 when scheduling throws, an id GetNewId never returns.
         /// </summary>
         public int ScheduleNotification(DateTime time, string body, string title = "")
         {
@@ -31,6 +31,7 @@ namespace Notifications
             }
             catch (Exception e)
             {
+                Debug.LogException(e);
             }
 
             return 0;
