@@ -42,6 +42,17 @@ public class BackendTests
     }
 
     [Fact]
+    public void AConfigThatCannotBeDownloadedIsRefusedAndTheNextCallDownloadsIt()
+    {
+        BackendService backend = World.Start().Resolve<BackendService>();
+        Assert.False(Resolves(backend.GetBackendConfig()));
+        using (World.Serve())
+        {
+            Assert.Equal(new Version(1, 1, 0), Settle(backend.GetBackendConfig()).AppVersion);
+        }
+    }
+
+    [Fact]
     public void ACommandPostsToThePlayerAndItsEventsRaiseTheirSignals()
     {
         DiContainer container = World.Start();
@@ -73,6 +84,7 @@ public class BackendTests
             Settle(backend.GetCreditsFromAd(5));
             Settle(backend.GetCreditsFromAd(5));
             Settle(backend.JobComplete(9));
+            Assert.False(Settle(backend.Verify("no-such-device", "account")));
         }
         Settle(backend.JobStart(1));
 

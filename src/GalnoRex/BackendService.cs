@@ -141,12 +141,10 @@ namespace GalnoRex
                     _responseHandler.HandleEvents(response.events);
                     StoreToken(response.token);
                     return _userAuthToken;
-                })
-                .Catch(ex => Debug.LogErrorFormat("Exception while authenticating: {0}", ex));
+                });
 
-            // Done ends the chain so an unhandled rejection is reported. The returned promise has
-            // already had Catch attached, so callers do not get the rejection.
-            promise.Done();
+            // The failure is logged on a branch of its own, so callers still get the rejection.
+            promise.Catch(ex => Debug.LogErrorFormat("Exception while authenticating: {0}", ex)).Done();
             return promise;
         }
 
@@ -158,10 +156,9 @@ namespace GalnoRex
 
             var promise = ExecuteRequest<string>(request)
                 .WithName("AuthenticateAnonymous")
-                .Then(r => Promise.Resolved())
-                .Catch(ex => Debug.LogErrorFormat("Exception while authenticating: {0}\n\n{1}", ex, BackendUtils.ToFormattedList(WithoutSecrets(request.Parameters))));
+                .Then(r => Promise.Resolved());
 
-            promise.Done();
+            promise.Catch(ex => Debug.LogErrorFormat("Exception while authenticating: {0}\n\n{1}", ex, BackendUtils.ToFormattedList(WithoutSecrets(request.Parameters)))).Done();
             return promise;
         }
 
@@ -187,10 +184,9 @@ namespace GalnoRex
                     _responseHandler.HandleEvents(response.events);
                     StoreToken(response.token);
                     return _userAuthToken;
-                })
-                .Catch(ex => Debug.LogErrorFormat("Exception while authenticating: {0}", ex));
+                });
 
-            promise.Done();
+            promise.Catch(ex => Debug.LogErrorFormat("Exception while authenticating: {0}", ex)).Done();
             return promise;
         }
 
@@ -212,19 +208,24 @@ namespace GalnoRex
 
         public IPromise<BackendConfig> GetBackendConfig()
         {
-            // The download happens only once. Later calls, including calls after a failure, get
-            // the same promise.
+            // The download happens only once. Later calls get the same promise; a failed download
+            // or parse is logged and forgotten, so the next call downloads again.
             if (_backendConfigPromise == null)
             {
-                _backendConfigPromise = _fileDownloader.Fetch(_backendConfigUri, true)
-                    .Catch(ex => Debug.LogErrorFormat("Error while downloading backend config: {0}", ex))
+                var promise = _fileDownloader.Fetch(_backendConfigUri, true)
                     .Then(www =>
                     {
                         var backendConfigJson = _jsonDeserializer.Deserialize<BackendConfigVO>(www.Text);
                         _backendConfig = new BackendConfig(backendConfigJson);
                         return _backendConfig;
-                    })
-                    .Catch(ex => Debug.LogErrorFormat("Error deserializing backend config: {0}", ex));
+                    });
+                _backendConfigPromise = promise;
+                promise.Catch(ex =>
+                {
+                    Debug.LogErrorFormat("Error while downloading or deserializing backend config: {0}", ex);
+                    _backendConfigPromise = null;
+                });
+                return promise;
             }
 
             return _backendConfigPromise;
@@ -535,9 +536,9 @@ namespace GalnoRex
 
         private void HandleResponse<T>(IRestResponse<ResponseVO<T>> response, IPendingPromise<T> pendingPromise)
         {
-            if (response.StatusCode == System.Net.HttpStatusCode.OK)
+            // A 200 with a body that could not be parsed leaves Data null and is rejected below.
+            if (response.StatusCode == System.Net.HttpStatusCode.OK && response.Data != null)
             {
-                // A 200 with a body that could not be parsed leaves Data null and throws here.
                 pendingPromise.Resolve(response.Data.data);
             }
             else if (response.StatusCode == System.Net.HttpStatusCode.NoContent)
