@@ -132,6 +132,29 @@ public class ContentTests
     }
 
     [Fact]
+    public void ANewerStampWhoseContentFailsToDownloadIsNotKeptSoTheNextSyncDownloadsIt()
+    {
+        DiContainer container = Install();
+        CharacterRepository characters = container.Resolve<CharacterRepository>();
+        ContentManager manager = container.Resolve<ContentManager>();
+        SyncOnline(container);
+        File.WriteAllText(LocalFile("character"), "[{\"id\": 299, \"name\": \"Only here\"}]");
+        File.WriteAllText(LocalFile("character_sync"), "{\"last_updated\": 1}");
+
+        // The content host answers the stamps, but each content file fails.
+        Server.ContentHost host = new Server.ContentHost();
+        Server.Route content = new Server.Route("GET", "/cdn/content-api/*",
+            request => request.Path.EndsWith("_sync") ? host.Content(request) : new Server.Answer(System.Net.HttpStatusCode.InternalServerError, null));
+        using (new Server.Listener(World.Port, new[] { content }))
+        {
+            Settle(manager.SyncAllContent());
+        }
+        SyncOnline(container);
+
+        Assert.Equal(new uint[] { 201, 202, 206, 207 }, Ids(characters));
+    }
+
+    [Fact]
     public void OfflineTheLocalCopiesAreReadAndAMissingOneIsLoggedWithoutStoppingTheRest()
     {
         string dataFolder = World.NewDataFolder();

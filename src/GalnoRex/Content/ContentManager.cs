@@ -150,19 +150,19 @@ namespace GalnoRex.Content
         }
  
         /// <summary>
-        /// Reads the local timestamp before the remote fetch, because the remote fetch overwrites
-        /// the same sync file on disk.
+        /// Reads the local timestamp before the remote fetch; the sync file on disk is overwritten
+        /// only once the content it stamps has been downloaded.
         /// </summary>
         private IPromise<string> SyncContent (ContentType contentType, string languageCodeOverride = null)
         {
             var localTimestamp = GetLocalTimestamp(contentType, languageCodeOverride);
             var promise = GetRemoteTimestamp(contentType, languageCodeOverride)
-                .Then<string>(timestamp => LoadContent(contentType, ShouldUseLocalContent(localTimestamp, timestamp), languageCodeOverride))
+                .Then<string>(timestamp => LoadContent(contentType, ShouldUseLocalContent(localTimestamp, timestamp), timestamp, languageCodeOverride))
                 .Catch(ex => Debug.LogFormat("[CONTENTMANAGER]\t Unable to download {0}", contentType));
             return promise;
         }
  
-        private IPromise<string> LoadContent(ContentType contentType, bool useLocal, string languageCodeOverride = null)
+        private IPromise<string> LoadContent(ContentType contentType, bool useLocal, int remoteTimestamp, string languageCodeOverride = null)
         {
             var contentFilePath = Path.Combine(GetContentPath(), GetContentFileName(contentType, languageCodeOverride));
             // An empty file is treated as missing and downloaded again, even when the timestamps
@@ -186,8 +186,9 @@ namespace GalnoRex.Content
                 .Then(path => _fileDownloader.Fetch(path, true))
                 .Then(www =>
                 {
-                    //write downloaded content to disk
+                    //write downloaded content to disk, then its timestamp
                     WriteContentJson(contentType, www.Text, languageCodeOverride);
+                    File.WriteAllText(Path.Combine(GetContentPath(), GetSyncFileName(contentType, languageCodeOverride)), JsonUtility.ToJson(new SyncVO { last_updated = remoteTimestamp }));
                     return www.Text;
                 })
                 .Catch(ex => Debug.LogErrorFormat("Error while downloading content {0}: {1}", contentType, ex));
@@ -238,24 +239,19 @@ namespace GalnoRex.Content
             var promise = new Promise<int>();
             GetSyncFileUrl(contentType, languageCodeOverride)
                 .Then(path => _fileDownloader.Fetch(path, false))
-                .Catch(ex => promise.Resolve(-1))
                 .Done(www =>
                 {
                     int remoteTimestamp = -1;
                     try
                     {
                         remoteTimestamp = JsonUtility.FromJson<SyncVO>(www.Text).last_updated;
-                        var localTimestampPath = Path.Combine(GetContentPath(), GetSyncFileName(contentType, languageCodeOverride));
-                        // The raw server sync file is saved as the new local timestamp before the
-                        // content download has succeeded.
-                        File.WriteAllText(localTimestampPath, www.Text);
                     }
                     catch (Exception ex)
                     {
                         Debug.LogErrorFormat("Error when parsing sync vo {0}: {1}", contentType, ex);
                     }
                     promise.Resolve(remoteTimestamp);
-                });
+                }, ex => promise.Resolve(-1));
             return promise;
         }
  
