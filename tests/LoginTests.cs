@@ -96,6 +96,37 @@ public class LoginTests
     }
 
     [Fact]
+    public void ALoginThatFailsIsRefusedAndTheNextOneStartsAgain()
+    {
+        string data = World.NewDataFolder();
+        using (World.Serve())
+        {
+            World.Start(data);
+            Register("erik");
+        }
+        DiContainer container = World.Start(data);
+        container.Resolve<BackendService>().ForgetTokens();
+        LoginController login = container.Resolve<LoginController>();
+
+        RSG.IPromise failed = login.Login();
+        Assert.False(World.Settle(failed));
+        Assert.NotSame(failed, login.Login());
+        Assert.Contains(Debug.Lines, line => line.StartsWith("Error: Login failed"));
+    }
+
+    [Fact]
+    public void ATakenNameIsNotClaimed()
+    {
+        using (World.Serve())
+        {
+            World.Start();
+            Register("fred");
+            LoginController login = World.Start().Resolve<LoginController>();
+            Assert.False(World.Settle(login.ClaimUserName(Registration("fred", "fred@example.com", "1234"))));
+        }
+    }
+
+    [Fact]
     public void UserNameAndPinLogInAndAWrongPinOnlyRaisesInvalidCredentials()
     {
         using (World.Serve())

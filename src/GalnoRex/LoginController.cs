@@ -138,10 +138,11 @@ namespace GalnoRex
             }
  
             // A random password is used at first; FinishRegisterRequest replaces it with the
-            // user's own.
-            return _melveviaService.Register(registrationRequest.Username, GetTempRandomPassword())
-                                 .Catch(HandleLoginException)
+            // user's own. A failure is logged and the returned promise rejected.
+            var claimed = _melveviaService.Register(registrationRequest.Username, GetTempRandomPassword())
                                  .Then(t => Promise.Resolved());
+            claimed.Catch(HandleLoginException);
+            return claimed;
         }
  
         /// <summary>
@@ -277,9 +278,18 @@ namespace GalnoRex
                 .Then(melveviaToken => GetGalnoRexToken(melveviaToken))
                 .Then(() => _playerController.SyncPlayerState())
                 .Then(() => _contentManager.SyncAllContent());
-            // Any failure in the chain goes to HandleLoginException; the logged-in promise is
-            // never rejected here and stays pending.
-            p.Done(_loggedInPromise.Resolve, HandleLoginException);
+            // A failure rejects the logged-in promise and forgets it, so the next Login call starts
+            // again; a chain that an auth error or a logout has started anew leaves it to the new one.
+            var loggedIn = _loggedInPromise;
+            var melveviaLoggedIn = _melveviaLoggedInPromise;
+            p.Done(loggedIn.Resolve, ex =>
+            {
+                if (_melveviaLoggedInPromise == melveviaLoggedIn && loggedIn.CurState == PromiseState.Pending)
+                {
+                    _loggedInPromise = null;
+                    loggedIn.Reject(ex);
+                }
+            });
             return p;
         }
  
@@ -324,6 +334,7 @@ namespace GalnoRex
  
         private void HandleLoginException(System.Exception exception)
         {
+            Debug.LogErrorFormat("Login failed: {0}", exception);
         }
  
         private void HandleAuthError()
