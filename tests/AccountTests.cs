@@ -136,7 +136,7 @@ public class AccountTests
             Register(container, "erin", "erin@example.com", "1234");
             Assert.Equal(14, Settle(coppa.GetCoppaDaysLeft()));
             Assert.False(Settle(coppa.HasConfirmedMail()));
-            Assert.True(Settle(melvevia.RegenerateConfirmationCode("unused")));
+            Assert.True(Settle(melvevia.RegenerateConfirmationCode("erin@example.com")));
             Assert.True(Settle(melvevia.RequestResendValidationCode("erin@example.com")));
 
             Assert.True(Settle(melvevia.EmailConfirm(LastMail("erin@example.com", "confirmation_code"))));
@@ -169,6 +169,20 @@ public class AccountTests
         }
 
         Assert.Equal(new[] { "TERMS_EN_APAC,PRIVACY_EN_APAC", "TERMS_DE_DE,PRIVACY_DE_DE", "TERMS_EN_US,PRIVACY_EN_US" }, picked);
+    }
+
+    [Fact]
+    public void OfflineTheUserLegalDocAndLocaleLookupsAreRefused()
+    {
+        DiContainer container = World.Start();
+        CoppaMailController coppa = container.Resolve<CoppaMailController>();
+
+        Assert.False(Resolves(coppa.HasAcceptedLegalDocs()));
+        Assert.False(Resolves(coppa.HasConfirmedMail()));
+        Assert.False(Resolves(coppa.GetCoppaDaysLeft()));
+        Assert.False(Resolves(coppa.GetRequiredLegalDoc("US")));
+        Assert.False(Resolves(container.Resolve<MelveviaService>().SetLocale("de")));
+        Assert.Contains(Debug.Lines, line => line.StartsWith("Error: [MELVEVIA]\tMelvevia.MelveviaException"));
     }
 
     /// <summary>A state the game could keep in the account's state storage.</summary>

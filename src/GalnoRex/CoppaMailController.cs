@@ -16,7 +16,7 @@ namespace GalnoRex
 
         /// <summary>
         /// Uses the cached user when there is one and only calls the backend otherwise; a failed
-        /// fetch never settles the returned promise.
+        /// fetch rejects the returned promise.
         /// </summary>
         private IPromise<Melvevia.Response.UserResponseVO> GetUser()
         {
@@ -32,7 +32,7 @@ namespace GalnoRex
                 _melveviaService.GetUser().Done(vo =>
                 {
                     promise.Resolve(vo);
-                });
+                }, promise.Reject);
             }
 
             promise.Done();
@@ -52,13 +52,13 @@ namespace GalnoRex
                     GetUser().Done(vo =>
                     {
                         promise.Resolve(vo.HasAcceptedComfirmationMail());
-                    });
+                    }, promise.Reject);
                 }
                 else
                 {
                     promise.Resolve(true);
                 }
-            });
+            }, promise.Reject);
 
             promise.Done();
 
@@ -72,7 +72,7 @@ namespace GalnoRex
             GetUser().Done(vo =>
             {
                 promise.Resolve(vo.HasAcceptedLegalDocs());
-            });
+            }, promise.Reject);
 
             return promise;
         }
@@ -120,7 +120,7 @@ namespace GalnoRex
                 // may hold fewer or more than two.
                 requiredDocs = docs.Where(docVO => docVO.docName.Contains("EN_US")).Cast<RequiredLegalDocRequest>().ToArray();
                 promise.Resolve(requiredDocs);
-            });
+            }, promise.Reject);
             
             return promise;
         }
@@ -148,7 +148,7 @@ namespace GalnoRex
             GetUser().Done(vo =>
             {
                 promise.Resolve(vo.IsCoppaAccount());
-            });
+            }, promise.Reject);
 
             promise.Done();
 
@@ -166,7 +166,7 @@ namespace GalnoRex
                     promise.Resolve(0);
                 else
                     promise.Resolve((expirationDate.Value.UtcDateTime.Date - DateTime.UtcNow.Date).Days);
-            });
+            }, promise.Reject);
 
             return promise;
         }

@@ -110,13 +110,16 @@ namespace Melvevia
 	    {
 	        // An unknown code falls back to LocalesResponseVO.FallbackLocale instead of failing,
 	        // so _languageCode is set to a locale the server listed or to the fallback, never to
-	        // the raw argument. A failed lookup leaves _languageCode unchanged.
-	        return GetDisplayNameLocales().Then<LocalesResponseVO.Locale>(localeResponse =>
+	        // the raw argument. A failed lookup is logged, leaves _languageCode unchanged and
+	        // rejects the returned promise.
+	        var promise = GetDisplayNameLocales().Then<LocalesResponseVO.Locale>(localeResponse =>
 	        {
 	            var newLocale = localeResponse.locales.FirstOrDefault(l1 => l1.locale.Equals(languageCode, StringComparison.OrdinalIgnoreCase)) ?? LocalesResponseVO.FallbackLocale;
 	            _languageCode = newLocale.locale;
 	            return newLocale;
-	        }).Catch(LogMelveviaException);
+	        });
+	        promise.Catch(LogMelveviaException);
+	        return promise;
 	    }
 
 		/// <summary>
@@ -249,7 +252,7 @@ namespace Melvevia
 		{
 			var promise = new Promise();
 
-			var restRequest = CreateRequest (_coreApi + "" + "/user/email/regenerate_confirmation_code");
+			var restRequest = CreateJsonRequest (_coreApi + "user/email/regenerate_confirmation_code", new LostCredentialsRequest(email));
 			_client.ExecuteAsync(restRequest, re => Dispatcher.Invoke(() => HandleResponse (re, promise)));
 			promise.WithName("RequestNewConfirmationCode");
 			return promise;
@@ -521,10 +524,9 @@ namespace Melvevia
 			req.AddHeader("Content-Type", "application/json");
 			req.AddHeader("X-Client-Application", _clientApplicationId);
 
-			// A null token sends no header, but the empty string left by RestoreToken or
-			// HandleInvalidCredentials still passes this check and is sent as an empty
-			// Authorization header.
-			if (_token != null)
+			// No token, null or the empty string left by RestoreToken or HandleInvalidCredentials,
+			// sends no Authorization header.
+			if (!string.IsNullOrEmpty(_token))
 			{
 				// The raw token is sent as the header value with no scheme prefix.
 				req.AddHeader("Authorization", _token);
@@ -670,6 +672,7 @@ namespace Melvevia
 		}
 
 		void LogMelveviaException(Exception exception) {
+			Debug.LogErrorFormat("[MELVEVIA]\t{0}", exception);
 		}
 	}
 }

@@ -238,20 +238,21 @@ namespace Server
             {
                 return Error(HttpStatusCode.NotFound, "identity.not.found", "No profile of the address waits for a confirmation");
             }
-            accounts.ForEach(SendConfirmationCode);
+            accounts.ForEach(a => SendConfirmationCode(a));
             return new Answer(HttpStatusCode.OK, null);
         }
 
-        /// <summary>POST core user/email/regenerate_confirmation_code: a new code for the user, while unconfirmed.</summary>
+        /// <summary>POST core user/email/regenerate_confirmation_code: a new code for the user, while unconfirmed, mailed to the address sent.</summary>
         public Answer RegenerateConfirmationCode(Request request)
         {
             return With(request, SignIn, account =>
             {
-                if (account.ConfirmationCode == null)
+                string address = Read<EmailBody>(request).EmailAddress;
+                if (account.ConfirmationCode == null || string.IsNullOrEmpty(address))
                 {
-                    return Error(HttpStatusCode.BadRequest, "validation.failed", "Nothing to confirm");
+                    return Error(HttpStatusCode.BadRequest, "validation.failed", "Nothing to confirm, or no address");
                 }
-                SendConfirmationCode(account);
+                SendConfirmationCode(account, address);
                 return new Answer(HttpStatusCode.OK, null);
             });
         }
@@ -452,10 +453,10 @@ namespace Server
             return _accounts.Values.Where(a => a.Profile != null && address != null && a.Profile.Attributes["contact_email"] == address);
         }
 
-        private void SendConfirmationCode(Account account)
+        private void SendConfirmationCode(Account account, string address = null)
         {
             account.ConfirmationCode = new Random().Next(0, 1000000).ToString("D6");
-            _outbox.Add(new Mail { To = account.Profile.Attributes["contact_email"], Subject = "confirmation_code", Text = account.ConfirmationCode });
+            _outbox.Add(new Mail { To = address ?? account.Profile.Attributes["contact_email"], Subject = "confirmation_code", Text = account.ConfirmationCode });
         }
 
         private static void Accept(Account account, List<LegalDoc> docs, string origin)
