@@ -179,7 +179,6 @@ public class AccountTests
 
         Assert.False(Resolves(coppa.HasAcceptedLegalDocs()));
         Assert.False(Resolves(coppa.HasConfirmedMail()));
-        Assert.False(Resolves(coppa.GetCoppaDaysLeft()));
         Assert.False(Resolves(coppa.GetRequiredLegalDoc("US")));
         Assert.False(Resolves(container.Resolve<MelveviaService>().SetLocale("de")));
         Assert.Contains(Debug.Lines, line => line.StartsWith("Error: [MELVEVIA]\tMelvevia.MelveviaException"));

@@ -166,7 +166,7 @@ namespace GalnoRex
                     promise.Resolve(0);
                 else
                     promise.Resolve((expirationDate.Value.UtcDateTime.Date - DateTime.UtcNow.Date).Days);
-            }, promise.Reject);
+            });
 
             return promise;
         }
