@@ -180,7 +180,7 @@ namespace Common.User
         
         public bool IsAchievementUnlocked(uint achievementId)
         {
-            return _playerState.achievements.Contains(achievementId);;
+            return _playerState.achievements.Contains(achievementId);
         }
 
         public bool IsVideoCombinationRewarded(uint videoId, string combination)
