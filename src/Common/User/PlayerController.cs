@@ -724,15 +724,15 @@ namespace Common.User
         /// <summary>
         /// Same rule as trophies: duplicates log a warning, and no signal is fired.
         /// </summary>
-        private void HandleAchievementAddedEvent(AchievementData trophyData)
+        private void HandleAchievementAddedEvent(AchievementData achievementData)
         {
-            if (_playerState.achievements.Contains(trophyData.achievement_id))
+            if (_playerState.achievements.Contains(achievementData.achievement_id))
             {
                 Debug.LogWarning("Achievement already added to completed AchievementList");
             }
             else
             {
-                _playerState.achievements.Add(trophyData.achievement_id);
+                _playerState.achievements.Add(achievementData.achievement_id);
             }
         }
     }
