@@ -118,10 +118,10 @@ namespace Common.User
         /// </summary>
         public IPromise SyncPlayerState()
         {
-            IPromise promise1 = _backendService.Me()
+            IPromise mePromise = _backendService.Me()
                 .Then(me => HandleMeResponse(me));
 
-            promise1.Done(
+            mePromise.Done(
                 () => {
                     _playerUpdatedTrigger.Fire();
                 },
@@ -130,10 +130,10 @@ namespace Common.User
             
             // Runs in parallel with the state request, not after it; neither request waits for the
             // other.
-            IPromise promise2 = _melveviaService.GetDisplayName()
+            IPromise displayNamePromise = _melveviaService.GetDisplayName()
                 .Then(displayName => HandleMelveviaNameResponse(displayName));
             
-            promise2.Done(
+            displayNamePromise.Done(
                 () =>
                 {
                     _playerUpdatedTrigger.Fire();
@@ -143,7 +143,7 @@ namespace Common.User
 
             // Rejects if either request fails. The Catch only logs, on a branch of its own, so
             // callers still see the failure.
-            IPromise promise = Promise.All(promise1, promise2);
+            IPromise promise = Promise.All(mePromise, displayNamePromise);
             promise.Catch(e => Debug.Log("Error syncing player state!"))
                 .Done();
 
