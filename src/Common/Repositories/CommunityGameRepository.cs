@@ -43,8 +43,8 @@ namespace Common.Repositories
         {
             // Both bounds are exclusive and compared in UTC; a game with no start or end date is
             // never current. If several overlap, whichever the set yields first wins.
-            var game = _games.FirstOrDefault(vo => vo.StartDate is DateTimeOffset value && value < DateTimeOffset.UtcNow &&
-                                                   vo.EndDate is DateTimeOffset value2 && value2 > DateTimeOffset.UtcNow);
+            var game = _games.FirstOrDefault(vo => vo.StartDate is DateTimeOffset start && start < DateTimeOffset.UtcNow &&
+                                                   vo.EndDate is DateTimeOffset end && end > DateTimeOffset.UtcNow);
             if (game == null)
             {
                 Debug.Log("No current game found");
@@ -57,7 +57,7 @@ namespace Common.Repositories
         public  CommunityGame GetNextGame()
         {
             // Picks the soonest future game; games without a start date are skipped.
-            var game = _games.Where(vo => vo.StartDate is DateTimeOffset value && value > DateTimeOffset.UtcNow)
+            var game = _games.Where(vo => vo.StartDate is DateTimeOffset start && start > DateTimeOffset.UtcNow)
                              .OrderBy(vo => vo.StartDate)
                              .FirstOrDefault();
             if (game == null)
