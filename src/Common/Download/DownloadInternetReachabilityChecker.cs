@@ -91,7 +91,7 @@ namespace Common.Download
                     while (www.bytesDownloaded <= 0 && Time.realtimeSinceStartup < endTime && !www.isDone)
                         yield return null;
 
-                    success = www.bytesDownloaded > 0 ? true : false;
+                    success = www.bytesDownloaded > 0;
                 }
 
                 if (success)

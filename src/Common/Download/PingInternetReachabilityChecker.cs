@@ -80,7 +80,7 @@ namespace Common.Download
                     yield return null;
 
                 // Unity reports a negative time for a ping that failed or has not completed.
-                success = ping.time >= 0 ? true : false;
+                success = ping.time >= 0;
                 // The ping is released on every attempt, not only on success.
                 ping.DestroyPing();
                 
