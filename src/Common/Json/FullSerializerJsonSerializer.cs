@@ -32,8 +32,7 @@ namespace Common.Json
         /// </summary>
         public T Deserialize<T>(string json)
         {
-            T result;
-            result = default(T);
+            T result = default(T);
 
             fsData data = fsJsonParser.Parse(json);
             _serializer.TryDeserialize(data, ref result);
