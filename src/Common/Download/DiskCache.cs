@@ -115,11 +115,10 @@ namespace Common.Download
         public void PurgeCache()
         {
             var size = IOUtils.GetDirectorySize(GetCacheDirectory());
-            var limit = _maxSize;
 
-            if (size > limit)
+            if (size > _maxSize)
             {
-                Debug.LogFormat("Cache maxsize exceeded: {0}/{1}", size, limit);
+                Debug.LogFormat("Cache maxsize exceeded: {0}/{1}", size, _maxSize);
                 var d = new DirectoryInfo(GetCacheDirectory());
                 d.Refresh();
 
@@ -146,7 +145,7 @@ namespace Common.Download
                         Debug.LogException(ioex);
                     }
 
-                    if (size < limit)
+                    if (size < _maxSize)
                         break;
                 }
             }

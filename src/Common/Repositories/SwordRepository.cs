@@ -106,7 +106,6 @@ namespace Common.Repositories
 
         private void GenerateRandomSwordList(List<Sword> list, int maxValue, Func<Sword, bool> predicate)
         {
-            var max = maxValue;
             list.Clear();
 
             // The predicate is evaluated here, so unlock state is read at generation time.
@@ -116,7 +115,7 @@ namespace Common.Repositories
 
             // With no more eligible swords than wanted, all are taken in content order without
             // randomness.
-            if (length <= max)
+            if (length <= maxValue)
             {
                 for (int i = 0; i < length; i++)
                 {
@@ -129,7 +128,7 @@ namespace Common.Repositories
             // Seeded by UTC day of year, so the same content gives the same picks all day; day 365
             // and day 1 of the next year differ.
             var rand = new System.Random(DateTime.UtcNow.DayOfYear);
-            for (int i = 0; i < max; i++)
+            for (int i = 0; i < maxValue; i++)
             {
                 var sword = swords[rand.Next(length)];
                 // Rerolls duplicates; it ends because there are more eligible swords than picks
