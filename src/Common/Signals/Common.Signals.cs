@@ -9,21 +9,21 @@ namespace Common.Signals
     /// </summary>
     public class AdventureJobStartedSignal : Signal<uint>
     {
-        public new class Trigger : Signal<uint>.TriggerBase { }
+        public class Trigger : Signal<uint>.TriggerBase { }
     }
 
     public class AdventureJobCompletedSignal : Signal<uint>
     {
-        public new class Trigger : Signal<uint>.TriggerBase { }
+        public class Trigger : Signal<uint>.TriggerBase { }
     }
 
     public class TrophyCompleteSignal : Signal<Trophy>
     {
-        public new class Trigger : Signal<Trophy>.TriggerBase { }
+        public class Trigger : Signal<Trophy>.TriggerBase { }
     }
 
     public class AchievementCompleteSignal : Signal<Achievement>
     {
-        public new class Trigger : Signal<Achievement>.TriggerBase { }
+        public class Trigger : Signal<Achievement>.TriggerBase { }
     }
 }
