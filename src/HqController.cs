@@ -35,7 +35,7 @@ public class HqController : MonoBehaviour
     private int _hqModeHash = Animator.StringToHash("HqMode");
 
     [Inject]
-    private AppDictSignal.Trigger _appPageTrigger;
+    private AppDictSignal.Trigger _appDictTrigger;
 
     [Inject]
     private AppPageSignal.Trigger _pageTrigger;
@@ -68,7 +68,7 @@ public class HqController : MonoBehaviour
     private void SetPageAnalytic()
     {
         Dictionary<string, object> data = new Dictionary<string, object>{{"user_rank", SyradexSword.Player.Instance.Party.Level.ToString()}};
-        _appPageTrigger.Fire("ctn:surely_you_quest:home", AnalyticsSection.prequest, AnalyticsSubSection.none, data);
+        _appDictTrigger.Fire("ctn:surely_you_quest:home", AnalyticsSection.prequest, AnalyticsSubSection.none, data);
     }
 
     private void SetSwordPageAnalytic()
