@@ -171,11 +171,11 @@ namespace SyradexSword
         /// Unloads first and loads second, which lowers peak memory while the transition object
         /// covers the gap.
         /// </summary>
-        private IEnumerator DoLoadScene(string sceneName, GameObject _transitionObject, bool showTransition = true)
+        private IEnumerator DoLoadScene(string sceneName, GameObject transitionObject, bool showTransition = true)
         {
             string activeScene = SceneManager.GetActiveScene().name;
             _previousScene = activeScene;
-            _transitionObject.SetActive(showTransition);
+            transitionObject.SetActive(showTransition);
             // Saves while the outgoing scene's objects still exist.
             SaveProgress(activeScene);
             // Waits a frame so the transition object is drawn before the unload stalls.
@@ -192,7 +192,7 @@ namespace SyradexSword
             // scene remained active.
             SceneManager.SetActiveScene(SceneManager.GetSceneByName(sceneName));
             yield return null;
-            _transitionObject.SetActive(false);
+            transitionObject.SetActive(false);
             _loadSceneEnumerator = null;
             _onLevelLoaded.Invoke(sceneName);
         }
