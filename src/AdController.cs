@@ -109,19 +109,19 @@ public class AdController : MonoBehaviour {
 		RequestAd();
 	}
 	public IPromise<bool> CheckForInternet() {
-		var p = new Promise<bool>();
+		var promise = new Promise<bool>();
 		_reachabilityChecker.CheckReachability()
 			.Done(succes => {
 				if (succes) {
-					p.Resolve(true);
+					promise.Resolve(true);
 				} else {
 					ModalWindow.ShowOk(Localizer.Localize("[failed_internet]"), () => {
-						p.Resolve(false);
+						promise.Resolve(false);
 					});
 				}
 			});
 
-		return p;
+		return promise;
 	}
 
 	#region events
