@@ -35,7 +35,7 @@ public class CollectionPanel : MonoBehaviour
 		Sword selectedSword = _swordCarousel.GetSelectedSword();
 		// Unity null check: with no selected sword, or a destroyed one, the whole panel keeps its
 		// previous contents.
-		if ((bool)selectedSword)
+		if (selectedSword)
 		{
 			bool flag = SwordCollection.Instance.ContainsSword(selectedSword);
 			if (flag)

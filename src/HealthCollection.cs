@@ -71,7 +71,7 @@ public class HealthCollection : MonoBehaviour, IArchivable
     {
         for (int i = 0; i < _allItems.Count; i++)
         {
-            archive.Save("healthItem" + i, (IArchivable)_allItems[i]);
+            archive.Save("healthItem" + i, _allItems[i]);
         }
     }
 }

@@ -64,7 +64,7 @@ public class SwordCollection : MonoBehaviour, IArchivable
         for (int i = 0; i < _inventorySwords.Count; i++)
         {
             archive.Save($"inventorySwordName{i}", _inventorySwords[i].Tag);
-            archive.Save($"inventorySwordName{i}Data", (IArchivable)_inventorySwords[i]);
+            archive.Save($"inventorySwordName{i}Data", _inventorySwords[i]);
         }
     }
 
