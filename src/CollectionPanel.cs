@@ -37,8 +37,7 @@ public class CollectionPanel : MonoBehaviour
 		// previous contents.
 		if (selectedSword)
 		{
-			bool flag = SwordCollection.Instance.ContainsSword(selectedSword);
-			if (flag)
+			if (SwordCollection.Instance.ContainsSword(selectedSword))
 			{
 				_swordHolder.color = Color.white;
 				_swordHolder2.gameObject.SetActive(value: false);

@@ -339,8 +339,7 @@ public class CombatManager : MonoBehaviour
             // null.
             if (wave.Enemies[i] != null)
             {
-                Enemy enemy = wave.Enemies[i];
-                SpawnEnemy(i, enemy);
+                SpawnEnemy(i, wave.Enemies[i]);
             }
         }
 
@@ -421,8 +420,7 @@ public class CombatManager : MonoBehaviour
         SpriteRenderer[] renderer = enemy.GetComponentsInChildren<SpriteRenderer>(true);
         for (int i = 0; i < renderer.Length; i++)
         {
-            var item = renderer[i];
-            item.sortingOrder -= slot * 50;
+            renderer[i].sortingOrder -= slot * 50;
         }
     }
 

@@ -275,9 +275,7 @@ public class EncounterHero : EncounterPawn
 
     public float TriggerAbility(CombatManager combatManager, params EncounterPawn[] target)
     {
-        ActiveAbility activeAbility = _encounterSword.ActiveAbility;
-        var cooldown = activeAbility.Execute(combatManager, this, target);
-        return cooldown;
+        return _encounterSword.ActiveAbility.Execute(combatManager, this, target);
     }
 
     public void SetAbilityState(bool value)

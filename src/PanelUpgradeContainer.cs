@@ -32,8 +32,7 @@ public class PanelUpgradeContainer : MonoBehaviour {
         if (sword) {
             // Upgrading is enabled only when the player's splints cover the sword's level cost.
             _upgradeButton.interactable = Player.Instance.Splints >=  sword.LevelSplints;
-            string sigle = sword.LevelSplints.FormatCurrency();
-            SetButtonText(sigle);
+            SetButtonText(sword.LevelSplints.FormatCurrency());
             // Shows the gain, not the new total: attack 100 upgrading to 120 displays 20.
             float nextValue = sword.GetUpgradedAttackValue() - sword.Attack;
             _nextAttackValue.text = nextValue.FormatBigNumber();

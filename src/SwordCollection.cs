@@ -114,8 +114,7 @@ public class SwordCollection : MonoBehaviour, IArchivable
 
     public Sword GetSwordByTag(string swordTag)
     {
-        var sword = _allSwords.FirstOrDefault(_ => _.Tag == swordTag);
-        return sword;
+        return _allSwords.FirstOrDefault(_ => _.Tag == swordTag);
     }
 
     public void AddSwordToInventory(string swordTag)
