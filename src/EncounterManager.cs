@@ -188,21 +188,21 @@ public class EncounterManager : MonoBehaviour
         {
             totalWeight += possibleSwords[i].DropWeight;
         }
-        float num = UnityEngine.Random.Range(0, totalWeight);
-        float num2 = 0;
+        float draw = UnityEngine.Random.Range(0, totalWeight);
+        float weightBefore = 0;
         for (int j = 0; j < possibleSwords.Count; j++)
         {
             float weight = possibleSwords[j].DropWeight;
             // Strict comparisons on both ends mean a draw exactly on a boundary or 0 chooses
             // nothing, leaving NewSword unchanged.
-            if (num > num2 && num < num2 + weight)
+            if (draw > weightBefore && draw < weightBefore + weight)
             {
                 SwordLootScreen.NewSword = possibleSwords[j];
                 break;
             }
             else
             {
-                num2 += possibleSwords[j].DropWeight;
+                weightBefore += possibleSwords[j].DropWeight;
             }
         }
     }
@@ -358,11 +358,11 @@ public class EncounterManager : MonoBehaviour
         party.Experience += totalExp * _experienceModifier;
 
         var newLevel = party.Level;
-        var exp2 = party.Experience;
+        var experience = party.Experience;
 
         // Several levels can be gained at once; this loop runs until the next level needs more
         // experience than the party has.
-        while (Balancing.GetRequiredExp(newLevel + 1) <= exp2)
+        while (Balancing.GetRequiredExp(newLevel + 1) <= experience)
         {
             newLevel++;
             party.LevelUp();
