@@ -352,8 +352,8 @@ public class CombatManager : MonoBehaviour
         // call above.
         PassiveHero.TriggerHealingAnimation(true);
 
-        StoryQuest progress = EncounterManager.StoryQuest;
-        if (progress == null || progress.EnemiesPopIn)
+        StoryQuest quest = EncounterManager.StoryQuest;
+        if (quest == null || quest.EnemiesPopIn)
         {
             _enemyContainer.SetTrigger("Show");
         }
@@ -411,16 +411,16 @@ public class CombatManager : MonoBehaviour
     /// </summary>
     public static void SortToSlot(GameObject enemy, int slot)
     {
-        var vectorRenderer = enemy.GetComponentsInChildren<SVGImporter.SVGRenderer>(true);
-        for (int i = 0; i < vectorRenderer.Length; i++)
+        var vectorRenderers = enemy.GetComponentsInChildren<SVGImporter.SVGRenderer>(true);
+        for (int i = 0; i < vectorRenderers.Length; i++)
         {
-            vectorRenderer[i].sortingOrder -= slot * 50;
+            vectorRenderers[i].sortingOrder -= slot * 50;
         }
 
-        SpriteRenderer[] renderer = enemy.GetComponentsInChildren<SpriteRenderer>(true);
-        for (int i = 0; i < renderer.Length; i++)
+        SpriteRenderer[] spriteRenderers = enemy.GetComponentsInChildren<SpriteRenderer>(true);
+        for (int i = 0; i < spriteRenderers.Length; i++)
         {
-            renderer[i].sortingOrder -= slot * 50;
+            spriteRenderers[i].sortingOrder -= slot * 50;
         }
     }
 
@@ -571,15 +571,15 @@ public class CombatManager : MonoBehaviour
                 Ray raycast = _mainCamera.ScreenPointToRay(eventPosition);
                 Vector3 position = raycast.origin + raycast.direction;
 
-                Element.Type swordData = hero.Sword.Sword.ElementType;
+                Element.Type swordElement = hero.Sword.Sword.ElementType;
 
                 // Expects an entry in _effectPrefabs for every sword element; a missing one
                 // returns null here.
-                var effect = _effectPrefabs.Find(n => n.ElementType == swordData);
+                var effect = _effectPrefabs.Find(n => n.ElementType == swordElement);
                 GameObject prefab = effect.Prefabs[UnityEngine.Random.Range(0, effect.Prefabs.Count)];
                 // Assumes the target is an Enemy; any other pawn makes the cast null. A hit whose
                 // element differs from the enemy's element shows the ineffective-hit effect.
-                if (swordData != (target as Enemy).CurrentForm.ElementType)
+                if (swordElement != (target as Enemy).CurrentForm.ElementType)
                 {
                     prefab = _ineffectiveHitPrefab;
                 }
