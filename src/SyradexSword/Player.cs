@@ -136,12 +136,12 @@ namespace SyradexSword
         public void NewGameUp()
         {
             int playerEncountersWon = EncountersWon;
-            int lootPoints = Prestige;
+            int prestige = Prestige;
 
             // Runs its own save; a second save follows after the bonus.
             ResetBase(false);
 
-            Prestige = lootPoints;
+            Prestige = prestige;
             Prestige += 1;
 
             EncountersWon = playerEncountersWon;
