@@ -114,7 +114,7 @@ public class SwordCollection : MonoBehaviour, IArchivable
 
     public Sword GetSwordByTag(string swordTag)
     {
-        return _allSwords.FirstOrDefault(_ => _.Tag == swordTag);
+        return _allSwords.FirstOrDefault(sword => sword.Tag == swordTag);
     }
 
     public void AddSwordToInventory(string swordTag)
@@ -180,13 +180,13 @@ public class SwordCollection : MonoBehaviour, IArchivable
     /// Ignores level 0 swords; returns null when no sword of that element is above 0, and the first
     /// found on ties.
     /// </summary>
-    private Sword GetHeighestLevelOfType(Element.Type t)
+    private Sword GetHeighestLevelOfType(Element.Type elementType)
     {
         int level = 0;
         Sword toReturn = null;
         for (int i = 0; i < _inventorySwords.Count; i++)
         {
-            if (_inventorySwords[i].ElementType == t)
+            if (_inventorySwords[i].ElementType == elementType)
             {
                 if (_inventorySwords[i].Level > level)
                 {
