@@ -189,15 +189,15 @@ public class TutorialUIOverlay : MonoBehaviour
 			ShowMask(mask1Point, _mask1, _mask1SVGAnimator);
 			ShowMask(mask2Point, _mask2, _mask2SVGAnimator);
 
-			var a = mask1Point.Scale;
+			var mask1Scale = mask1Point.Scale;
 			// Mask 1 grows from the point's own size toward 4000 × 4000 as the curve runs, so the
 			// curve decides how much of the screen stays dark.
-			var b = new Vector2(4000f, 4000f);
+			var fullSize = new Vector2(4000f, 4000f);
 
 			// Stops any unfinished mask animation so its completion callback does not fire for the
 			// wrong state.
 			StopAllCoroutines();
-			StartCoroutine(AnimateMask(_mask1, a, b, _tweenIn, OnStateEntered));
+			StartCoroutine(AnimateMask(_mask1, mask1Scale, fullSize, _tweenIn, OnStateEntered));
 		}
 	}
 
@@ -228,10 +228,10 @@ public class TutorialUIOverlay : MonoBehaviour
 		else
 		{
 			var mask1Scale = state.TutorialUIPoints[0].Scale;
-			var current = new Vector2(4000f, 4000f);
+			var fullSize = new Vector2(4000f, 4000f);
 
 			StopAllCoroutines();
-			StartCoroutine(AnimateMask(_mask1, mask1Scale, current, _tweenOut, onExitStateDone));
+			StartCoroutine(AnimateMask(_mask1, mask1Scale, fullSize, _tweenOut, onExitStateDone));
 		}
 	}
 
@@ -262,12 +262,12 @@ public class TutorialUIOverlay : MonoBehaviour
 
 	}
 
-	private IEnumerator AnimateMask(RectTransform mask, Vector2 a, Vector2 b, AnimationCurve curve, Action onAnimationDone)
+	private IEnumerator AnimateMask(RectTransform mask, Vector2 startSize, Vector2 endSize, AnimationCurve curve, Action onAnimationDone)
 	{
-		// Only the size difference is taken, so the mask always grows from a; b never ends up
-		// smaller than a.
-		var differenceX = Mathf.Abs(b.x - a.x);
-		var differenceY = Mathf.Abs(b.y - a.y);
+		// Only the size difference is taken, so the mask always grows from startSize; endSize never
+		// ends up smaller than startSize.
+		var differenceX = Mathf.Abs(endSize.x - startSize.x);
+		var differenceY = Mathf.Abs(endSize.y - startSize.y);
 
 		var timer = 0f;
 
@@ -278,8 +278,8 @@ public class TutorialUIOverlay : MonoBehaviour
 
 			var delta = curve.Evaluate(timer);
 
-			var newX = a.x + differenceX * delta;
-			var newY = a.y + differenceY * delta;
+			var newX = startSize.x + differenceX * delta;
+			var newY = startSize.y + differenceY * delta;
 
 			mask.sizeDelta = new Vector2(newX, newY);
 
