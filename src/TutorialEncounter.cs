@@ -582,7 +582,7 @@ public class TutorialEncounter : MonoBehaviour
         TutorialUIPoint UIPoint = null;
 
         Element.Type element = _lastTappedEnemy.CurrentForm.ElementType;
-        int type = 0;
+        int slot = 0;
         int position = 0;
 
         int h, s;
@@ -597,10 +597,10 @@ public class TutorialEncounter : MonoBehaviour
                 SyradexSword.Sword sword = hero.GetSword(s == 0 ? hero.PrimarySword : hero.SecondarySword);
                 if (sword.ElementType == element)
                 {
-                    position = type;
+                    position = slot;
                     break;
                 }
-                type++;
+                slot++;
             }
 
             // The inner loop ended early on a match, so the outer one stops too.
