@@ -151,7 +151,7 @@ public class PlayerInventory : MonoBehaviour {
 
         // Heroes with fewer than two sword slots get an empty secondary slot that keeps its old
         // selection flag.
-        if (_selectedHero.SwordIndices.Length < 2) {
+        if (_selectedHero.SwordIndices.Length < Hero.SwordCount) {
             _secondarySword.UpdateItem();
         } else {
             _secondarySword.UpdateItem(_selectedHero.GetSword(_selectedHero.SecondarySword));
@@ -184,7 +184,7 @@ public class PlayerInventory : MonoBehaviour {
         if (_upgradeContainers.Length > 0) {
             _upgradeContainers[0].UpdateSword(_primarySword.GetSword(), this);
 
-            if (_selectedHero.SwordIndices.Length < 2) {
+            if (_selectedHero.SwordIndices.Length < Hero.SwordCount) {
                 _upgradeContainers[1].EmptySlot(this);
             } else {
                 _upgradeContainers[1].UpdateSword(_secondarySword.GetSword(), this);

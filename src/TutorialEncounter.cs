@@ -538,7 +538,7 @@ public class TutorialEncounter : MonoBehaviour
                 break;
             case TutorialIndex.Tutorial_Finished:
                 // Saving 5 makes Awake destroy this component the next time the encounter loads.
-                SyradexSword.Player.Instance.TutorialIndex = 5;
+                SyradexSword.Player.Instance.TutorialIndex = (int)TutorialProgression.Fight2Done;
                 _overlay.NextState();
                 break;
         }

@@ -149,7 +149,7 @@ namespace SyradexSword
             AbilityCharge = 0f;
 
             // Skips the tutorial for a repeat run.
-            TutorialIndex = 5;
+            TutorialIndex = (int)TutorialProgression.Fight2Done;
             VisitedFirstTown = true;
 
             SaveData.Save();
