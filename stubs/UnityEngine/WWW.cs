@@ -54,8 +54,7 @@ namespace UnityEngine
         {
             get
             {
-                byte[] data = bytes;
-                using (StreamReader reader = new StreamReader(new MemoryStream(data), Encoding.UTF8, true))
+                using (StreamReader reader = new StreamReader(new MemoryStream(bytes), Encoding.UTF8, true))
                 {
                     return reader.ReadToEnd();
                 }
