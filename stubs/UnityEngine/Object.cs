@@ -49,11 +49,11 @@ namespace UnityEngine
 
         public static bool operator ==(Object a, Object b)
         {
-            bool an = IsNull(a);
-            bool bn = IsNull(b);
-            if (an || bn)
+            bool aIsNull = IsNull(a);
+            bool bIsNull = IsNull(b);
+            if (aIsNull || bIsNull)
             {
-                return an && bn;
+                return aIsNull && bIsNull;
             }
             return ReferenceEquals(a, b);
         }
