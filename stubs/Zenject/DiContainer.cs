@@ -253,7 +253,7 @@ namespace Zenject
             {
                 return info.Instance;
             }
-            object key = info.Prefab != null ? (object)info.Prefab : info.ConcreteType;
+            object key = info.Prefab != null ? info.Prefab : info.ConcreteType;
             if (info.Single && _singletons.TryGetValue(key, out object existing))
             {
                 return existing;
@@ -324,7 +324,7 @@ namespace Zenject
             }
             InjectGameObject(clone);
             clone.SetActive(wasActive);
-            return typeof(GameObject) == info.ConcreteType ? (object)clone : clone.GetComponentInChildren(info.ConcreteType);
+            return typeof(GameObject) == info.ConcreteType ? clone : clone.GetComponentInChildren(info.ConcreteType);
         }
     }
 
