@@ -72,9 +72,9 @@ public class QuestController : MonoBehaviour
         // to a tile.
         var activeQuestTiles = new List<MapTile>(activeQuests.Count);
         for (int i = 0; i < activeQuests.Count; i++) {
-            var _tile = grid.TileAt(activeQuests[i]);
-            if (_tile)
-                activeQuestTiles.Add(_tile);
+            var questTile = grid.TileAt(activeQuests[i]);
+            if (questTile)
+                activeQuestTiles.Add(questTile);
             else
                 break;
         }
@@ -135,12 +135,12 @@ public class QuestController : MonoBehaviour
             // Retries until it finds an unused tile; count never exceeds the candidates as long as
             // the percentage stays at or below 1.
             for (int i = 0; i < count; i++) {
-                MapTile tile2 = _possibleScatteredQuests.PickElement();
-                while (_activeScatteredQuests.Contains(tile2)) {
-                    tile2 = _possibleScatteredQuests.PickElement();
+                MapTile scatteredTile = _possibleScatteredQuests.PickElement();
+                while (_activeScatteredQuests.Contains(scatteredTile)) {
+                    scatteredTile = _possibleScatteredQuests.PickElement();
                 }
-                _activeScatteredQuests.Add(tile2);
-                CreateQuest(tile2, QuestState.Show);
+                _activeScatteredQuests.Add(scatteredTile);
+                CreateQuest(scatteredTile, QuestState.Show);
             }
         }
 
@@ -233,8 +233,8 @@ public class QuestController : MonoBehaviour
     public MapTile FindStoryQuestTile() {
         List<MapTile> warpTiles = new List<MapTile>();
 
-        var myDictionary = _kingdomController.KingdomGrid.Tiles;
-        foreach (var item in myDictionary) {
+        var tiles = _kingdomController.KingdomGrid.Tiles;
+        foreach (var item in tiles) {
             if (item.Value.IsActiveStoryQuest())
                 return item.Value;
 
@@ -279,10 +279,10 @@ public class QuestController : MonoBehaviour
         if (_possibleScatteredQuests.Count > 0)
             return;
 
-        Dictionary<CubeIndex, MapTile> myDictionary = _kingdomController.KingdomGrid.Tiles;
+        Dictionary<CubeIndex, MapTile> tiles = _kingdomController.KingdomGrid.Tiles;
         var townsTiles = new List<MapTile>();
 
-        foreach (var item in myDictionary) {
+        foreach (var item in tiles) {
             if (item.Value.IsRevealed()) {
                 if(item.Value.IsTown())
                     townsTiles.Add(item.Value);
@@ -329,10 +329,10 @@ public class QuestController : MonoBehaviour
         // The indicator tracks the tile while it is revealed or when no on-spot marker is wanted.
         _storyQuestIndicator.ChangeTrackingTarget(tile.transform, tile.IsRevealed() || !showMarkerOnSpot);
         // The position is saved in map space, unscaled on x and z so it fits the world map scale.
-        Vector3 totalWP = tile.transform.position - _worldmap.position;
-        totalWP.x /= _worldmap.localScale.x;
-        totalWP.z /= _worldmap.localScale.z;
-        MapDataController.Instance.StoryQuestPosition = totalWP;
+        Vector3 worldPosition = tile.transform.position - _worldmap.position;
+        worldPosition.x /= _worldmap.localScale.x;
+        worldPosition.z /= _worldmap.localScale.z;
+        MapDataController.Instance.StoryQuestPosition = worldPosition;
     }
 
     List<MapTile> GetQuestNeighbours(Grid grid, CubeIndex center) {
