@@ -35,7 +35,7 @@ public class QuestController : MonoBehaviour
     QuestItem _selectedQuest;
 
     /// <summary>
-    /// Share of candidate tiles that get a scattered quest; 20 candidates give 4 quests.
+    /// Share of candidate tiles that get a scattered quest; 20 candidates give 3 quests.
     /// </summary>
     float _scatterPercentage = 0.15f;
 
