@@ -63,8 +63,8 @@ public class MapTile : Tile
             FillTile();
     }
 
-    public void AddCloud(GameObject obj) {
-        _cloud = obj;
+    public void AddCloud(GameObject cloud) {
+        _cloud = cloud;
         _cloud.transform.position = transform.position;
         // Rows with higher y and lower x draw in front, so clouds overlap in hex order; for
         // example index (2,5) gives 77 + 5 - 2 = 80.
@@ -165,8 +165,8 @@ public class MapTile : Tile
         MapDataController.Instance.RevealTile(_kingdom.Kingdom, _childIndex);
     }
 
-    IEnumerator DestroyCloud(GameObject obj) {
-        var cloudsSprites = obj.GetComponentsInChildren<SVGRenderer>();
+    IEnumerator DestroyCloud(GameObject cloud) {
+        var cloudsSprites = cloud.GetComponentsInChildren<SVGRenderer>();
         // Alpha starts at 0.7 to 1 and falls three times per second, so the fade lasts roughly
         // 0.23 to 0.33 seconds.
         float timer = Random.Range(0.7f, 1f);
@@ -183,6 +183,6 @@ public class MapTile : Tile
             color.a = timer;
             yield return null;
         }
-        Destroy(obj);
+        Destroy(cloud);
     }
 }
