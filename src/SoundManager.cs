@@ -63,8 +63,8 @@ public class SoundManager : MonoBehaviour {
 	}
 
 
-	public static void CrossFadeMusic(AudioClip audioName) {
-		CrossFadeMusic(audioName, 1f, true);
+	public static void CrossFadeMusic(AudioClip audioClip) {
+		CrossFadeMusic(audioClip, 1f, true);
 	}
 
 	public static void CrossFadeMusic(AudioClip audioClip, float duration, bool keepPlaying = false) {
