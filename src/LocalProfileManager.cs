@@ -55,9 +55,7 @@ public class LocalProfileManager : IDisposable {
 
 		try {
 			var json = File.ReadAllText(filePath);
-			var unserializedSettings = _jsonDeserializer.Deserialize<T>(json);
-
-			return unserializedSettings;
+			return _jsonDeserializer.Deserialize<T>(json);
 		} catch (Exception e) {
 			Debug.LogErrorFormat("Error while reading to profile: {0}", e);
 			return default(T);

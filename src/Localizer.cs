@@ -135,9 +135,7 @@ public class Localizer
         }
 
         // A missing asset yields empty text, which parses to an empty table.
-        var file = textAsset != null ? textAsset.text : string.Empty;
-
-        return file;
+        return textAsset != null ? textAsset.text : string.Empty;
     }
 
     public static string GetDefaultLanguageId()

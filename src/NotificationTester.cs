@@ -28,7 +28,7 @@ public class NotificationTester:MonoBehaviour
     public void ScheduleDaily(int seconds)
     {
         var time = DateTime.Now + TimeSpan.FromSeconds(seconds);
-        var id = _notifications.ScheduleDailyNotification(
+        _notifications.ScheduleDailyNotification(
             time, 
             _notificationText,
             _notificationTitle);
@@ -37,7 +37,7 @@ public class NotificationTester:MonoBehaviour
 	public void Schedule(int seconds)
     {
         var time = DateTime.Now + TimeSpan.FromSeconds(seconds);
-        var id = _notifications.ScheduleNotification(
+        _notifications.ScheduleNotification(
             time, 
             _notificationText,
             _notificationTitle);

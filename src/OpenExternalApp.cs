@@ -36,8 +36,6 @@ public class OpenExternalApp : MonoBehaviour
     {
         bool failed = false;
 
-        string url = _androidUrl;
-        
         AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 
         AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
@@ -52,7 +50,7 @@ public class OpenExternalApp : MonoBehaviour
         try
         {
             // An exception here opens the store page instead of launching the app.
-            launchIntent = packageManager.Call<AndroidJavaObject>("getLaunchIntentForPackage", url);
+            launchIntent = packageManager.Call<AndroidJavaObject>("getLaunchIntentForPackage", _androidUrl);
         }
         catch (Exception e)
         {

@@ -75,8 +75,7 @@ public class RecapController : MonoBehaviour
         // Falls back to device UTC when network time cannot be read.
         try
         {
-            DateTime netTime = NetworkTime.GetTime();
-            currentTime = netTime;
+            currentTime = NetworkTime.GetTime();
         }
         catch(Exception)
         {

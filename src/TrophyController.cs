@@ -50,8 +50,7 @@ public class TrophyController : MonoBehaviour, IArchivable
         {
             string valueTag = statistics[i].Tag;
             // Only tags defined in the statistics asset are restored; missing keys become 0.
-            float value = archive.LoadFloat(valueTag, 0f);
-            _values[valueTag] = value;
+            _values[valueTag] = archive.LoadFloat(valueTag, 0f);
         }
 
         for (int i = 0; i < _trophies.Length; i++)
