@@ -265,7 +265,7 @@ public class Localizer
             // second '|' is dropped.
             var splittedLine = line.Split('|');
             string tag = splittedLine[0];
-            string s = splittedLine[1];
+            string localizedText = splittedLine[1];
 
             // The first definition of a duplicate tag wins.
             if (strings.ContainsKey(tag))
@@ -275,7 +275,7 @@ public class Localizer
             else
             {
                 // The two-character sequence \n in the file becomes a real line break.
-                strings.Add(tag, s.Replace("\\n", "\n"));
+                strings.Add(tag, localizedText.Replace("\\n", "\n"));
             }
         }
 
