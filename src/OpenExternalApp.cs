@@ -52,7 +52,7 @@ public class OpenExternalApp : MonoBehaviour
             // An exception here opens the store page instead of launching the app.
             launchIntent = packageManager.Call<AndroidJavaObject>("getLaunchIntentForPackage", _androidUrl);
         }
-        catch (Exception e)
+        catch (Exception)
         {
             failed = true;
         }
