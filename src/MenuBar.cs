@@ -35,7 +35,7 @@ public class MenuBar : MonoBehaviour {
         // 2.
         if (Player.Instance.TutorialIndex <= 2) {
             Player.Instance.TutorialIndex = 2;
-            SceneLoader.Instance.LoadScene("KingdomTutorial", Color.black);
+            SceneLoader.Instance.LoadScene(WorldLoader.TutorialKingdomScene, Color.black);
         } else {
             WorldLoader.Instance.LoadLastKingdom(Color.black);
         }
