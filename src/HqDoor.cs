@@ -15,7 +15,7 @@ public class HqDoor : MonoBehaviour
         if(Player.Instance.TutorialIndex < (int)TutorialProgression.Fight2Done)
         {
             WorldLoader.Instance.ResetFocusId();
-            SceneLoader.Instance.LoadScene("KingdomTutorial", true, true);
+            SceneLoader.Instance.LoadScene(WorldLoader.TutorialKingdomScene, true, true);
         }
         else
         {
