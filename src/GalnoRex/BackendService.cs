@@ -234,7 +234,7 @@ namespace GalnoRex
         public IPromise<BackendConfigVO.CountryConfig> GetCountryConfig(string countryCode)
         {
             // Reads the _backendConfig field that the download stored, not the resolved value.
-            return GetBackendConfig().Then(country => _backendConfig.GetCountryConfig(countryCode));
+            return GetBackendConfig().Then(config => _backendConfig.GetCountryConfig(countryCode));
         }
 
         public IPromise<string> GetCountryCode(string fallback = "US")
@@ -252,8 +252,8 @@ namespace GalnoRex
                 {
                     // Any non-200 status, transport failure or empty body gives the fallback. The
                     // promise is never rejected.
-                    var code = r.StatusCode == System.Net.HttpStatusCode.OK && r.Data != null;
-                    promise.Resolve(code ? r.Data.data : fallback);
+                    var hasCode = r.StatusCode == System.Net.HttpStatusCode.OK && r.Data != null;
+                    promise.Resolve(hasCode ? r.Data.data : fallback);
                 });
             });
             return promise;
