@@ -274,7 +274,7 @@ namespace GalnoRex
  
         private IPromise StartLoginChain()
         {
-            var p = GetMelveviaToken()
+            var loginChain = GetMelveviaToken()
                 .Then(melveviaToken => GetGalnoRexToken(melveviaToken))
                 .Then(() => _playerController.SyncPlayerState())
                 .Then(() => _contentManager.SyncAllContent());
@@ -282,7 +282,7 @@ namespace GalnoRex
             // again; a chain that an auth error or a logout has started anew leaves it to the new one.
             var loggedIn = _loggedInPromise;
             var melveviaLoggedIn = _melveviaLoggedInPromise;
-            p.Done(loggedIn.Resolve, ex =>
+            loginChain.Done(loggedIn.Resolve, ex =>
             {
                 if (_melveviaLoggedInPromise == melveviaLoggedIn && loggedIn.CurState == PromiseState.Pending)
                 {
@@ -290,7 +290,7 @@ namespace GalnoRex
                     loggedIn.Reject(ex);
                 }
             });
-            return p;
+            return loginChain;
         }
  
         private bool IsLoginInProgress()
