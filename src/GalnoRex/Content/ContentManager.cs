@@ -46,9 +46,8 @@ namespace GalnoRex.Content
             // Any rejected syncable is logged and swallowed by the Catch, so the returned promise
             // still resolves and login is not blocked.
             var syncPromises = _registeredSyncables.Select(syncable => syncable.SyncContent(this));
-            var p = Promise.All(syncPromises)
+            return Promise.All(syncPromises)
                 .Catch(Debug.LogException);
-            return p;
         }
  
         /// <summary>
@@ -61,11 +60,9 @@ namespace GalnoRex.Content
             var syncPromises = _earlySyncables.Select(syncable => syncable.SyncContent(this));
             // Bundled files are copied into the content folder first, so an early sync that finds
             // a matching timestamp can read them from disk.
-            var p = PreCacheContentItems()
+            return PreCacheContentItems()
                 .ThenAll(() => syncPromises)
                 .Catch(Debug.LogException);
- 
-            return p;
         }
  
         /// <summary>
