@@ -84,10 +84,10 @@ namespace GalnoRex
                 return;
             }
 
-            foreach (var pair in events)
+            foreach (var backendEvent in events)
             {
-                var eventName = pair.name;
-                var eventData= pair.data;
+                var eventName = backendEvent.name;
+                var eventData= backendEvent.data;
 
                 // Events with names not in the map are skipped without logging.
                 if (!_eventNameMap.ContainsKey(eventName))
