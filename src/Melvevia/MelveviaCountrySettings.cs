@@ -57,8 +57,8 @@ namespace Melvevia
         {
             // Case-insensitive match; an empty entry in the list never counts as a match because
             // of the null-or-empty check.
-            var country = _languageCodes.FirstOrDefault(s => string.Equals(s, languageCode, System.StringComparison.OrdinalIgnoreCase));
-            return !string.IsNullOrEmpty(country);
+            var matchingCode = _languageCodes.FirstOrDefault(s => string.Equals(s, languageCode, System.StringComparison.OrdinalIgnoreCase));
+            return !string.IsNullOrEmpty(matchingCode);
         }
 
         #region Properties
