@@ -36,8 +36,7 @@ namespace GalnoRex.Content {
 		}
 
 		/// <summary>
-		/// For other content types the name falls back to the enum name, for example "sword" style
-		/// text.
+		/// For other content types the name falls back to the enum name, for example "episode".
 		/// </summary>
 		public string GetNameForContent(uint id, ContentType contentType) {
 			switch (contentType) {
