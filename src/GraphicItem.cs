@@ -20,7 +20,7 @@ public class GraphicItem : MonoBehaviour
             return;
         }
 
-        if (itemRender.overrideSorter == true)
+        if (itemRender.overrideSorter)
         {
             return;
         }
