@@ -19,21 +19,6 @@ namespace RSG
             Promise.Track(this);
         }
 
-        public Promise(Action<Action<T>, Action<Exception>> resolver) : this()
-        {
-            try
-            {
-                resolver(Resolve, Reject);
-            }
-            catch (Exception ex)
-            {
-                if (CurState == PromiseState.Pending)
-                {
-                    Reject(ex);
-                }
-            }
-        }
-
         public int Id { get; private set; }
 
         public string Name { get; private set; }

@@ -25,21 +25,6 @@ namespace RSG
             Track(this);
         }
 
-        public Promise(Action<Action, Action<Exception>> resolver) : this()
-        {
-            try
-            {
-                resolver(Resolve, Reject);
-            }
-            catch (Exception ex)
-            {
-                if (CurState == PromiseState.Pending)
-                {
-                    Reject(ex);
-                }
-            }
-        }
-
         public int Id { get; private set; }
 
         public string Name { get; private set; }
