@@ -1,6 +1,5 @@
 // Stand-in for the RSG C-Sharp-Promise library (v1.3 API): the consuming side of a promise for a value.
 using System;
-using System.Collections.Generic;
 
 namespace RSG
 {
@@ -23,8 +22,6 @@ namespace RSG
         IPromise<U> Then<U>(Func<T, U> transform);
 
         IPromise<U> Then<U>(Func<T, IPromise<U>> onResolved);
-
-        IPromise ThenAll(Func<T, IEnumerable<IPromise>> chain);
 
         IPromise Finally(Action onComplete);
     }

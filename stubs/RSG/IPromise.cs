@@ -23,7 +23,5 @@ namespace RSG
         IPromise<U> Then<U>(Func<IPromise<U>> onResolved);
 
         IPromise ThenAll(Func<IEnumerable<IPromise>> chain);
-
-        IPromise Finally(Action onComplete);
     }
 }

@@ -39,46 +39,6 @@ namespace RSG
             return promise;
         }
 
-        public static IPromise<IEnumerable<T>> All(params IPromise<T>[] promises)
-        {
-            return All((IEnumerable<IPromise<T>>)promises);
-        }
-
-        public static IPromise<IEnumerable<T>> All(IEnumerable<IPromise<T>> promises)
-        {
-            var list = promises.ToList();
-            var values = new T[list.Count];
-            var result = new Promise<IEnumerable<T>>();
-            if (list.Count == 0)
-            {
-                result.Resolve(values);
-                return result;
-            }
-            var remaining = list.Count;
-            for (var i = 0; i < list.Count; i++)
-            {
-                var index = i;
-                list[i].Done(
-                    value =>
-                    {
-                        values[index] = value;
-                        remaining--;
-                        if (remaining == 0 && result.CurState == PromiseState.Pending)
-                        {
-                            result.Resolve(values);
-                        }
-                    },
-                    ex =>
-                    {
-                        if (result.CurState == PromiseState.Pending)
-                        {
-                            result.Reject(ex);
-                        }
-                    });
-            }
-            return result;
-        }
-
         public static IPromise<T> Race(params IPromise<T>[] promises)
         {
             return Race((IEnumerable<IPromise<T>>)promises);
@@ -210,11 +170,6 @@ namespace RSG
             var result = new Promise<U>();
             AddHandlers(value => Promise.Chain(result, () => onResolved(value)), result.Reject);
             return result;
-        }
-
-        public IPromise ThenAll(Func<T, IEnumerable<IPromise>> chain)
-        {
-            return Then(value => Promise.All(chain(value)));
         }
 
         public IPromise Finally(Action onComplete)

@@ -168,15 +168,6 @@ namespace RSG
             return Then(() => All(chain()));
         }
 
-        public IPromise Finally(Action onComplete)
-        {
-            var result = new Promise();
-            AddHandlers(
-                () => RunThenResolve(result, onComplete),
-                ex => RunThenResolve(result, onComplete));
-            return result;
-        }
-
         internal static int NextId()
         {
             return ++_nextId;
