@@ -16,7 +16,6 @@ namespace RSG
         {
             CurState = PromiseState.Pending;
             Id = Promise.NextId();
-            Promise.Track(this);
         }
 
         public int Id { get; private set; }
@@ -203,7 +202,6 @@ namespace RSG
                 throw new PromiseStateException("Attempt to settle a promise that is already in state: " + CurState + ", a promise can only be settled when it is still in state: " + PromiseState.Pending);
             }
             CurState = state;
-            Promise.Untrack(this);
         }
 
         private void ClearHandlers()

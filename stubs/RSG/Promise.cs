@@ -1,4 +1,4 @@
-// Stand-in for the RSG C-Sharp-Promise library (v1.3 API): a promise without a value, plus the shared tracking and unhandled-exception statics.
+// Stand-in for the RSG C-Sharp-Promise library (v1.3 API): a promise without a value, plus the shared id and unhandled-exception statics.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,13 +8,10 @@ namespace RSG
     public class Promise : IPromise, IPendingPromise, IPromiseInfo
     {
         private static int _nextId;
-        private static readonly List<IPromiseInfo> _pendingPromises = new List<IPromiseInfo>();
 
         private Exception _rejectionException;
         private List<Action> _resolveHandlers = new List<Action>();
         private List<Action<Exception>> _rejectHandlers = new List<Action<Exception>>();
-
-        public static bool EnablePromiseTracking = false;
 
         public static event EventHandler<ExceptionEventArgs> UnhandledException;
 
@@ -22,7 +19,6 @@ namespace RSG
         {
             CurState = PromiseState.Pending;
             Id = NextId();
-            Track(this);
         }
 
         public int Id { get; private set; }
@@ -31,9 +27,13 @@ namespace RSG
 
         public PromiseState CurState { get; private set; }
 
+        /// <summary>
+        /// Always empty: the library lists pending promises only once EnablePromiseTracking is set, which the game
+        /// never does.
+        /// </summary>
         public static IEnumerable<IPromiseInfo> GetPendingPromises()
         {
-            return _pendingPromises.ToList();
+            return Enumerable.Empty<IPromiseInfo>();
         }
 
         public static IPromise Resolved()
@@ -173,19 +173,6 @@ namespace RSG
             return ++_nextId;
         }
 
-        internal static void Track(IPromiseInfo promise)
-        {
-            if (EnablePromiseTracking)
-            {
-                _pendingPromises.Add(promise);
-            }
-        }
-
-        internal static void Untrack(IPromiseInfo promise)
-        {
-            _pendingPromises.Remove(promise);
-        }
-
         internal static void PropagateUnhandledException(object sender, Exception ex)
         {
             var handler = UnhandledException;
@@ -262,7 +249,6 @@ namespace RSG
                 throw new PromiseStateException("Attempt to settle a promise that is already in state: " + CurState + ", a promise can only be settled when it is still in state: " + PromiseState.Pending);
             }
             CurState = state;
-            Untrack(this);
         }
 
         private void ClearHandlers()
