@@ -6,7 +6,6 @@ namespace Zenject
 {
     public class BindInfo
     {
-        public readonly Type ContractType;
         public Type ConcreteType;
         public object Instance;
         public bool HasInstance;
@@ -21,7 +20,6 @@ namespace Zenject
 
         public BindInfo(Type contractType)
         {
-            ContractType = contractType;
             ConcreteType = contractType;
         }
     }

@@ -146,18 +146,16 @@ namespace Zenject
             {
                 foreach (FieldInfo field in t.GetFields(flags))
                 {
-                    InjectAttribute attribute = field.GetCustomAttribute<InjectAttribute>();
-                    if (attribute != null)
+                    if (field.IsDefined(typeof(InjectAttribute), true))
                     {
-                        field.SetValue(target, Resolve(field.FieldType, target.GetType(), attribute.Optional));
+                        field.SetValue(target, Resolve(field.FieldType, target.GetType(), false));
                     }
                 }
                 foreach (PropertyInfo property in t.GetProperties(flags))
                 {
-                    InjectAttribute attribute = property.GetCustomAttribute<InjectAttribute>();
-                    if (attribute != null)
+                    if (property.IsDefined(typeof(InjectAttribute), true))
                     {
-                        property.SetValue(target, Resolve(property.PropertyType, target.GetType(), attribute.Optional));
+                        property.SetValue(target, Resolve(property.PropertyType, target.GetType(), false));
                     }
                 }
             }

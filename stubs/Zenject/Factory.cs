@@ -3,11 +3,6 @@ using System;
 
 namespace Zenject
 {
-    public interface IFactory<TParam1, TValue>
-    {
-        TValue Create(TParam1 param);
-    }
-
     /// <summary>What the container hands a factory it makes: how to make one value from the Create parameters.</summary>
     internal interface IProvidedFactory
     {
@@ -15,7 +10,7 @@ namespace Zenject
     }
 
     /// <summary>Each Create makes a new TValue as its binding says; the parameter is injected into it.</summary>
-    public abstract class Factory<TParam1, TValue> : IFactory<TParam1, TValue>, IProvidedFactory
+    public abstract class Factory<TParam1, TValue> : IProvidedFactory
     {
         private Func<object[], object> _provider;
 
@@ -38,12 +33,6 @@ namespace Zenject
         public FactoryFromBinder(BindInfo factoryInfo, BindInfo product) : base(factoryInfo)
         {
             _product = product;
-        }
-
-        public ConditionBinder FromPrefab(UnityEngine.Object prefab)
-        {
-            _product.Prefab = prefab;
-            return this;
         }
 
         /// <summary>The prefab that Resources.Load finds at the path when a value is made.</summary>

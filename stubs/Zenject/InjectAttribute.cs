@@ -6,8 +6,5 @@ namespace Zenject
     [AttributeUsage(AttributeTargets.Constructor | AttributeTargets.Method | AttributeTargets.Field | AttributeTargets.Property | AttributeTargets.Parameter)]
     public class InjectAttribute : Attribute
     {
-        public bool Optional { get; set; }
-
-        public object Id { get; set; }
     }
 }

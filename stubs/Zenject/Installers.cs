@@ -5,8 +5,6 @@ namespace Zenject
 {
     public interface IInstaller
     {
-        bool IsEnabled { get; }
-
         void InstallBindings();
     }
 
@@ -18,11 +16,6 @@ namespace Zenject
         protected DiContainer Container
         {
             get { return _container; }
-        }
-
-        public virtual bool IsEnabled
-        {
-            get { return true; }
         }
 
         public abstract void InstallBindings();
@@ -42,11 +35,6 @@ namespace Zenject
             get { return _container; }
         }
 
-        public virtual bool IsEnabled
-        {
-            get { return true; }
-        }
-
         public abstract void InstallBindings();
     }
 
@@ -58,11 +46,6 @@ namespace Zenject
         protected DiContainer Container
         {
             get { return _container; }
-        }
-
-        public virtual bool IsEnabled
-        {
-            get { return enabled; }
         }
 
         public abstract void InstallBindings();
