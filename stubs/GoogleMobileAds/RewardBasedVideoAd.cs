@@ -7,9 +7,9 @@ namespace GoogleMobileAds.Api
     /// <summary>
     /// The rewarded video ad. Every LoadAd is recorded and fails with "No fill", so IsLoaded stays false and Show does
     /// nothing. A test may make an ad ready with SimulateLoaded and arm a reward with SimulateReward; Show on a ready
-    /// ad then raises OnAdOpening and OnAdStarted, OnAdRewarded only if a reward was armed, and OnAdClosed, and the ad
-    /// is used up. A test may also make a load fail with SimulateFailedToLoad. Events are raised on the caller's thread,
-    /// during the call.
+    /// ad then raises OnAdStarted, OnAdRewarded only if a reward was armed, and OnAdClosed, and the ad is used up. A
+    /// test may also make a load fail with SimulateFailedToLoad. Events are raised on the caller's thread, during the
+    /// call.
     /// </summary>
     public class RewardBasedVideoAd
     {
@@ -30,11 +30,7 @@ namespace GoogleMobileAds.Api
             get { return _instance; }
         }
 
-        public event EventHandler<EventArgs> OnAdLoaded;
-
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-
-        public event EventHandler<EventArgs> OnAdOpening;
 
         public event EventHandler<EventArgs> OnAdStarted;
 
@@ -79,7 +75,6 @@ namespace GoogleMobileAds.Api
             ShownCount++;
             Reward reward = _armedReward;
             _armedReward = null;
-            Raise(OnAdOpening);
             Raise(OnAdStarted);
             if (reward != null && OnAdRewarded != null)
             {
@@ -88,11 +83,10 @@ namespace GoogleMobileAds.Api
             Raise(OnAdClosed);
         }
 
-        /// <summary>Test only: an ad becomes ready for the next Show, and OnAdLoaded is raised.</summary>
+        /// <summary>Test only: an ad becomes ready for the next Show.</summary>
         public void SimulateLoaded()
         {
             _loaded = true;
-            Raise(OnAdLoaded);
         }
 
         /// <summary>Test only: the next ad shown is watched to the end and pays this reward (OnAdRewarded, before OnAdClosed).</summary>
