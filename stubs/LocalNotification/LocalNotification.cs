@@ -12,32 +12,20 @@ public static class LocalNotification
     public static void SendRepeatingNotification(int id, TimeSpan delay, long timeout, string title, string message, Color32 bgColor)
     {
         Repeating.RemoveAll(n => n.Id == id);
-        Repeating.Add(new RepeatingNotification(id, delay, TimeSpan.FromSeconds(timeout), title, message, bgColor));
+        Repeating.Add(new RepeatingNotification(id, TimeSpan.FromSeconds(timeout)));
     }
 
-    /// <summary>A repeating notification sent to LocalNotification (the stand-in's record, test-facing).</summary>
+    /// <summary>A repeating notification sent to LocalNotification: its id and interval (the stand-in's record, test-facing).</summary>
     public sealed class RepeatingNotification
     {
-        public RepeatingNotification(int id, TimeSpan delay, TimeSpan interval, string title, string message, Color32 color)
+        public RepeatingNotification(int id, TimeSpan interval)
         {
             Id = id;
-            Delay = delay;
             Interval = interval;
-            Title = title;
-            Message = message;
-            Color = color;
         }
 
         public int Id { get; private set; }
 
-        public TimeSpan Delay { get; private set; }
-
         public TimeSpan Interval { get; private set; }
-
-        public string Title { get; private set; }
-
-        public string Message { get; private set; }
-
-        public Color32 Color { get; private set; }
     }
 }

@@ -43,28 +43,22 @@ namespace Prime31
         /// <summary>Records the share (a device would open its share sheet).</summary>
         public static void shareWithNativeShareIntent(string text, string subject, string chooserTitle, string pathToImage = null)
         {
-            Shares.Add(new ShareRequest(text, subject, chooserTitle, pathToImage));
+            Shares.Add(new ShareRequest(text, subject));
             UnityEngine.Debug.Log("EtceteraAndroid: share \"" + subject + "\" (" + (text == null ? 0 : text.Length) + " characters)");
         }
     }
 
-    /// <summary>A share asked of EtceteraAndroid (the stand-in's record, test-facing).</summary>
+    /// <summary>A share asked of EtceteraAndroid: its text and subject (the stand-in's record, test-facing).</summary>
     public sealed class ShareRequest
     {
-        public ShareRequest(string text, string subject, string chooserTitle, string pathToImage)
+        public ShareRequest(string text, string subject)
         {
             Text = text;
             Subject = subject;
-            ChooserTitle = chooserTitle;
-            PathToImage = pathToImage;
         }
 
         public string Text { get; private set; }
 
         public string Subject { get; private set; }
-
-        public string ChooserTitle { get; private set; }
-
-        public string PathToImage { get; private set; }
     }
 }
