@@ -12,7 +12,7 @@ namespace FullSerializer
         {
             if (string.IsNullOrEmpty(input))
             {
-                throw fsResult.Fail("No input").AsException;
+                throw new Exception("No input");
             }
             try
             {

@@ -1,6 +1,4 @@
 // Stand-in for FullSerializer's fsResult: whether a serializer step succeeded, and why not.
-using System;
-
 namespace FullSerializer
 {
     public struct fsResult
@@ -25,11 +23,6 @@ namespace FullSerializer
         public bool Failed
         {
             get { return _error != null; }
-        }
-
-        internal Exception AsException
-        {
-            get { return Failed ? new Exception(_error) : null; }
         }
 
         internal static fsResult Fail(string error)
