@@ -91,9 +91,16 @@ public class PlayerMenuTests
         return menu;
     }
 
-    /// <summary>The player menu (addToScene puts more in it), loaded through a black transition, its first two frames run.</summary>
-    internal static Menu OpenMenu(System.Action<GameObject, Menu> addToScene = null)
+    /// <summary>
+    /// A player with the accordion spare, at the tutorial step and with the splints, in the player menu (addToScene puts
+    /// more in it), loaded through a black transition, its first two frames run.
+    /// </summary>
+    internal static Menu OpenMenu(int tutorialIndex, float splints, System.Action<GameObject, Menu> addToScene = null)
     {
+        World.Start();
+        CollectSwords();
+        Player.Instance.TutorialIndex = tutorialIndex;
+        Player.Instance.Splints = splints;
         Menu menu = FillMenu(addToScene);
         SceneLoader.Instance.LoadScene("PlayerMenu", Color.black);
         World.WaitForScene("PlayerMenu");
@@ -157,11 +164,7 @@ public class PlayerMenuTests
     [Fact]
     public void DroppingASwordOnASlotEquipsItAndAnUpgradeSpendsItsSplints()
     {
-        World.Start();
-        CollectSwords();
-        Player.Instance.TutorialIndex = 3;
-        Player.Instance.Splints = 50f;
-        Menu menu = OpenMenu();
+        Menu menu = OpenMenu(3, 50f);
         CarouselSword spare = menu.Carousel.Container.GetComponentInChildren<CarouselSword>();
         Sword accordion = spare.GetSword();
 
@@ -191,11 +194,7 @@ public class PlayerMenuTests
     [Fact]
     public void AnUpgradeNeedsEnoughSplintsAndADropOnTheSlotBeingDraggedChangesNothing()
     {
-        World.Start();
-        CollectSwords();
-        Player.Instance.TutorialIndex = 3;
-        Player.Instance.Splints = 25f;
-        Menu menu = OpenMenu();
+        Menu menu = OpenMenu(3, 25f);
         Sword broadsword = menu.Slots[0].GetSword();
         int drops = 0;
         menu.Slots[0].GetComponent<CarouselSwordItemDrop>().OnSwordDrop.AddListener(() => drops++);

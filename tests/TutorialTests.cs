@@ -602,15 +602,6 @@ public class TutorialTests
             ("_overlay", Overlay(root, 8, menu.Controller.GetComponentInChildren<Camera>(true), null)));
     }
 
-    private static PlayerMenuTests.Menu OpenMenuTutorial(int tutorialIndex)
-    {
-        World.Start();
-        SwordCollection.Instance.AddSwordToInventory("accordion");
-        Player.Instance.TutorialIndex = tutorialIndex;
-        Player.Instance.Splints = 1000f;
-        return PlayerMenuTests.OpenMenu(AddMenuTutorial);
-    }
-
     private static string MenuStep()
     {
         return World.Get(Object.FindObjectOfType<TutorialPlayerMenu>(), "_sequence").ToString();
@@ -619,7 +610,7 @@ public class TutorialTests
     [Fact]
     public void TheMenuTutorialLeadsThroughEquippingUpgradingAndSwappingToTheExit()
     {
-        PlayerMenuTests.Menu menu = OpenMenuTutorial(1);
+        PlayerMenuTests.Menu menu = PlayerMenuTests.OpenMenu(1, 1000f, AddMenuTutorial);
         Sword accordion = SwordCollection.Instance.GetSwordByTag("accordion");
         Button back = (Button)World.Get(Object.FindObjectOfType<TutorialPlayerMenu>(), "_backButton");
 
@@ -663,7 +654,7 @@ public class TutorialTests
     [Fact]
     public void FromStepTwoOnTheMenuHasNoTutorial()
     {
-        PlayerMenuTests.Menu menu = OpenMenuTutorial(2);
+        PlayerMenuTests.Menu menu = PlayerMenuTests.OpenMenu(2, 1000f, AddMenuTutorial);
 
         Assert.Null(Object.FindObjectOfType<TutorialPlayerMenu>());
         Assert.False(menu.Characters[1].GetBool("Active"));
