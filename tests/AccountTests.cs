@@ -285,8 +285,7 @@ public class AccountTests
         GameObject panel = new GameObject("Panel");
         Text current = new GameObject("Text").AddComponent<Text>();
         CountryCodeDetectOverrideView view = Program.Child<CountryCodeDetectOverrideView>(holder, ("_panel", panel), ("_currentOverrideText", current));
-        container.InjectGameObject(holder);
-        holder.SetActive(true);
+        Open(holder);
         view.SetVisible(false);
         Touch finger = new Touch { phase = TouchPhase.Stationary };
         Input.SimulateTouches(finger, finger, finger);

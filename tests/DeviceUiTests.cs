@@ -44,8 +44,7 @@ public class DeviceUiTests
         int[] pageClicks = { 0 };
         Button popup = BackButton(screen, 5, popupClicks);
         Button page = BackButton(screen, 1, pageClicks);
-        World.Container.InjectGameObject(screen);
-        screen.SetActive(true);
+        World.Open(screen);
         EngineHost.Frame();
 
         PressEscape();
