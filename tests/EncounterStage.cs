@@ -38,7 +38,7 @@ public static class EncounterStage
         SyradexSword.SceneLoader.Instance.LoadScene("Encounter", false, false);
         World.WaitForScene("Encounter");
         CombatManager combat = Object.FindObjectOfType<CombatManager>();
-        Assert(EngineHost.RunUntil(() => combat.IsEngaged, 10f), "the first wave did not start");
+        Xunit.Assert.True(EngineHost.RunUntil(() => combat.IsEngaged, 10f), "the first wave did not start");
         return combat;
     }
 
@@ -51,11 +51,6 @@ public static class EncounterStage
     public static AnimationCurve Linear()
     {
         return new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f));
-    }
-
-    private static void Assert(bool condition, string message)
-    {
-        Xunit.Assert.True(condition, message);
     }
 
     private static GameObject EnemyPrefab(string name)
