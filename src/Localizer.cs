@@ -240,8 +240,11 @@ public class Localizer
             if (string.IsNullOrEmpty(localizedValue))
             {
                 // If we didn't load a localized string that exists for the tag, then we use
-                // the default language value, or the empty text where the default has none.
-                Strings[keyValuePair.Key] = fallbackStrings.TryGetValue(keyValuePair.Key, out string fallbackValue) ? fallbackValue : localizedValue;
+                // the default language value already in Strings, or empty text where it has none.
+                if (!Strings.ContainsKey(keyValuePair.Key))
+                {
+                    Strings[keyValuePair.Key] = localizedValue;
+                }
             }
             else
             {
