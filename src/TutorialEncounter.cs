@@ -818,13 +818,7 @@ public class TutorialEncounter : MonoBehaviour
         if (_sequence == TutorialIndex.Enemies_Can_Start_Attacking)
         {
             // Another hit within the half second queues another call; only the first moves on.
-            InvokeAfter(() =>
-            {
-                if (_sequence == TutorialIndex.Enemies_Can_Start_Attacking)
-                {
-                    NextSequence();
-                }
-            }, 0.5f);
+            NextSequenceAfter(TutorialIndex.Enemies_Can_Start_Attacking, 0.5f);
         }
 
         if (_sequence == TutorialIndex.Tutorial_Enemy_Attacks_Again)
@@ -852,13 +846,7 @@ public class TutorialEncounter : MonoBehaviour
             // lesson can show charging before Tutorial_Ability_Ready.
             SyradexSword.Player.Instance.AbilityCharge = SyradexSword.Player.Instance.AbilityChargeThreshold - 8.0f;
             // Another death within the second queues another call; only the first moves on.
-            InvokeAfter(() =>
-            {
-                if (_sequence == TutorialIndex.Vambre_First_Attacks)
-                {
-                    NextSequence();
-                }
-            }, 1f);
+            NextSequenceAfter(TutorialIndex.Vambre_First_Attacks, 1f);
         }
 
         if (_sequence == TutorialIndex.Tutorial_Finish_The_Fight)
@@ -920,6 +908,20 @@ public class TutorialEncounter : MonoBehaviour
             // that.
             StartCoroutine(WaitAndDo (action, time));
         }
+    }
+
+    /// <summary>
+    /// Moves on after the delay, unless the sequence has left the given step by then.
+    /// </summary>
+    private void NextSequenceAfter(TutorialIndex sequence, float time)
+    {
+        InvokeAfter(() =>
+        {
+            if (_sequence == sequence)
+            {
+                NextSequence();
+            }
+        }, time);
     }
 
     IEnumerator WaitAndDo(Action action, float time)
