@@ -129,21 +129,6 @@ namespace UnityEngine.SceneManagement
             return new Scene(_scenes.FirstOrDefault(s => s.Name == name));
         }
 
-        public static void LoadScene(string sceneName)
-        {
-            LoadScene(sceneName, LoadSceneMode.Single);
-        }
-
-        public static void LoadScene(string sceneName, LoadSceneMode mode)
-        {
-            Load(sceneName, mode);
-        }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName)
-        {
-            return LoadSceneAsync(sceneName, LoadSceneMode.Single);
-        }
-
         /// <summary>The scene is made at the start of the next frame, as Unity finishes an async load later.</summary>
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
@@ -200,14 +185,6 @@ namespace UnityEngine.SceneManagement
             }
             Unload(scene);
             return true;
-        }
-
-        public static AsyncOperation UnloadSceneAsync(string sceneName)
-        {
-            AsyncOperation operation = new AsyncOperation();
-            UnloadScene(sceneName);
-            operation.Complete();
-            return operation;
         }
 
         private static void Unload(SceneData scene)
