@@ -71,7 +71,7 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         private static readonly List<SceneData> _scenes = new List<SceneData>();
-        private static readonly List<KeyValuePair<string, AsyncOperation>> _pending = new List<KeyValuePair<string, AsyncOperation>>();
+        private static readonly List<(string Name, LoadSceneMode Mode, AsyncOperation Operation)> _pending = new List<(string Name, LoadSceneMode Mode, AsyncOperation Operation)>();
         private static SceneData _active;
 
         internal static SceneData DontDestroyScene = new SceneData { Name = "DontDestroyOnLoad", IsLoaded = true };
@@ -133,18 +133,17 @@ namespace UnityEngine.SceneManagement
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             AsyncOperation operation = new AsyncOperation();
-            _pending.Add(new KeyValuePair<string, AsyncOperation>(sceneName + "|" + (int)mode, operation));
+            _pending.Add((sceneName, mode, operation));
             return operation;
         }
 
         internal static void CompletePendingLoads()
         {
-            foreach (KeyValuePair<string, AsyncOperation> load in _pending.ToArray())
+            foreach ((string Name, LoadSceneMode Mode, AsyncOperation Operation) load in _pending.ToArray())
             {
                 _pending.Remove(load);
-                string[] parts = load.Key.Split('|');
-                Load(parts[0], (LoadSceneMode)int.Parse(parts[1]));
-                load.Value.Complete();
+                Load(load.Name, load.Mode);
+                load.Operation.Complete();
             }
         }
 
