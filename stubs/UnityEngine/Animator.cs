@@ -48,11 +48,6 @@ namespace UnityEngine
             _bools[id] = true;
         }
 
-        public void ResetTrigger(string name)
-        {
-            ResetTrigger(StringToHash(name));
-        }
-
         public void ResetTrigger(int id)
         {
             _bools[id] = false;
@@ -78,19 +73,9 @@ namespace UnityEngine
             return _bools.TryGetValue(id, out bool value) && value;
         }
 
-        public void SetFloat(string name, float value)
-        {
-            SetFloat(StringToHash(name), value);
-        }
-
         public void SetFloat(int id, float value)
         {
             _floats[id] = value;
-        }
-
-        public float GetFloat(string name)
-        {
-            return GetFloat(StringToHash(name));
         }
 
         public float GetFloat(int id)
@@ -98,19 +83,9 @@ namespace UnityEngine
             return _floats.TryGetValue(id, out float value) ? value : 0f;
         }
 
-        public void SetInteger(string name, int value)
-        {
-            SetInteger(StringToHash(name), value);
-        }
-
         public void SetInteger(int id, int value)
         {
             _integers[id] = value;
-        }
-
-        public int GetInteger(string name)
-        {
-            return GetInteger(StringToHash(name));
         }
 
         public int GetInteger(int id)
