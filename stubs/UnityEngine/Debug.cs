@@ -40,22 +40,12 @@ namespace UnityEngine
             Write(LogType.Log, message);
         }
 
-        public static void Log(object message, Object context)
-        {
-            Write(LogType.Log, message);
-        }
-
         public static void LogFormat(string format, params object[] args)
         {
             Write(LogType.Log, string.Format(format, args));
         }
 
         public static void LogWarning(object message)
-        {
-            Write(LogType.Warning, message);
-        }
-
-        public static void LogWarning(object message, Object context)
         {
             Write(LogType.Warning, message);
         }
@@ -83,22 +73,6 @@ namespace UnityEngine
         public static void LogException(Exception exception)
         {
             Write(LogType.Exception, exception);
-        }
-
-        public static void Assert(bool condition)
-        {
-            if (!condition)
-            {
-                Write(LogType.Assert, "Assertion failed");
-            }
-        }
-
-        public static void Assert(bool condition, object message)
-        {
-            if (!condition)
-            {
-                Write(LogType.Assert, message);
-            }
         }
     }
 }
