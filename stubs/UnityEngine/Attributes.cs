@@ -44,10 +44,6 @@ namespace UnityEngine
     {
         public readonly float height;
 
-        public SpaceAttribute()
-        {
-        }
-
         public SpaceAttribute(float height)
         {
             this.height = height;
@@ -64,23 +60,6 @@ namespace UnityEngine
         {
             this.min = min;
             this.max = max;
-        }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class MultilineAttribute : PropertyAttribute
-    {
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class TextAreaAttribute : PropertyAttribute
-    {
-        public TextAreaAttribute()
-        {
-        }
-
-        public TextAreaAttribute(int minLines, int maxLines)
-        {
         }
     }
 
@@ -111,16 +90,6 @@ namespace UnityEngine
         public string fileName { get; set; }
 
         public string menuName { get; set; }
-
-        public int order { get; set; }
-    }
-
-    [AttributeUsage(AttributeTargets.Method)]
-    public sealed class ContextMenu : Attribute
-    {
-        public ContextMenu(string itemName)
-        {
-        }
     }
 }
 
