@@ -37,15 +37,7 @@ namespace UnityEngine
 
         public float length { get; private set; }
 
-        public int samples { get; private set; }
-
-        public int channels { get; private set; }
-
-        public int frequency { get; private set; }
-
-        public bool preloadAudioData { get; internal set; } = true;
-
-        public AudioDataLoadState loadState { get; private set; } = AudioDataLoadState.Loaded;
+        public bool preloadAudioData { get; } = true;
 
         /// <summary>A silent clip of lengthSamples samples at frequency per second.</summary>
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
@@ -53,32 +45,20 @@ namespace UnityEngine
             return new AudioClip
             {
                 name = name,
-                samples = lengthSamples,
-                channels = channels,
-                frequency = frequency,
                 length = frequency > 0 ? (float)lengthSamples / frequency : 0f
             };
         }
 
+        /// <summary>A clip's silent data is always there: loading and unloading succeed.</summary>
         public bool LoadAudioData()
         {
-            loadState = AudioDataLoadState.Loaded;
             return true;
         }
 
         public bool UnloadAudioData()
         {
-            loadState = AudioDataLoadState.Unloaded;
             return true;
         }
-    }
-
-    public enum AudioDataLoadState
-    {
-        Unloaded = 0,
-        Loading = 1,
-        Loaded = 2,
-        Failed = 3
     }
 
     /// <summary>Plays nothing aloud: isPlaying holds from Play until the clip's length has passed on Time.time (always, when looping).</summary>
@@ -154,11 +134,6 @@ namespace UnityEngine
                 _startTime += pausedFor;
                 _oneShotsEnd += pausedFor;
             }
-        }
-
-        public void PlayOneShot(AudioClip clip)
-        {
-            PlayOneShot(clip, 1f);
         }
 
         /// <summary>Plays over whatever plays already; the source counts as playing until the shot ends.</summary>
