@@ -38,17 +38,7 @@ namespace UnityEngine
         {
             this.width = width;
             this.height = height;
-            format = textureFormat;
             name = string.Empty;
-        }
-
-        public TextureFormat format { get; private set; }
-
-        public bool isReadable { get; private set; } = true;
-
-        public bool LoadImage(byte[] data)
-        {
-            return LoadImage(data, false);
         }
 
         /// <summary>
@@ -67,7 +57,6 @@ namespace UnityEngine
             }
             width = w;
             height = h;
-            isReadable = !markNonReadable;
             return true;
         }
 
@@ -161,19 +150,7 @@ namespace UnityEngine
 
         public Texture2D texture { get; private set; }
 
-        public Rect rect { get; private set; }
-
-        public Vector2 pivot { get; private set; }
-
-        public float pixelsPerUnit { get; private set; }
-
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
-        {
-            return Create(texture, rect, pivot, 100f);
-        }
-
-        /// <summary>The pivot is given 0 to 1 across the rect and kept in pixels, as Sprite.pivot is.</summary>
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {
             if (texture == null)
             {
@@ -182,10 +159,7 @@ namespace UnityEngine
             return new Sprite
             {
                 name = string.Empty,
-                texture = texture,
-                rect = rect,
-                pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height),
-                pixelsPerUnit = pixelsPerUnit
+                texture = texture
             };
         }
     }
