@@ -59,11 +59,6 @@ namespace UnityEngine
             get { return Sorted().Length; }
         }
 
-        public Keyframe this[int index]
-        {
-            get { return Sorted()[index]; }
-        }
-
         public float Evaluate(float time)
         {
             Keyframe[] keys = Sorted();

@@ -27,12 +27,6 @@ namespace UnityEngine
             set { localRotation = value; }
         }
 
-        public Vector3 eulerAngles
-        {
-            get { return localEulerAngles; }
-            set { localEulerAngles = value; }
-        }
-
         public Vector3 position
         {
             get { return _parent == null ? localPosition : _parent.position + localPosition; }
@@ -53,11 +47,6 @@ namespace UnityEngine
         public int childCount
         {
             get { return Children.Count; }
-        }
-
-        public Vector3 forward
-        {
-            get { return new Vector3(0, 0, 1); }
         }
 
         public void SetParent(Transform newParent)
