@@ -15,20 +15,8 @@ namespace UnityEngine
         internal SceneData _scene;
         private Transform _transform;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name) : this(name, false, true)
         {
-        }
-
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (Type type in components)
-            {
-                AddComponent(type);
-            }
         }
 
         internal GameObject(string name, bool rect, bool register)

@@ -167,11 +167,6 @@ namespace UnityEngine
             return clone;
         }
 
-        public static Object Instantiate(Object original)
-        {
-            return Instantiate(original, null);
-        }
-
         private static Object Instantiate(Object original, Transform parent)
         {
             if (IsNull(original))
