@@ -1,4 +1,4 @@
-// Stand-in for Unity's coroutine machinery: Coroutine, YieldInstruction, WaitForSeconds, WaitUntil, WaitWhile, CustomYieldInstruction.
+// Stand-in for Unity's coroutine machinery: Coroutine, YieldInstruction, WaitForSeconds, WaitUntil, CustomYieldInstruction.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -38,21 +38,6 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        private readonly float _until;
-
-        public WaitForSecondsRealtime(float time)
-        {
-            _until = Time.realtimeSinceStartup + time;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return Time.realtimeSinceStartup < _until; }
-        }
-    }
-
     public sealed class WaitUntil : CustomYieldInstruction
     {
         private readonly Func<bool> _predicate;
@@ -66,25 +51,6 @@ namespace UnityEngine
         {
             get { return !_predicate(); }
         }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> _predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            _predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return _predicate(); }
-        }
-    }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction
-    {
     }
 
     /// <summary>A running coroutine: a stack of enumerators and what the top one waits for.</summary>
