@@ -30,34 +30,11 @@ namespace UnityEngine.EventSystems
         }
     }
 
-    public abstract class AbstractEventData
+    public class BaseEventData
     {
-        public virtual bool used { get; private set; }
-
-        public virtual void Use()
-        {
-            used = true;
-        }
-
-        public virtual void Reset()
-        {
-            used = false;
-        }
-    }
-
-    public class BaseEventData : AbstractEventData
-    {
-        private readonly EventSystem _eventSystem;
-
-        /// <summary>The event system may be null (no EventSystem in the scene).</summary>
+        /// <summary>The event system may be null (no EventSystem in the scene); nothing reads it back, so it is not kept.</summary>
         public BaseEventData(EventSystem eventSystem)
         {
-            _eventSystem = eventSystem;
-        }
-
-        public EventSystem eventSystem
-        {
-            get { return _eventSystem; }
         }
     }
 
@@ -70,8 +47,6 @@ namespace UnityEngine.EventSystems
         public InputButton button { get; set; }
 
         public Vector2 position { get; set; }
-
-        public Vector2 delta { get; set; }
 
         public Vector2 pressPosition { get; set; }
 

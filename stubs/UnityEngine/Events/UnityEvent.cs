@@ -8,8 +8,6 @@ namespace UnityEngine.Events
 
     public delegate void UnityAction<T0>(T0 arg0);
 
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-
     public abstract class UnityEventBase
     {
         public void RemoveAllListeners()
@@ -69,35 +67,6 @@ namespace UnityEngine.Events
             foreach (UnityAction<T0> listener in _listeners.ToArray())
             {
                 listener(arg0);
-            }
-        }
-
-        protected override void Clear()
-        {
-            _listeners.Clear();
-        }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        private readonly List<UnityAction<T0, T1>> _listeners = new List<UnityAction<T0, T1>>();
-
-        public void AddListener(UnityAction<T0, T1> call)
-        {
-            _listeners.Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0, T1> call)
-        {
-            _listeners.Remove(call);
-        }
-
-        public void Invoke(T0 arg0, T1 arg1)
-        {
-            foreach (UnityAction<T0, T1> listener in _listeners.ToArray())
-            {
-                listener(arg0, arg1);
             }
         }
 
