@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.Application: paths, identity and platform calls of the Android player the game runs on.
-using System;
 
 namespace UnityEngine
 {
@@ -70,16 +69,10 @@ namespace UnityEngine
         /// <summary>True once Quit has been called; the host ends its frame loop.</summary>
         public static bool QuitRequested { get; internal set; }
 
-        public static event Action quitting;
-
         public static void Quit()
         {
             QuitRequested = true;
             EngineHost.Broadcast("OnApplicationQuit");
-            if (quitting != null)
-            {
-                quitting();
-            }
         }
 
         /// <summary>The URL is only logged: this machine has no browser to hand it to.</summary>

@@ -7,13 +7,6 @@ namespace UnityEngine
     {
         public bool isDone { get; private set; }
 
-        public float progress
-        {
-            get { return isDone ? 1f : 0f; }
-        }
-
-        public int priority { get; set; }
-
         public event Action<AsyncOperation> completed;
 
         internal void Complete()

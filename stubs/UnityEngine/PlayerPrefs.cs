@@ -49,11 +49,6 @@ namespace UnityEngine
             return Values.TryGetValue(key, out object v) && (v is long || v is int) ? System.Convert.ToInt32(v) : defaultValue;
         }
 
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            return Values.TryGetValue(key, out object v) && (v is double || v is float) ? System.Convert.ToSingle(v) : defaultValue;
-        }
-
         public static string GetString(string key, string defaultValue = "")
         {
             return Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
@@ -62,12 +57,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value)
         {
             Values[key] = (long)value;
-            Save();
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            Values[key] = (double)value;
             Save();
         }
 

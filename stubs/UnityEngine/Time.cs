@@ -10,8 +10,6 @@ namespace UnityEngine
 
         public static float time { get; private set; }
 
-        public static float unscaledTime { get; private set; }
-
         public static float deltaTime { get; private set; }
 
         public static float unscaledDeltaTime { get; private set; }
@@ -31,7 +29,7 @@ namespace UnityEngine
         {
             _clock = Stopwatch.StartNew();
             _lastFrame = 0;
-            time = unscaledTime = deltaTime = unscaledDeltaTime = 0;
+            time = deltaTime = unscaledDeltaTime = 0;
             timeScale = 1f;
             frameCount = 0;
         }
@@ -43,7 +41,6 @@ namespace UnityEngine
             _lastFrame = now;
             deltaTime = unscaledDeltaTime * timeScale;
             time += deltaTime;
-            unscaledTime += unscaledDeltaTime;
             frameCount++;
         }
     }

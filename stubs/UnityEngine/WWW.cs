@@ -22,11 +22,8 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            this.url = url;
             Task.Run(() => Download(url, _cancel.Token));
         }
-
-        public string url { get; private set; }
 
         public bool isDone
         {
@@ -122,11 +119,8 @@ namespace UnityEngine
 
         public Ping(string address)
         {
-            ip = address;
             Task.Run(() => Send(address));
         }
-
-        public string ip { get; private set; }
 
         public bool isDone
         {
