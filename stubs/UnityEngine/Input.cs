@@ -53,8 +53,6 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public Vector2 position { get; set; }
-
         public TouchPhase phase { get; set; }
     }
 
@@ -71,11 +69,6 @@ namespace UnityEngine
         public static int touchCount
         {
             get { return _touches.Length; }
-        }
-
-        public static Touch[] touches
-        {
-            get { return (Touch[])_touches.Clone(); }
         }
 
         public static Touch GetTouch(int index)

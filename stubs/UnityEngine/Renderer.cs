@@ -24,8 +24,6 @@ namespace UnityEngine
 {
     public class Renderer : Component
     {
-        public bool enabled { get; set; } = true;
-
         public int sortingOrder { get; set; }
 
         public int sortingLayerID { get; set; }
@@ -41,9 +39,6 @@ namespace UnityEngine
 
     public class SpriteRenderer : Renderer
     {
-        public Sprite sprite { get; set; }
-
-        public Color color { get; set; } = Color.white;
     }
 
     public class MeshRenderer : Renderer

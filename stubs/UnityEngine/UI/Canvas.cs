@@ -7,10 +7,6 @@ namespace UnityEngine
     public sealed class Canvas : Behaviour
     {
         public Camera worldCamera { get; set; }
-
-        public int sortingOrder { get; set; }
-
-        public int sortingLayerID { get; set; }
     }
 }
 

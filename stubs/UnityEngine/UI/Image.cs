@@ -7,21 +7,11 @@ namespace UnityEngine.UI
 
         public Sprite sprite { get; set; }
 
-        public Type type { get; set; }
-
         /// <summary>Kept between 0 and 1, as Unity clamps it.</summary>
         public float fillAmount
         {
             get { return _fillAmount; }
             set { _fillAmount = Mathf.Clamp01(value); }
-        }
-
-        public enum Type
-        {
-            Simple,
-            Sliced,
-            Tiled,
-            Filled
         }
     }
 
