@@ -19,6 +19,19 @@ namespace UnityEngine
         /// <summary>Runs at the start of every frame (the Dispatcher's queue).</summary>
         public static event Action BeforeFrame;
 
+        private static readonly System.Threading.AsyncLocal<int> _run = new System.Threading.AsyncLocal<int>();
+        private static int _runs;
+
+        /// <summary>
+        /// Which run since the last Reset the calling code belongs to. It flows, as the execution context does, into
+        /// the threads that work begun in the run hands on to (such as a web request's callback), so their work can be
+        /// told from the current run's.
+        /// </summary>
+        public static int Run
+        {
+            get { return _run.Value; }
+        }
+
         private static string _persistentDataPath;
 
         public static string PersistentDataPath
@@ -35,7 +48,7 @@ namespace UnityEngine
             set { _persistentDataPath = value; }
         }
 
-        /// <summary>Destroys every object, as quitting does, then forgets every scene, handler and logged line and restarts the clock (for tests).</summary>
+        /// <summary>Destroys every object, as quitting does, then forgets every scene, handler and logged line, restarts the clock and begins a new Run (for tests).</summary>
         public static void Reset()
         {
             foreach (GameObject go in _objects.ToArray())
@@ -53,6 +66,7 @@ namespace UnityEngine
             }
             Scenes.Clear();
             BeforeFrame = null;
+            _run.Value = ++_runs;
             Time.Reset();
             Application.QuitRequested = false;
             SceneManager.Reset();

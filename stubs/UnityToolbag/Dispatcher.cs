@@ -32,17 +32,7 @@ namespace UnityToolbag
             }
             using (ManualResetEventSlim done = new ManualResetEventSlim(false))
             {
-                Enqueue(() =>
-                {
-                    try
-                    {
-                        action();
-                    }
-                    finally
-                    {
-                        done.Set();
-                    }
-                });
+                Enqueue(action, done);
                 done.Wait();
             }
         }
@@ -59,7 +49,7 @@ namespace UnityToolbag
                 action();
                 return;
             }
-            Enqueue(action);
+            Enqueue(action, null);
         }
 
         /// <summary>Runs the queued actions, in order, on this thread, which becomes the main thread.</summary>
@@ -103,12 +93,30 @@ namespace UnityToolbag
             }
         }
 
-        private static void Enqueue(Action action)
+        /// <summary>
+        /// Queues the action, and sets done once it has run. An action handed on from a run that EngineHost.Reset has
+        /// ended is dropped, as a new process would never get it; its caller is still released.
+        /// </summary>
+        private static void Enqueue(Action action, ManualResetEventSlim done)
         {
+            int run = EngineHost.Run;
             lock (_lock)
             {
                 Hook();
-                _queue.Add(action);
+                _queue.Add(() =>
+                {
+                    try
+                    {
+                        if (run == EngineHost.Run)
+                        {
+                            action();
+                        }
+                    }
+                    finally
+                    {
+                        done?.Set();
+                    }
+                });
             }
         }
 
