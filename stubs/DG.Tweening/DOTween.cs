@@ -24,21 +24,23 @@ namespace DG.Tweening
 
     /// <summary>
     /// Keeps the playing tweens and advances them by Time.deltaTime at the start of each frame, through
-    /// EngineHost.BeforeFrame. A tween done or whose target is destroyed is dropped; after EngineHost.Reset (the frame
-    /// count goes back) the tweens of the earlier run are dropped too.
+    /// EngineHost.BeforeFrame. A tween done or whose target is destroyed is dropped; after EngineHost.Reset (a new
+    /// EngineHost.Run) the tweens of the earlier run are dropped too.
     /// </summary>
     internal static class TweenManager
     {
         private static readonly List<Tween> _tweens = new List<Tween>();
-        private static int _lastFrame;
+        private static int _run;
+
+        static TweenManager()
+        {
+            EngineHost.BeforeFrame += Update;
+        }
 
         public static void Track(Tween tween)
         {
             CheckReset();
             _tweens.Add(tween);
-            // Removing first keeps one subscription; adding again restores it after EngineHost.Reset cleared it.
-            EngineHost.BeforeFrame -= Update;
-            EngineHost.BeforeFrame += Update;
         }
 
         public static void Untrack(Tween tween)
@@ -89,7 +91,7 @@ namespace DG.Tweening
 
         private static void CheckReset()
         {
-            if (Time.frameCount < _lastFrame)
+            if (EngineHost.Run != _run)
             {
                 foreach (Tween tween in _tweens)
                 {
@@ -97,7 +99,7 @@ namespace DG.Tweening
                 }
                 _tweens.Clear();
             }
-            _lastFrame = Time.frameCount;
+            _run = EngineHost.Run;
         }
     }
 }

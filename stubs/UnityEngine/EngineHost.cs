@@ -16,7 +16,7 @@ namespace UnityEngine
         /// <summary>What each named scene holds: called when the scene loads, with it active for the new objects.</summary>
         public static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>();
 
-        /// <summary>Runs at the start of every frame (the Dispatcher's queue).</summary>
+        /// <summary>Runs at the start of every frame (the Dispatcher's queue, the tweens); its handlers stay across Reset.</summary>
         public static event Action BeforeFrame;
 
         private static readonly System.Threading.AsyncLocal<int> _run = new System.Threading.AsyncLocal<int>();
@@ -48,7 +48,7 @@ namespace UnityEngine
             set { _persistentDataPath = value; }
         }
 
-        /// <summary>Destroys every object, as quitting does, then forgets every scene, handler and logged line, restarts the clock and begins a new Run (for tests).</summary>
+        /// <summary>Destroys every object, as quitting does, then forgets every scene and logged line, restarts the clock and begins a new Run (for tests).</summary>
         public static void Reset()
         {
             foreach (GameObject go in _objects.ToArray())
@@ -65,7 +65,6 @@ namespace UnityEngine
                 Debug.Lines.Clear();
             }
             Scenes.Clear();
-            BeforeFrame = null;
             _run.Value = ++_runs;
             Time.Reset();
             Application.QuitRequested = false;

@@ -18,6 +18,11 @@ namespace UnityToolbag
         private static List<Action> _queue = new List<Action>();
         private static int _mainThreadId = -1;
 
+        static Dispatcher()
+        {
+            EngineHost.BeforeFrame += Drain;
+        }
+
         /// <summary>Runs the action on the main thread and waits for it: at once when called there, else queued.</summary>
         public static void Invoke(Action action)
         {
@@ -84,7 +89,6 @@ namespace UnityToolbag
             Thread current = Thread.CurrentThread;
             lock (_lock)
             {
-                Hook();
                 if (_mainThreadId == -1 && !current.IsThreadPoolThread)
                 {
                     _mainThreadId = current.ManagedThreadId;
@@ -102,7 +106,6 @@ namespace UnityToolbag
             int run = EngineHost.Run;
             lock (_lock)
             {
-                Hook();
                 _queue.Add(() =>
                 {
                     try
@@ -118,13 +121,6 @@ namespace UnityToolbag
                     }
                 });
             }
-        }
-
-        /// <summary>Subscribes the drain to the engine's frame once; again after EngineHost.Reset cleared it.</summary>
-        private static void Hook()
-        {
-            EngineHost.BeforeFrame -= Drain;
-            EngineHost.BeforeFrame += Drain;
         }
     }
 }
